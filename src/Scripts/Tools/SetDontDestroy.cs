@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class SetDontDestroy : MonoBehaviour {
+    private void Awake() {
+        DontDestroyOnLoad(gameObject);
+    }
+}
