@@ -1,6 +1,3 @@
-using GameFramework;
-using GameFramework.Achievements;
-using GameFramework.Localization;
 using Newtonsoft.Json;
 using System;
 using System.Collections;

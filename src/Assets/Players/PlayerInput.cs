@@ -1,6 +1,3 @@
-using GameFramework;
-using GameFramework.Achievements;
-using GameFramework.UI;
 using System;
 using System.Linq;
 using UnityEngine;

@@ -1,6 +1,4 @@
 using UnityEngine;
-using GameFramework;
-using GameFramework.Utility;
 
 namespace LaserLightPanic
 {

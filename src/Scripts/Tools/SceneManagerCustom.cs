@@ -1,5 +1,4 @@
 using GAF.Core;
-using GAF.Loader;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
