@@ -13,7 +13,7 @@ namespace LaserLightPanic
     /// </summary>
     public class GameManager : AbstractGameManager
     {
-        public WaveText waveText;
+        public GauntletSmash.WaveText waveText;
         public int livesLeft = 0;
         [SerializeField]
         private Text livesLeftText;
@@ -138,7 +138,7 @@ namespace LaserLightPanic
 
         public void SpawnWaveText()
         {
-            waveText.SetWaveNumber(Spawner.instance.currentWave + 1);
+            waveText.Show(Spawner.instance.currentWave + 1);
             waveText.gameObject.SetActive(true);
         }
 

@@ -61,11 +61,13 @@ namespace BugHunt
         public override void UseTrophy2()
         {
             base.UseTrophy2();
+            GameManager.instance.SpawnFlower();
         }
 
         public override void UseTrophy3()
         {
             base.UseTrophy3();
+            GameManager.instance.StartSlowMotion(5f);
         }
 
         void Update()

@@ -64,7 +64,7 @@ namespace MeepMorpMaster
         }
 
         // Called from the touchController when the player is touching this object and dragging their finger
-        public void OnTouch(TouchInfo info)
+        public void OnTouch(InputController.TouchInfo info)
         {
             Vector3 movePos = transform.position;
             // Add our deltaPosition
@@ -78,7 +78,7 @@ namespace MeepMorpMaster
         }
 
         // Also called from the touchController when one is touching this object and has just pressed down their finger
-        public void OnTouchBegan(TouchInfo info)
+        public void OnTouchBegan(InputController.TouchInfo info)
         {
             body.gravityScale = 0;
             body.velocity = Vector2.zero;
@@ -88,7 +88,7 @@ namespace MeepMorpMaster
 
         // Called when the player has lifted their finger and we should stop holding the object.
         // Also throws the object, and uses the deltaPosition array to find out how fast. 
-        public void OnTouchEnded(TouchInfo info)
+        public void OnTouchEnded(InputController.TouchInfo info)
         {
             // Reset our gravity so we don't slow as much
             body.gravityScale = 50;

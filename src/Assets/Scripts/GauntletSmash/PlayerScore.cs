@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 namespace GauntletSmash
 {
-    public interface IPlayerScore
+    public interface IPlayerScore : global::IPlayerScore
     {
         int GetWaveScore();
 

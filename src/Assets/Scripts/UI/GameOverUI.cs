@@ -61,7 +61,7 @@ public class GameOverUI : ScoreTally {
         if(gameManager == null) {
             gameManager = FindObjectOfType<AbstractGameManager>();
         }
-        scrollView = container.GetComponentInChildren<SnappyScrollView>();
+        scrollView = container.GetComponentInChildren<SnappyScrollView>(true);
         string currentScene = Singleton<SceneManagerCustom>.instance.GetCurrentSceneName();
         if(currentScene != "GameSelectionMenu" && Singleton<SceneManagerCustom>.instance.GetLastScene() != "SettingsMenu") {
             SetStartGame(currentScene);

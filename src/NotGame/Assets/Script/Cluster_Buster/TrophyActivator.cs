@@ -58,7 +58,7 @@ namespace ClusterBuster
 
         public override void UseTrophy3()
         {
-            base.UseTrophy2();
+            base.UseTrophy3();
             GameManager.instance.StartSlowMotion(4.0f);
         }
     }

@@ -1,0 +1,17 @@
+using UnityEngine;
+using UnityEngine.Video;
+
+public class VideoScript : MonoBehaviour {
+    public VideoPlayer videoPlayer;
+
+    //The machine screen plays the SD clip when the SD assets are in use
+    public void SetClip(VideoClip clip, VideoClip clipSD) {
+        string[] variants = Singleton<AssetBundleManager>.instance.activeVariants;
+        if(clipSD != null && variants != null && System.Array.IndexOf(variants, "sd") >= 0) {
+            videoPlayer.clip = clipSD;
+        } else {
+            videoPlayer.clip = clip;
+        }
+        videoPlayer.Play();
+    }
+}

@@ -1,0 +1,5 @@
+// Something a game pauses and resumes (AbstractGameManager.AddPauseable).
+public interface IPauseable {
+    void Pause();
+    void Resume();
+}

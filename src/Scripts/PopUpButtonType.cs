@@ -1,0 +1,5 @@
+public enum PopUpButtonType
+{
+	okButton,
+	closeButton
+}

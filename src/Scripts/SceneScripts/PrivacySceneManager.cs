@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class PrivacySceneManager : MenuController {
+
+	public void AcceptAgreement()
+	{
+		PlayerPrefs.SetInt("AgreementAccepted", 1);
+		PlayerPrefs.Save();
+		ChangeScene("IntroScene");
+	}
+}

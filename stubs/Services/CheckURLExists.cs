@@ -1,0 +1,7 @@
+// Stand-in for the Android app-presence check (CheckURLExists): no other app is installed here, so the answer is always false; not the vendor's code.
+using System;
+
+public static class CheckURLExists
+{
+    public static bool AndroidAppInstalled(string bundleId) { return false; }
+}
