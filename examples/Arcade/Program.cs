@@ -190,12 +190,22 @@ public static class Host
         return list;
     }
 
+    // What the player hears: every playing AudioSource as "clip@volume".
+    public static List<string> Sounds() => UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a.isPlaying && a.clip != null)
+        .Select(a => a.clip.name + "@" + a.volume.ToString("0.##", CultureInfo.InvariantCulture)).ToList();
+
     public static string Show()
     {
         var sb = new StringBuilder();
         sb.Append("[" + SceneManager.GetActiveScene().name + "] t=" + Time.time.ToString("0.00", CultureInfo.InvariantCulture)
             + "s tickets=" + TicketKeeper.GetTickets() + " screen=" + UnityEngine.Screen.width + "x" + UnityEngine.Screen.height + "\n");
-        sb.Append("  texts: " + string.Join(" | ", Texts().Select(p => p.Key + "=\"" + p.Value.Replace("\n", "\\n") + "\"")) + "\n");
+        sb.Append("  texts: " + string.Join(" | ", Texts().Where(p => !string.IsNullOrEmpty(p.Value)).Select(p => p.Key + "=\"" + p.Value.Replace("\n", "\\n") + "\"")) + "\n");
+        var controls = UnityEngine.Object.FindObjectsOfType<Slider>().Select(x => x.name + "=" + x.value.ToString("0.##", CultureInfo.InvariantCulture))
+            .Concat(UnityEngine.Object.FindObjectsOfType<Toggle>().Select(x => x.name + "=" + (x.isOn ? "on" : "off")))
+            .Concat(UnityEngine.Object.FindObjectsOfType<Button>().Select(x => x.GetComponent<Image>())
+                .Where(i => i != null && i.sprite != null && i.sprite.name != i.name).Select(i => i.name + "[" + i.sprite.name + "]"));
+        sb.Append("  controls: " + string.Join(", ", controls) + "\n");
+        sb.Append("  sounds: " + string.Join(", ", Sounds()) + "\n");
         var names = UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.name).Where(n => !n.StartsWith("~"))
             .GroupBy(n => n).Select(g => g.Count() > 1 ? g.Key + " x" + g.Count() : g.Key);
         sb.Append("  objects: " + string.Join(", ", names));

@@ -357,7 +357,7 @@ namespace UnityEngine
             {
                 scene = parent.m_GameObject.m_Scene;
                 if (pos.HasValue || worldStays) { rt.m_Parent = null; rt.SetParentRaw(parent); rt.position = src.m_Transform.position; rt.rotation = src.m_Transform.rotation; }
-                else { rt.m_LocalPosition = src.m_Transform.m_LocalPosition; rt.m_LocalRotation = src.m_Transform.m_LocalRotation; rt.SetParentRaw(parent); }
+                else rt.SetParentRaw(parent);   // the clone's root values (the original's world ones) become local
             }
             if (pos.HasValue) rt.position = pos.Value;
             if (rot.HasValue) rt.rotation = rot.Value;

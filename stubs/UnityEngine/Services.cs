@@ -62,7 +62,12 @@ namespace UnityEngine
             if (st != null)
             {
                 int n = 0;
-                foreach (var line in st.Split('\n')) { if (n++ >= 8) break; sb.Append('\n').Append("  ").Append(line.Trim()); }
+                foreach (var line in st.Split('\n'))
+                {
+                    if (line.Contains("System.Reflection.") || line.Contains("InvokeStub_") || line.Contains("UnityEngine.Rt.Call")) continue;
+                    if (n++ >= 8) break;
+                    sb.Append('\n').Append("  ").Append(line.Trim());
+                }
             }
             if (ex.InnerException != null) sb.Append("\n  inner: ").Append(ex.InnerException.GetType().Name).Append(": ").Append(ex.InnerException.Message);
             W(sb.ToString());
@@ -198,8 +203,17 @@ namespace UnityEngine
                 return c;
             }
         }
+        // Unity writes engine object references as {"instanceID":N}; here they are written so and read back as null.
+        sealed class ObjectRef : JsonConverter
+        {
+            public override bool CanConvert(Type t) => typeof(Object).IsAssignableFrom(t);
+            public override void WriteJson(JsonWriter w, object value, JsonSerializer s)
+            { w.WriteStartObject(); w.WritePropertyName("instanceID"); w.WriteValue(value is Object o ? o.GetInstanceID() : 0); w.WriteEndObject(); }
+            public override object ReadJson(JsonReader r, Type t, object existing, JsonSerializer s) { Newtonsoft.Json.Linq.JToken.Load(r); return null; }
+        }
         static readonly JsonSerializerSettings s_Settings = new JsonSerializerSettings
         {
+            Converters = { new ObjectRef() },
             ContractResolver = new UnityRules(),
             ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
             ObjectCreationHandling = ObjectCreationHandling.Replace,

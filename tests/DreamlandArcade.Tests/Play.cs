@@ -61,5 +61,6 @@ public abstract class Play : IDisposable
     {
         for (float t = 0; t < seconds && Scene != scene; t += EngineHost.FrameTime) EngineHost.Step();
         Assert.True(Scene == scene, "expected scene " + scene + "\n" + Show());
+        EngineHost.Step();   // its first frame: Start has run
     }
 }
