@@ -206,7 +206,8 @@ public static class Host
                 .Where(i => i != null && i.sprite != null && i.sprite.name != i.name).Select(i => i.name + "[" + i.sprite.name + "]"));
         sb.Append("  controls: " + string.Join(", ", controls) + "\n");
         sb.Append("  sounds: " + string.Join(", ", Sounds()) + "\n");
-        var names = UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.name).Where(n => !n.StartsWith("~"))
+        var names = UnityEngine.Object.FindObjectsOfType<Transform>()
+            .Where(t => !t.name.StartsWith("~") && t.GetComponent<TMP_Text>() == null && t.GetComponent<Text>() == null).Select(t => t.name)
             .GroupBy(n => n).Select(g => g.Count() > 1 ? g.Key + " x" + g.Count() : g.Key);
         sb.Append("  objects: " + string.Join(", ", names));
         return sb.ToString();

@@ -178,7 +178,7 @@ namespace SwordTraining
                 success = true;
                 Success();
             }
-			bool critical = (shape == null) ? false : shape.GetCriticalShape();
+			bool critical = (shape == null) ? false : middleShape.GetCriticalShape();
             shapeCallback(success, shapeWave.Count, Mathf.FloorToInt(score), critical);
 
             LeanTween.scale(criticalText.gameObject, new Vector3(0, 0, 0), .3f).setEaseInBack();

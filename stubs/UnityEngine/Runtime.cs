@@ -258,8 +258,15 @@ namespace UnityEngine
         internal static GameObject MakePrefab(GameObject g)
         {
             if (g == null) return null;
-            if (g.m_Transform.m_Parent != null) g.m_Transform.SetParent(null, true);
             MarkAsset(g);
+            var t = g.m_Transform;
+            if (t.m_Parent != null)
+            {
+                Vector3 wp = t.position, ws = t.lossyScale; Quaternion wr = t.rotation;
+                t.m_Parent.m_Children.Remove(t); t.m_Parent = null;
+                t.m_LocalPosition = wp; t.m_LocalRotation = wr; t.m_LocalScale = ws;
+                ComputeAIH(g);
+            }
             if (!s.assets.Contains(g)) s.assets.Add(g);
             s.objectsDirty = true;
             return g;

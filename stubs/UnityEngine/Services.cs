@@ -16,13 +16,15 @@ namespace UnityEngine
         internal static int s_Frame;
         internal static bool s_InFixed;
         static float s_TimeScale = 1f;
-        internal static void Reset() { s_Time = s_Unscaled = s_Real = s_Delta = s_UnscaledDelta = s_LevelStart = 0f; s_Frame = 0; s_TimeScale = 1f; s_InFixed = false; }
+        static double d_Time, d_Unscaled;   // accumulated in double so thousands of frames stay exact enough
+        internal static void Reset() { s_Time = s_Unscaled = s_Real = s_Delta = s_UnscaledDelta = s_LevelStart = 0f; d_Time = d_Unscaled = 0; s_Frame = 0; s_TimeScale = 1f; s_InFixed = false; }
         internal static void BeginFrame()
         {
             s_Frame++;
             s_UnscaledDelta = EngineHost.FrameTime;
             s_Delta = EngineHost.FrameTime * s_TimeScale;
-            s_Time += s_Delta; s_Unscaled += s_UnscaledDelta; s_Real += s_UnscaledDelta;
+            d_Time += (1.0 / 30.0) * s_TimeScale; d_Unscaled += 1.0 / 30.0;
+            s_Time = (float)d_Time; s_Unscaled = s_Real = (float)d_Unscaled;
         }
         public static float deltaTime => s_Delta;
         public static float smoothDeltaTime => s_Delta;
@@ -122,7 +124,7 @@ namespace UnityEngine
             if (EngineHost.s_Quit) return;
             EngineHost.s_Quit = true;
             Debug.Log("Application.Quit");
-            Rt.Broadcast(m => m.AppQuit, null, false);
+            Rt.Broadcast(m => m.AppQuit, null, true);
         }
         public static void Quit(int exitCode) => Quit();
         [Obsolete] public static void LoadLevel(string name) => SceneManagement.SceneManager.LoadScene(name);

@@ -1,10 +1,23 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 // Issue 5: the start-up and the menu shell, played as a player would.
 public class ShellTests : Play
 {
+    // Starts the app (privacy already accepted) and lets the intro comic run out to the main menu.
+    void StartToMainMenu()
+    {
+        Restart();
+        if (Scene == "PrivacyScene") Click("AcceptButton");
+        WaitForScene("MainMenu", 40);
+    }
+
+    float SliderValue(string name) => Find(name).GetComponent<Slider>().value;
+    string ButtonSprite(string name) => Find(name).GetComponent<Image>().sprite.name;
+
     [Fact]
     public void StartUp_FirstLaunchAsksPrivacy_SecondGoesStraightToTheComic()
     {
@@ -13,12 +26,150 @@ public class ShellTests : Play
         Assert.Contains("Privacy Policy", Texts());
         Click("AcceptButton");
         WaitForScene("IntroScene");
-        Click("NextPageButton");
-        WaitForScene("MainMenu", 30);
+        Click("NextPageButton");   // skips a page
+        WaitForScene("MainMenu", 20);
         Assert.True(Shows("Dreamland Arcade"));
+        Click("SettingsButton");
+        WaitForScene("SettingsMenu");
+        Click("BackButton");
+        WaitForScene("MainMenu");
+        Assert.Single(Regex.Matches(Log.ToString(), "AssetBundleManager: simulation mode"));   // initialised once
 
         Restart();
         Assert.Equal("Splash", Scene);
+        Assert.Contains("cn_logo@0.5", Host.Sounds());
+        Tap(0, 0);   // skips the jingle
+        Assert.Empty(Host.Sounds());
         WaitForScene("IntroScene");
+    }
+
+    [Fact]
+    public void SceneChange_ShowsLoadingProgress_ThenTheSceneInItsOrientation()
+    {
+        StartToMainMenu();
+        Click("SettingsButton");
+        Assert.Contains("Loading... 0%", Texts());
+        Wait(0.1f);
+        Assert.Contains("Loading... 100%", Texts());
+        Assert.Equal("MainMenu", Scene);   // holds 0.75 s for the rotation
+        WaitForScene("SettingsMenu");
+        Assert.True(Screen.width > Screen.height);
+    }
+
+    [Fact]
+    public void MainMenu_ExitAsksFirst_ResetsTutorials_RemovesData_OpensMoreGames()
+    {
+        StartToMainMenu();
+        Wait(0.2f);
+        Key("Escape");
+        Assert.Contains("Are you sure you want to exit?", Texts());
+        Click("CloseButton");
+        Assert.DoesNotContain("Are you sure you want to exit?", Texts());
+
+        Click("OrientationPopupToggle");
+        Click("SettingsButton");
+        WaitForScene("SettingsMenu");
+        Click("EarnTicketsButton");
+        Click("BackButton");
+        WaitForScene("MainMenu");
+        Assert.True(Find("OrientationPopupToggle").GetComponent<Toggle>().isOn);
+
+        ProgressTracker.SaveInt("BugHunt_tutorial", 1);   // BugHunt's tutorial was played before
+        Click("ResetTutorialsButton");
+        Assert.Equal(0, ProgressTracker.GetInt("BugHunt_tutorial"));
+
+        Click("PlayMoreGamesButton");
+        Wait(0.3f);
+        Assert.Contains("http://www.tallavex.com/mobile/", EngineHost.OpenedUrls);
+
+        Click("RemoveSavedDataButton");
+        StartToMainMenu();
+        Assert.Equal(0, Tickets);
+
+        Wait(0.2f);
+        Key("Escape");
+        Click("OkButton");
+        Assert.True(EngineHost.QuitRequested);
+    }
+
+    [Fact]
+    public void Settings_AreKeptAfterARestart_AndResetDataClearsProgress()
+    {
+        StartToMainMenu();
+        Click("SettingsButton");
+        WaitForScene("SettingsMenu");
+        Slide("SFXSlider", 0.2f);
+        Slide("BGMSlider", 0.8f);
+        Assert.Contains("menu_loop@0.8", Host.Sounds());
+        Click("VibrateButton");
+        Assert.Equal("vibrate_off", ButtonSprite("VibrateButton"));
+
+        Click("CreditsButton");
+        Assert.True(Shows("Thanks for playing!"));
+        Wait(40);
+        Assert.False(Shows("Thanks for playing!"));
+
+        Click("AchievementsButton");
+        Assert.Contains("Social.ShowAchievementsUI", Log.ToString());
+
+        StartToMainMenu();
+        Click("SettingsButton");
+        WaitForScene("SettingsMenu");
+        Assert.Equal(0.2f, SliderValue("SFXSlider"), 3);
+        Assert.Equal(0.8f, SliderValue("BGMSlider"), 3);
+        Assert.Equal("vibrate_off", ButtonSprite("VibrateButton"));
+
+        Load("TrophyRoom");
+        Click("UnlockTrophiesButton");
+        WaitForScene("TrophyRoom");
+        Load("SettingsMenu");
+        Click("EarnTicketsButton");
+        Assert.Equal("x 10000", Text("TicketCount"));
+        Click("ResetDataButton");
+        Assert.Contains("Are you sure?\nAll of your progress will be lost!", Texts());
+        Click("OkButton");
+        Wait(0.1f);
+        Assert.Equal("x 0", Text("TicketCount"));
+        StartToMainMenu();
+        Assert.Equal(0, Tickets);
+        Assert.False(TrophyController.GetTrophy("BugHunt", 0).IsPurchased());
+    }
+
+    [Fact]
+    public void TrophyRoom_UnlocksAndResetsAllTrophies_EscapeGoesToTheCabinets()
+    {
+        StartToMainMenu();
+        Load("TrophyRoom");
+        Click("UnlockTrophiesButton");
+        WaitForScene("TrophyRoom");
+        StartToMainMenu();
+        Assert.True(TrophyController.GetAllTrophiesInGame("SwordTraining").All(t => t.IsPurchased()));
+
+        Load("TrophyRoom");
+        Click("ResetTrophiesButton");
+        WaitForScene("TrophyRoom");
+        StartToMainMenu();
+        Assert.False(TrophyController.GetAllTrophiesInGame("SwordTraining").Any(t => t.IsPurchased()));
+
+        Load("TrophyRoom");
+        Key("Escape");
+        WaitForScene("GameSelectionMenu");
+    }
+
+    [Fact]
+    public void Sound_MenuMusicIntroThenLoop_SfxAtTheSavedVolume()
+    {
+        StartToMainMenu();
+        Assert.Contains("menu_intro@0.5", Host.Sounds());
+        Wait(8.5f);
+        Assert.DoesNotContain("menu_intro@0.5", Host.Sounds());
+        Assert.Contains("menu_loop@0.5", Host.Sounds());
+
+        Click("SettingsButton");
+        WaitForScene("SettingsMenu");
+        Slide("SFXSlider", 0.3f);
+        Click("CreditsButton");
+        Assert.Contains("ui_click@0.3", Host.Sounds());
+        Assert.Contains("menu_loop@0.5", Host.Sounds());   // the music plays on across the menus
     }
 }

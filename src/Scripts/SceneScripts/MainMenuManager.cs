@@ -34,10 +34,10 @@ public class MainMenuManager : MenuController
 	public void ResetTutorials()
 	{
 		ProgressTracker.SaveInt("LionSavannahRace_tutorial", 0);
-		ProgressTracker.SaveInt("GarnetSmash_tutorial", 0);
-		ProgressTracker.SaveInt("LapiSkySwimmer_tutorial", 0);
+		ProgressTracker.SaveInt("GauntletSmash_tutorial", 0);
+		ProgressTracker.SaveInt("SkySwimmer_tutorial", 0);
 		ProgressTracker.SaveInt("MeepMorpMaster_tutorial", 0);
-		ProgressTracker.SaveInt("OnionsBugHunt_tutorial", 0);
+		ProgressTracker.SaveInt("BugHunt_tutorial", 0);
 	}
 
 	public void PlayMoreGames()

@@ -175,7 +175,7 @@ public class GameView : MonoBehaviour {
                 foreach(GameView gv in FindObjectsOfType<GameView>()) {
                     gv.UpdateTickets();
                 }
-            }, delegate () { });
+            }, delegate () { TicketKeeper.AddTickets(GameLocker.instance.GetGamePrice(gameObject.name)); });
         } else {
             ObjectPool.SpawnGameObject<PopupController>(popupPrefab).ConfigurePopup("Not enough tickets!", PopUpButtonType.okButton, delegate () { });
         }
