@@ -191,7 +191,7 @@ public class GameOverUI : ScoreTally {
             loadingScreen.UpdateProgress(100.0f);
         }
 
-        Singleton<ScreenRotater>.instance.SetOrientation(ScreenOrientation.LandscapeRight, true);
+        Singleton<ScreenRotater>.instance.SetOrientation(ScreenOrientation.LandscapeLeft, true);
 
         //Wait for orientation popup
         if(!Singleton<ScreenRotater>.instance.IsOrientationCorrect() && Singleton<ScreenRotater>.instance.useOrientationPopups && loadingScreen != null) {
@@ -223,7 +223,7 @@ public class GameOverUI : ScoreTally {
             }
             if(doubleTicketAd) {
                 Reset();
-                SetScoreAndTickets(score, tickets + 100);
+                SetScoreAndTickets(score, tickets + 100, false);
                 TicketKeeper.AddTickets(100);
             }
             if(FreeWheelController.instance != null) {
