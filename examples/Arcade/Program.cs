@@ -158,15 +158,36 @@ public static class Host
 
     public static void Key(string name) { EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), name, true)); EngineHost.Step(); }
 
-    // A player's click on the active Button (or Toggle) named `name`; false when there is none.
+    // A player's click on the active Button (or Toggle) named `name`, the top-most one if several; false when there is none.
     public static bool Click(string name)
     {
-        var b = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(x => x.name == name && x.isActiveAndEnabled && x.interactable);
-        var t = b == null ? UnityEngine.Object.FindObjectsOfType<Toggle>().FirstOrDefault(x => x.name == name && x.isActiveAndEnabled) : null;
+        var b = TopMost(UnityEngine.Object.FindObjectsOfType<Button>().Where(x => x.name == name && x.isActiveAndEnabled && x.interactable));
+        var t = b == null ? TopMost(UnityEngine.Object.FindObjectsOfType<Toggle>().Where(x => x.name == name && x.isActiveAndEnabled)) : null;
         if (b == null && t == null) return false;
         if (b != null) b.onClick.Invoke(); else t.isOn = !t.isOn;
         EngineHost.Step();
         return true;
+    }
+
+    // The one drawn last (on top): the greatest path of sibling indices from its root (roots in creation order).
+    static T TopMost<T>(IEnumerable<T> items) where T : Component
+    {
+        var list = items.ToList();
+        if (list.Count < 2) return list.FirstOrDefault();
+        var roots = EngineHost.AllObjects();
+        List<int> Path(Transform x)
+        {
+            var p = new List<int>();
+            for (; x.parent != null; x = x.parent) p.Insert(0, x.GetSiblingIndex());
+            p.Insert(0, roots.IndexOf(x.gameObject));
+            return p;
+        }
+        int Compare(List<int> a, List<int> c)
+        {
+            for (int i = 0; i < Math.Min(a.Count, c.Count); i++) if (a[i] != c[i]) return a[i].CompareTo(c[i]);
+            return a.Count.CompareTo(c.Count);
+        }
+        return list.Select(x => new { x, p = Path(x.transform) }).Aggregate((m, n) => Compare(n.p, m.p) > 0 ? n : m).x;
     }
 
     // The player moves the active Slider named `name` to value.

@@ -15,6 +15,17 @@ public class ShellTests : Play
         WaitForScene("MainMenu", 40);
     }
 
+    // From the main menu: Start, the BugHunt cabinet, Play.
+    void PlayBugHunt(bool waitForIt = true)
+    {
+        Click("StartButton");
+        WaitForScene("GameSelectionMenu");
+        Click("BugHunt");
+        Wait(1);   // the cabinet opens
+        Click("BugHuntPlay");
+        if (waitForIt) WaitForScene("BugHunt");
+    }
+
     float SliderValue(string name) => Find(name).GetComponent<Slider>().value;
     string ButtonSprite(string name) => Find(name).GetComponent<Image>().sprite.name;
 
@@ -54,6 +65,22 @@ public class ShellTests : Play
         Assert.Equal("MainMenu", Scene);   // holds 0.75 s for the rotation
         WaitForScene("SettingsMenu");
         Assert.True(Screen.width > Screen.height);
+
+        Click("BackButton");
+        WaitForScene("MainMenu");
+        PlayBugHunt();
+        Assert.True(Screen.width < Screen.height);   // a portrait game
+
+        StartToMainMenu();
+        Rotate(DeviceOrientation.LandscapeLeft);   // the player holds the phone as the menu shows
+        Click("OrientationPopupToggle");
+        PlayBugHunt(false);
+        Wait(2);
+        Assert.Contains("Please rotate your device to portrait", Texts());
+        Assert.Equal("GameSelectionMenu", Scene);
+        Rotate(DeviceOrientation.Portrait);
+        WaitForScene("BugHunt");
+        Assert.True(Screen.width < Screen.height);
     }
 
     [Fact]
@@ -111,6 +138,8 @@ public class ShellTests : Play
 
         Click("AchievementsButton");
         Assert.Contains("Social.ShowAchievementsUI", Log.ToString());
+        Key("Escape");   // back where it came from
+        WaitForScene("MainMenu");
 
         StartToMainMenu();
         Click("SettingsButton");
@@ -119,12 +148,33 @@ public class ShellTests : Play
         Assert.Equal(0.8f, SliderValue("BGMSlider"), 3);
         Assert.Equal("vibrate_off", ButtonSprite("VibrateButton"));
 
-        Load("TrophyRoom");
-        Click("UnlockTrophiesButton");
-        WaitForScene("TrophyRoom");
-        Load("SettingsMenu");
         Click("EarnTicketsButton");
         Assert.Equal("x 10000", Text("TicketCount"));
+        Click("BackButton");
+        WaitForScene("MainMenu");
+        Click("StartButton");
+        WaitForScene("GameSelectionMenu");
+        Click("ClusterBuster");   // a locked cabinet: unlock it
+        Wait(1);
+        Click("OkButton");
+        Wait(0.5f);
+        Click("OkButton");
+        WaitForScene("ClusterBuster");
+        StartToMainMenu();
+        Click("StartButton");
+        WaitForScene("GameSelectionMenu");
+        Click("TrophyRoomButton");
+        WaitForScene("TrophyRoom");
+        Click("UnlockTrophiesButton");
+        Wait(2);   // the room reloads
+        Key("Escape");
+        WaitForScene("GameSelectionMenu");
+        Click("BugHunt");
+        Wait(1);
+        Click("CabinetSettingsButton");
+        WaitForScene("SettingsMenu");
+
+        Assert.Equal("x 9000", Text("TicketCount"));
         Click("ResetDataButton");
         Assert.Contains("Are you sure?\nAll of your progress will be lost!", Texts());
         Click("OkButton");
@@ -133,25 +183,36 @@ public class ShellTests : Play
         StartToMainMenu();
         Assert.Equal(0, Tickets);
         Assert.False(TrophyController.GetTrophy("BugHunt", 0).IsPurchased());
+        Click("StartButton");
+        WaitForScene("GameSelectionMenu");
+        Assert.Equal("ClusterBuster: 1000t", Text("ClusterBusterLabel"));   // locked again
     }
 
     [Fact]
     public void TrophyRoom_UnlocksAndResetsAllTrophies_EscapeGoesToTheCabinets()
     {
         StartToMainMenu();
-        Load("TrophyRoom");
-        Click("UnlockTrophiesButton");
+        Click("StartButton");
+        WaitForScene("GameSelectionMenu");
+        Click("TrophyRoomButton");
         WaitForScene("TrophyRoom");
+        Click("UnlockTrophiesButton");
+        Wait(2);   // the room reloads
         StartToMainMenu();
         Assert.True(TrophyController.GetAllTrophiesInGame("SwordTraining").All(t => t.IsPurchased()));
 
-        Load("TrophyRoom");
-        Click("ResetTrophiesButton");
+        Click("StartButton");
+        WaitForScene("GameSelectionMenu");
+        Click("TrophyRoomButton");
         WaitForScene("TrophyRoom");
+        Click("ResetTrophiesButton");
+        Wait(2);   // the room reloads
         StartToMainMenu();
         Assert.False(TrophyController.GetAllTrophiesInGame("SwordTraining").Any(t => t.IsPurchased()));
-
-        Load("TrophyRoom");
+        Click("StartButton");
+        WaitForScene("GameSelectionMenu");
+        Click("TrophyRoomButton");
+        WaitForScene("TrophyRoom");
         Key("Escape");
         WaitForScene("GameSelectionMenu");
     }
@@ -171,5 +232,43 @@ public class ShellTests : Play
         Click("CreditsButton");
         Assert.Contains("ui_click@0.3", Host.Sounds());
         Assert.Contains("menu_loop@0.5", Host.Sounds());   // the music plays on across the menus
+    }
+
+    [Fact]
+    public void Sound_GameSfxPauseAndResumeWithTheGame()
+    {
+        StartToMainMenu();
+        PlayBugHunt();
+        Wait(1);
+        Tap(0, 0);   // starts the countdown
+        Wait(1.5f);
+        Assert.Contains("go@0.5", Host.Sounds());
+        Click("PauseButton");
+        Assert.Contains("Paused", Texts());
+        Assert.DoesNotContain("go@0.5", Host.Sounds());
+        Assert.Contains("bughunt_intro@0.5", Host.Sounds());   // the music plays on
+        Click("ResumeButton");
+        Wait(1);
+        Assert.Contains("go@0.5", Host.Sounds());
+    }
+
+    [Fact]
+    public void TutorialForcer_ReplaysACompletedTutorial()
+    {
+        StartToMainMenu();
+        ProgressTracker.SaveInt("BugHunt_tutorial", 1);   // BugHunt's tutorial was completed before
+        PlayBugHunt();
+        Wait(1);
+        Tap(0, 0);
+        Wait(3);
+        Assert.DoesNotContain("Draw a loop around the bug!", Texts());
+
+        StartToMainMenu();
+        Click("TutorialForcerToggle");
+        PlayBugHunt();
+        Wait(1);
+        Tap(0, 0);
+        Wait(3);
+        Assert.Contains("Draw a loop around the bug!", Texts());
     }
 }

@@ -9,17 +9,17 @@ public static class SplashScene
     {
         Art.Camera();
         var splash = Art.Add<SplashManager>("SplashManager");
-        splash.cnIntro = Logo("CNLogo");
-        splash.cynoTixIntro = Logo("CynoTixLogo");
-        splash.cnSFX = Art.Sound("cn_logo", 2.5f);
+        splash.cnIntro = Logo("CNLogo", 5);            // 12 frames at 5 fps: 2.4 s
+        splash.cynoTixIntro = Logo("CynoTixLogo", 4);  // 3 s
+        splash.cnSFX = Art.Sound("cn_logo", 2.4f);
         splash.stellarSFX = Art.Sound("stellar_logo", 3f);
     }
 
-    static AnimationLayer Logo(string name)
+    static AnimationLayer Logo(string name, uint fps)
     {
         var layer = Art.Add<AnimationLayer>(name);
         layer.addToPausableAutomaticly = false;   // no game manager here
-        Art.Add<GAFBakedMovieClip>(name + "Clip", layer.transform);
+        Art.Add<GAFBakedMovieClip>(name + "Clip", layer.transform).settings.targetFPS = fps;
         layer.gameObject.SetActive(false);
         return layer;
     }
