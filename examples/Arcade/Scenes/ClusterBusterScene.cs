@@ -26,8 +26,7 @@ public static class ClusterBusterScene
             typeof(PlayerScore), typeof(BoxCollider2D), typeof(Rigidbody2D), typeof(PlayerInput), typeof(PlayerForcefield));
         player.tag = "Player";
         player.GetComponent<BoxCollider2D>().size = new Vector2(140, 240);
-        player.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
-        player.GetComponent<Rigidbody2D>().gravityScale = 0;
+        player.GetComponent<Rigidbody2D>().Set("bodyType", RigidbodyType2D.Kinematic).Set("gravityScale", 0f);
         var costume = player.GetComponent<PlayerCostume>();
         costume.defaultCostume = Costume("cluster_drill", player.transform);
         costume.costumeData = new[] { Costume("cluster_steven", player.transform), Costume("cluster_peridot", player.transform) };
@@ -94,8 +93,7 @@ public static class ClusterBusterScene
         var thrower = Foe<RockThrower>("RockThrower", "cluster_thrower", explosion);
         thrower.GetComponent<RockThrower>().Set("bullet", bullet).Set("shotsPerSecond", 0.5f).Set("bulletSpeed", 700f);
         var chaser = Foe<DroppingChaser>("DroppingChaser", "cluster_chaser", explosion);
-        chaser.GetComponent<DroppingChaser>().Set("followTime", 1.5f).Set("speed", 500f);
-        foreach (var e in new[] { enemy, patroller, bullet, thrower, chaser }) e.GetComponent<Enemy>().droppedHeart = heart;
+        chaser.GetComponent<DroppingChaser>().Set("followTime", 1.5f).Set("speed", 1000f);
 
         var rockObj = Art.Obj("Rock", typeof(SpriteRenderer), typeof(Rock));
         rockObj.GetComponent<SpriteRenderer>().material = Art.Material("rock", "BlinkWhite");

@@ -243,7 +243,7 @@ namespace ClusterBuster
                     currentSpeed = Mathf.Min(currentSpeed += (2.0f * GameManager.instance.deltaTime), 1.0f);
                 }
             }
-            transform.Translate(GetMovement().x, 0.0f, 0.0f);
+            transform.Translate(GetMovement().x, 0.0f, 0.0f, Space.World);
         }
 
         private IEnumerator FlashBlue()
