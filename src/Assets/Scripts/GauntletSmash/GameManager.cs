@@ -84,7 +84,7 @@ namespace GauntletSmash
             waveClearPanel.SetActive(true);
             waveClearPanel.GetComponentInParent<ScoreTally>().Reset();
 			waveClearPanel.GetComponentInParent<ScoreTally>().TweenIn();
-            waveClearPanel.GetComponent<ScoreTally>().SetScoreAndTickets(scoreKeeper.GetWaveScore(), scoreKeeper.GetWaveTickets());
+            waveClearPanel.GetComponent<ScoreTally>().SetScoreAndTickets(scoreKeeper.GetWaveScore(), scoreKeeper.GetWaveTickets(), false);
 
             StartCoroutine(SpawnNextWave());
         }
