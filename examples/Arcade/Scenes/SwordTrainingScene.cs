@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -119,7 +118,6 @@ namespace SwordTraining
             Art.Button("ResumeButton", pause.transform, () => gm.Resume(true), 0, 0, "Resume");
             Art.Button("QuitButton", pause.transform, () => gm.ChangeScene("GameSelectionMenu"), 0, -150, "Quit");
             pause.SetActive(false);
-
 
             gm.shapeController = shapes;
             gm.enemyController = enemies;
