@@ -8,16 +8,17 @@ using KindergartenClimber;
 
 // KindergartenClimber (portrait): Amethyst climbs a shaft between two walls (x = ±700, 200 wide; the shaft is
 // x -600..600). The world scrolls instead of the camera: the spawner lays 2048-tall patterns above the screen.
-// Tap: wall-jump to the other wall; hold and let go: whip up. The player starts on a ledge by the right wall.
+// Tap: wall-jump to the other wall; hold and let go: whip up. The player starts on a ledge (a scene object) by the right wall.
 public static class KindergartenClimberScene
 {
     static readonly string[] Costumes = { "kinder_amethyst", "kinder_smokey", "kinder_puma" };
 
-    // Spawn patterns (x, y from the pattern's middle): name, delay, objects. Every one holds both side walls.
+    // Spawn patterns (x, y from the pattern's middle): name, delay, objects. Every one holds both side walls; the first
+    // one's walls reach further down, so that a slide ends below the screen, not below the walls.
     static readonly (string name, float delay, (string obj, float x, float y)[] objs)[] Patterns =
     {
-        ("Start", 0, new[] { ("Ledge", 450f, -730f), ("Ticket", -550f, 300f), ("Ticket", 550f, 600f) }),
-        ("Tickets", 0, new[] { ("Ticket", 550f, -400f), ("Ticket", -550f, 0f), ("RandomCollectable", 550f, 500f), ("Ledge", -450f, 800f) }),
+        ("Start", 0, new[] { ("Wall", -700f, -2048f), ("Wall", 700f, -2048f), ("Ticket", -550f, 300f), ("Ticket", 550f, 600f) }),
+        ("Tickets", 0, new[] { ("Ticket", 550f, -400f), ("Ticket", -550f, 0f), ("RandomCollectable", 550f, 500f) }),
         ("Moss", 0, new[] { ("Moss", 560f, -200f), ("Moss", -560f, 500f), ("Star", 550f, 300f), ("GlueWall", -700f, -500f) }),
         ("Stars", 0, new[] { ("Star", 550f, -600f), ("Star", -550f, -200f), ("Star", 550f, 200f), ("Star", -550f, 600f) }),
         ("Chomper", 5, new[] { ("ChaserEnemy", -540f, 0f), ("Ticket", 550f, 400f) }),
@@ -70,7 +71,7 @@ public static class KindergartenClimberScene
         var dirt = Dirt();
         var whip = Art.Add<WhipMeter>("WhipMeter", null, 550, -520);
         whip.whipSpeed = 3000; whip.maxSize = 1200; whip.period = 1;
-        foreach (var n in Costumes) Clip(n, whip.transform, false).GetComponent<GAFBakedMovieClip>().settings.wrapMode = GAFWrapMode.Once;
+        foreach (var n in Costumes) Clip(n, whip.transform, false).GetComponent<GAFBakedMovieClip>().settings.wrapMode = GAFInternal.Core.GAFWrapMode.Once;
         whip.whipObject = Art.Obj("WhipObject", whip.transform, 0, 200);
         whip.whipTop = Art.Obj("WhipTop", whip.whipObject.transform, 0, 0, typeof(GAFMovieClip));
         whip.whipMask = Art.Obj("WhipMask", whip.transform, 0, 0, typeof(SpriteRenderer));
@@ -87,13 +88,17 @@ public static class KindergartenClimberScene
         pc.dirtParticlePrefab = dirt.GetComponent<DirtParticles>();
         pc.boostParticles = boost.GetComponent<BoostParticles>();
         pc.landVoiceOver = Sounds("ame_land", 2);
-        pc.Set("jumpForce", 1500f).Set("gravity", -3000f).Set("maxSlidingSpeed", 600f).Set("upwardsDampning", 0.5f).Set("whipSlideSpeed", 0.5f)
+        pc.Set("jumpForce", 1500f).Set("gravity", -2000f).Set("maxSlidingSpeed", 600f).Set("upwardsDampning", 0.5f).Set("whipSlideSpeed", 0.5f)
             .Set("actionVoiceOver", Sounds("ame_action", 2)).Set("fallVoiceOver", Sounds("ame_fall", 2));
         foreach (var c in new[] { "damageClip", "jumpClip", "landClip", "slideClip", "whipClip", "boostStartClip", "boostLoopClip", "boostEndClip", "fallOutClip" })
             pc.Set(c, Art.Sound("kinder_" + c.Replace("Clip", ""), c.StartsWith("slide") || c.StartsWith("boostLoop") ? 3f : 0.5f));
         var anim = player.GetComponent<PlayerAnimation>();
         anim.kinderLeg = Clip("kinder_amethyst_leg", player.transform);
         anim.whipmeter = whip;
+
+        // The ledge Amethyst starts on (in the scene, not a pattern: the spawner may pick any pattern again later)
+        var ledge = Wall("StartLedge", 300, 100);
+        ledge.transform.position = new Vector3(450, -730);
 
         // The spawner and its patterns
         var spawner = Art.Add<KindergartenClimber.Spawner>("Spawner");
@@ -172,7 +177,7 @@ public static class KindergartenClimberScene
         moss.tag = "Oil";
         var shield = Pickup("ShieldPowerUp", typeof(ShieldPowerUp));
         foreach (var e in new[] { chomper, worm, bat, zapper, spike }) e.GetComponent<Enemy>().Set("onDamageClip", Art.Sound(e.name + "_hit"));
-        return new[] { Wall("Wall", 200, 2048), Wall("GlueWall", 200, 600), Wall("Ledge", 300, 100),
+        return new[] { Wall("Wall", 200, 2048), Wall("GlueWall", 200, 600),
             ticket, star, random, moss, shield, chomper, worm, bat, zapper, spike }.Select(Art.Prefab).ToArray();
     }
 
