@@ -59,7 +59,7 @@ public static class BugHuntScene
         body.GetComponent<BoxCollider2D>().size = new Vector2(220, 320);
         body.GetComponent<BoxCollider2D>().isTrigger = true;
         var costume = player.GetComponent<PlayerCostume>();
-        costume.defaultCostume = new CostumeData { costumeObject = Clip("bug_onion", player.transform) };
+        costume.defaultCostume = new CostumeData { costumeObject = Clip("bug_onion", player.transform, -830) };
         costume.costumeData = new[] { Costume("bug_goldnet", player.transform), Costume("bug_headdress", player.transform) };
         var draw = Art.Add<ParticleSystem>("DrawParticles");
         input.lineCollider = ribbon;
@@ -127,16 +127,16 @@ public static class BugHuntScene
         return Art.Prefab(go);
     }
 
-    static GameObject Clip(string name, Transform parent)
+    static GameObject Clip(string name, Transform parent, float y = 0)
     {
-        var clip = Art.Obj(name, parent, 0, parent.name == "Player" ? -830 : 0, typeof(GAFBakedMovieClip));
+        var clip = Art.Obj(name, parent, 0, y, typeof(GAFBakedMovieClip));
         clip.GetComponent<GAFBakedMovieClip>().settings.targetFPS = 18;
         return clip;
     }
 
     static CostumeData Costume(string name, Transform player)
     {
-        var clip = Clip(name, player);
+        var clip = Clip(name, player, -830);
         clip.SetActive(false);
         return new CostumeData { costumeObject = clip };
     }

@@ -106,7 +106,7 @@ namespace BugHunt {
         protected override void Update() {
             base.Update();
 
-            if(this.currentFlower && !this.currentFlower.enabled)
+            if(this.currentFlower && !this.currentFlower.isActiveAndEnabled)
                 this.currentFlower = null;
         }
     }
