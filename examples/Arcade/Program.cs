@@ -256,6 +256,7 @@ public static class Host
             case "show": Console.WriteLine(Show()); break;
             case "rotate": EngineHost.SetDeviceOrientation((DeviceOrientation)Enum.Parse(typeof(DeviceOrientation), w[1], true)); EngineHost.Step(); break;
             case "internet": EngineHost.SetInternetReachable(w[1] == "on"); break;
+            case "focus": EngineHost.SendApplicationFocus(w[1] == "on"); EngineHost.Step(); break;
             case "seed": UnityEngine.Random.InitState(int.Parse(w[1])); break;
             case "restart": Console.WriteLine("(restart)"); Start(savePath, "Splash"); break;
             case "quit": return false;
