@@ -1,7 +1,6 @@
 using System;
 using GAF.Core;
 using UnityEngine;
-using UnityEngine.UI;
 using TMPro;
 using BugHunt;
 
@@ -19,8 +18,7 @@ public static class BugHuntScene
         gm.gameObject.AddComponent<ObjectPool>();
         gm.Set("music", Art.Sound("bughunt_loop", 60f)).Set("musicIntro", Art.Sound("bughunt_intro", 4f)).Set("timeUpClip", Art.Sound("time_up"));
 
-        Art.Camera(1024f, typeof(ScreenShake));
-        var canvas = Art.Canvas().transform;
+        var canvas = GameScene.Begin(true, false).canvas;
         Art.Obj("Background", null, 0, 0, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>().sprite = Art.Sprite("bughunt_bg", 1536, 2048);
 
         // Spawner and its prefabs
@@ -87,26 +85,21 @@ public static class BugHuntScene
         cps.loop = false; cps.playOnAwake = false;
 
         // Countdown, tutorial, trophy buttons, pause and game-over panels
-        var countdown = Art.Ui("CountdownText", canvas, 0, 0, 800, 200, typeof(TextMeshProUGUI), typeof(CanvasGroup), typeof(CountdownText)).GetComponent<CountdownText>();
-        countdown.readySound = Art.Sound("ready");
-        countdown.goSound = Art.Sound("go");
+        GameScene.Countdown(canvas);
 
         var tutorial = Art.Add<BugHunt.Tutorial>("Tutorial");
         tutorial.disable = false;
         tutorial.totalSteps = 2;
         tutorial.countDownClock = clock;
-        tutorial.stepUI = new[] { Step(canvas, "TutorialStep1", "Draw a loop around the bug!"), Step(canvas, "TutorialStep2", "Catch the bugs, but not the airplanes!") };
+        tutorial.stepUI = new[] { GameScene.Caption(canvas, "TutorialStep1", "Draw a loop around the bug!", 500),
+            GameScene.Caption(canvas, "TutorialStep2", "Catch the bugs, but not the airplanes!", 500) };
 
         trophies.trophy1 = TrophyButton(canvas, "Trophy1Button", trophies.UseTrophy1, -600);
         trophies.trophy2 = TrophyButton(canvas, "Trophy2Button", trophies.UseTrophy2, -380);
         trophies.trophy3 = TrophyButton(canvas, "Trophy3Button", trophies.UseTrophy3, -160);
 
-        var pause = Art.Ui("PausePanel", canvas, 0, 0, 1536, 2048, typeof(Image));
-        Art.Text("PausedText", pause.transform, "Paused", 0, 300);
-        Art.Button("ResumeButton", pause.transform, () => gm.Resume(true), 0, 0, "Resume");
-        Art.Button("QuitButton", pause.transform, () => gm.ChangeScene("GameSelectionMenu"), 0, -150, "Quit");
-        pause.SetActive(false);
-        Art.Button("PauseButton", canvas, () => gm.Pause(true), 650, 940, "II");
+        var pause = GameScene.PausePanel(canvas, gm, true, "PausedText");
+        GameScene.PauseButton(canvas, gm, 650, 940);
 
         gm.spawner = spawner;
         gm.playerScore = score;
@@ -129,7 +122,7 @@ public static class BugHuntScene
 
     static GameObject Clip(string name, Transform parent, float y = 0)
     {
-        var clip = Art.Obj(name, parent, 0, y, typeof(GAFBakedMovieClip));
+        var clip = Art.Clip(name, parent, 0, y);
         clip.GetComponent<GAFBakedMovieClip>().settings.targetFPS = 18;
         return clip;
     }
@@ -139,14 +132,6 @@ public static class BugHuntScene
         var clip = Clip(name, player, -830);
         clip.SetActive(false);
         return new CostumeData { costumeObject = clip };
-    }
-
-    static GameObject Step(Transform canvas, string name, string text)
-    {
-        var go = Art.Ui(name, canvas, 0, 500, 1200, 200, typeof(CanvasGroup));
-        Art.Text(name + "Text", go.transform, text);
-        go.SetActive(false);
-        return go;
     }
 
     // A power-up button shown when its trophy is bought; used once a run

@@ -1,10 +1,9 @@
 using System;
 using System.Collections.Generic;
-using GAF.Core;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using TMPro;
 using ClusterBuster;
 
 // ClusterBuster (portrait): Steven's drill digs down while the world scrolls up. Drag sideways to steer; gems fill the
@@ -14,9 +13,7 @@ public static class ClusterBusterScene
     [Scene("ClusterBuster")]
     public static void Build()
     {
-        var cam = Art.Camera(1024f, typeof(ScreenShake));   // portrait: 1536 x 2048 design pixels
-        var canvas = Art.Canvas().transform;
-        Art.Obj("ObjectPool", typeof(ObjectPool));
+        var (cam, canvas) = GameScene.Begin(true);   // portrait: 1536 x 2048 design pixels
         var gmObj = Art.Obj("GameManager", typeof(ClusterBuster.GameManager), typeof(ClusterBuster.TrophyActivator));
         var gm = gmObj.GetComponent<ClusterBuster.GameManager>();
         gm.mapSizeX = 1600;
@@ -29,8 +26,7 @@ public static class ClusterBusterScene
         player.GetComponent<Rigidbody2D>().Set("bodyType", RigidbodyType2D.Kinematic).Set("gravityScale", 0f);
         var costume = player.GetComponent<PlayerCostume>();
         costume.defaultCostume = Costume("cluster_drill", player.transform);
-        costume.costumeData = new[] { Costume("cluster_steven", player.transform), Costume("cluster_peridot", player.transform) };
-        foreach (var c in costume.costumeData) c.costumeObject.SetActive(false);
+        costume.costumeData = new[] { Costume("cluster_steven", player.transform, false), Costume("cluster_peridot", player.transform, false) };
 
         var input = player.GetComponent<PlayerInput>();
         input.explosionPrefab = explosion;
@@ -41,11 +37,10 @@ public static class ClusterBusterScene
             .Set("digHoleObject", Art.Prefab(Plain<Entity>("DigHole", typeof(SpriteRenderer)))).Set("shakeAmount", 40f).Set("totalShakeTime", 0.5f);
         gm.playerInput = input;
 
-        var hearts = new List<GameObject>();
-        for (int i = 0; i < 3; i++) hearts.Add(Art.Image("Heart" + i, canvas, -650 + i * 110, 930, 100, 100).gameObject);
-        var extraHeart = Art.Image("Heart3", canvas, -650 + 3 * 110, 930, 100, 100).gameObject;
+        var hearts = GameScene.Hearts(canvas, 4, -650, 930);
+        var extraHeart = hearts[3];
         extraHeart.SetActive(false);
-        player.GetComponent<PlayerHealth>().Set("hearts", hearts).Set("maxLives", 3).Set("maxInvincibilityTime", 1.5f)
+        player.GetComponent<PlayerHealth>().Set("hearts", hearts[..3]).Set("maxLives", 3).Set("maxInvincibilityTime", 1.5f)
             .Set("takeDamageSound", Art.Sound("drill_hit", 0.5f)).Set("takeDamageVoiceOver", new[] { Art.Sound("steven_ow", 0.5f) });
 
         // HUD: distance, enemies, boost bar (fill with its sparks).
@@ -64,7 +59,7 @@ public static class ClusterBusterScene
         circle.transform.localScale = Vector3.zero;
         circle.GetComponent<CircleCollider2D>().radius = 450;
         circle.GetComponent<CircleCollider2D>().enabled = false;
-        Art.Obj("cluster_forcefeild", circle.transform, 0, 0, typeof(GAFBakedMovieClip));
+        Art.Clip("cluster_forcefeild", circle.transform);
         var button = Art.Button("ForcefieldButton", canvas, null, 550, -850);
         button.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(200, 200);
         var hold = button.gameObject.AddComponent<HoldRelay>();
@@ -111,7 +106,7 @@ public static class ClusterBusterScene
         Art.Prefab(rockObj);
 
         var gem = Plain<Gem>("Gem", typeof(BoxCollider2D), typeof(AnimationLayer), typeof(CollectibleFlying));
-        Art.Obj("cluster_gem", gem.transform, 0, 0, typeof(GAFBakedMovieClip));
+        Art.Clip("cluster_gem", gem.transform);
         gem.GetComponent<Gem>().Set("pickupClip", Art.Sound("gem_pickup", 0.3f)).Set("pickupEffect", Art.Prefab(Plain<Entity>("GemSparkle", typeof(ParticleSystem))));
         Art.Prefab(gem);
 
@@ -138,25 +133,18 @@ public static class ClusterBusterScene
         Pattern(spawner, "chaser", 25, P("DroppingChaser", 300, 0), P("Enemy", -500, -300), P("Gem", 0, -400));
 
         // UI: countdown, tutorial, pause panel, game over.
-        var cd = Art.Ui("CountdownText", canvas, 0, 0, 800, 200, typeof(TextMeshProUGUI), typeof(CanvasGroup), typeof(CountdownText))
-            .GetComponent<CountdownText>();
-        cd.readySound = Art.Sound("ready");
-        cd.goSound = Art.Sound("go");
+        var cd = GameScene.Countdown(canvas);
 
         var tutorial = Art.Add<ClusterBuster.Tutorial>("Tutorial");
         tutorial.disable = false;
         tutorial.totalSteps = 4;
         tutorial.spawner = spawner;
         tutorial.forceFieldButton = button;
-        tutorial.stepUI = new[] { Step("TutorialSteer", canvas, "Drag left and right to steer the drill!"), null,
-            Step("TutorialForcefield", canvas, "Hold the forcefield button, then let go to blast enemies!"),
-            Step("TutorialGems", canvas, "Collect gems to fill the boost bar!") };
+        tutorial.stepUI = new[] { Step(canvas, "TutorialSteer", "Drag left and right to steer the drill!"), null,
+            Step(canvas, "TutorialForcefield", "Hold the forcefield button, then let go to blast enemies!"),
+            Step(canvas, "TutorialGems", "Collect gems to fill the boost bar!") };
 
-        var pause = Art.Ui("PausePanel", canvas, 0, 0, 1536, 2048, typeof(Image));
-        Art.Text("PauseTitle", pause.transform, "Paused", 0, 300);
-        Art.Button("ResumeButton", pause.transform, () => gm.Resume(true), 0, 0, "Resume");
-        Art.Button("QuitButton", pause.transform, () => gm.ChangeScene("GameSelectionMenu"), 0, -150, "Quit");
-        pause.SetActive(false);
+        var pause = GameScene.PausePanel(canvas, gm, true);
 
         gmObj.GetComponent<ClusterBuster.TrophyActivator>().Set("player", player).Set("extraHeart", extraHeart);
         gm.successClip = Art.Sound("cluster_lost");
@@ -174,8 +162,7 @@ public static class ClusterBusterScene
         void OnTouchEnded(InputController.TouchInfo info) { up.Invoke(); }
     }
 
-    static CostumeData Costume(string name, Transform player)
-        => new CostumeData { costumeObject = Art.Obj(name, player, 0, 0, typeof(GAFBakedMovieClip)), material = Art.Material(name, "BlinkWhite") };
+    static CostumeData Costume(string name, Transform player, bool active = true) => GameScene.BlinkCostume(Art.Clip(name, player), active);
 
     // An Entity (to be made a prefab) with no sprites to choose from (Entity reads spriteArray).
     static GameObject Plain<T>(string name, params Type[] more) where T : Entity
@@ -191,7 +178,7 @@ public static class ClusterBusterScene
     {
         var go = Art.Obj("Explosion", typeof(ExplosionCluster));
         go.GetComponent<ExplosionCluster>().spriteArray = new Sprite[0];
-        Art.Obj("FX_explosion", go.transform, 0, 0, typeof(GAFBakedMovieClip));
+        Art.Clip("FX_explosion", go.transform);
         return Art.Prefab(go);
     }
 
@@ -201,7 +188,7 @@ public static class ClusterBusterScene
         var go = Plain<T>(name, typeof(BoxCollider2D), typeof(AnimationLayer));
         go.tag = "Bad";
         go.GetComponent<BoxCollider2D>().size = new Vector2(size, size);
-        Art.Obj(anim, go.transform, 0, 0, typeof(GAFBakedMovieClip));
+        Art.Clip(anim, go.transform);
         var e = go.GetComponent<T>();
         e.explosionPrefab = explosion;
         e.onNormalDeathClip = Art.Sound(anim + "_death", 0.5f);
@@ -218,27 +205,17 @@ public static class ClusterBusterScene
         return sr.gameObject;
     }
 
-    static GameObject Step(string name, Transform canvas, string text)
-    {
-        var t = Art.Text(name, canvas, text, 0, 300);
-        t.gameObject.AddComponent<CanvasGroup>();
-        t.gameObject.SetActive(false);
-        return t.gameObject;
-    }
+    static GameObject Step(Transform canvas, string name, string text) => GameScene.FadingText(canvas, name, text, 300).gameObject;
 
-    static PatternObject[] P(string name, float x, float y) => new[] { new PatternObject { name = name, x = x, y = y } };
+    static (string, float, float)[] P(string name, float x, float y) => new[] { (name, x, y) };
 
-    static PatternObject[] Column(string name, int n, float gap)
+    static (string, float, float)[] Column(string name, int n, float gap)
     {
-        var a = new PatternObject[n];
-        for (int i = 0; i < n; i++) a[i] = new PatternObject { name = name, x = 0, y = -i * gap };
+        var a = new (string, float, float)[n];
+        for (int i = 0; i < n; i++) a[i] = (name, 0, -i * gap);
         return a;
     }
 
-    static void Pattern(Spawner spawner, string name, float delay, params PatternObject[][] parts)
-    {
-        var p = new Pattern();
-        foreach (var part in parts) p.objectList.AddRange(part);
-        spawner.AddPatterns(JsonUtility.ToJson(p), name, delay);
-    }
+    static void Pattern(Spawner spawner, string name, float delay, params (string, float, float)[][] parts)
+        => GameScene.AddPattern(spawner, name, delay, parts.SelectMany(p => p).ToArray());
 }

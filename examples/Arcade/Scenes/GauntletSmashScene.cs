@@ -1,8 +1,5 @@
 using System;
-using GAF.Core;
 using UnityEngine;
-using UnityEngine.UI;
-using TMPro;
 using GauntletSmash;
 
 // GauntletSmash (landscape): Garnet at the centre punches enemies walking in from both sides. Hold a half of the
@@ -15,9 +12,7 @@ public static class GauntletSmashScene
     [Scene("GauntletSmash")]
     public static void Build()
     {
-        Art.Camera(768f, typeof(ScreenShake));
-        var canvas = Art.Canvas().transform;
-        Art.Obj("ObjectPool", typeof(ObjectPool));
+        var canvas = GameScene.Begin(false).canvas;
         Art.Image("Background", canvas, 0, 0, 2048, 1536);
         var gmObj = Art.Obj("GameManager", typeof(GauntletSmash.GameManager), typeof(GauntletSmash.TrophyActivator));
         var gm = gmObj.GetComponent<GauntletSmash.GameManager>();
@@ -30,23 +25,17 @@ public static class GauntletSmashScene
         player.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
         player.GetComponent<Rigidbody2D>().gravityScale = 0;
         var costume = player.GetComponent<PlayerCostume>();
-        costume.defaultCostume = new CostumeData { costumeObject = Clip("gauntlet", player.transform) };
-        costume.costumeData = Array.ConvertAll(Costumes, n =>
-        {
-            var c = new CostumeData { costumeObject = Clip(n, player.transform), material = Art.Material(n, "BlinkWhite") };
-            c.costumeObject.SetActive(false);
-            return c;
-        });
+        costume.defaultCostume = new CostumeData { costumeObject = Art.Clip("gauntlet", player.transform) };
+        costume.costumeData = Array.ConvertAll(Costumes, n => GameScene.BlinkCostume(Art.Clip(n, player.transform)));
         var trail = Art.Add<GafAfterImage>("AfterImages", player.transform);
         var ghost = Art.Obj("GarnetAfterImage", typeof(AnimationLayer));
-        Clip("gauntlet_ghost", ghost.transform).AddComponent<MeshRenderer>().materials = new[] { Art.Material("afterimage") };
+        Art.Clip("gauntlet_ghost", ghost.transform).AddComponent<MeshRenderer>().materials = new[] { Art.Material("afterimage") };
         trail.maxAfterImages = 4;
         trail.timeBetweenImages = 0.05f;
         trail.Set("gameManager", gm).Set("afterImagePrefab", Art.Prefab(ghost)).Set("rotationParent", player.transform)
             .Set("fadeoutSpeed", 0.3f).Set("imageSpeed", 1f);
 
-        var hearts = new GameObject[3];
-        for (int i = 0; i < 3; i++) hearts[i] = Art.Image("Heart" + i, canvas, -900 + i * 110, 650, 100, 100).gameObject;
+        var hearts = GameScene.Hearts(canvas, 3, -900, 650);
         player.GetComponent<PlayerHealth>().Set("hearts", hearts).Set("maxLives", 3).Set("maxInvincibilityTime", 1f)
             .Set("takeDamageSound", Art.Sound("garnet_hurt")).Set("takeDamageVoiceOver", new[] { Art.Sound("garnet_ow", 0.5f) });
 
@@ -71,8 +60,8 @@ public static class GauntletSmashScene
         input.shilouetteLeft = Meter("ShilouetteLeft", canvas, -1, 800);
         input.shilouetteRight = Meter("ShilouetteRight", canvas, 1, 800);
         input.punchObject = punch;
-        input.Set("lightPunchLine", Sounds("garnet_light", 2)).Set("mediumPunchLine", Sounds("garnet_medium", 2))
-            .Set("hardPunchLine", Sounds("garnet_hard", 2)).Set("readyLine", Sounds("garnet_ready", 2))
+        input.Set("lightPunchLine", Art.Sounds("garnet_light", 2, 0.6f)).Set("mediumPunchLine", Art.Sounds("garnet_medium", 2, 0.6f))
+            .Set("hardPunchLine", Art.Sounds("garnet_hard", 2, 0.6f)).Set("readyLine", Art.Sounds("garnet_ready", 2, 0.6f))
             .Set("strongReadyLine", Art.Sound("garnet_strong_ready")).Set("maxRange", 800).Set("tweenDuration", 1.5f).Set("moveSpeed", 1500f);
 
         // Enemies (ObjectPool keys them by name; the first is the "EnemySlow" Enemy.cs slows down when dying).
@@ -95,37 +84,19 @@ public static class GauntletSmashScene
         random.toughPrefab = tough; random.tougherPrefab = tougher;
 
         // UI: countdown, wave banner, wave tally, tutorial, pause panel, game over.
-        var countdown = Art.Text("CountdownText", canvas, "Tap to start", 0, 100);
-        countdown.gameObject.AddComponent<CanvasGroup>();
-        var cd = countdown.gameObject.AddComponent<CountdownText>();
-        cd.readySound = Art.Sound("ready"); cd.goSound = Art.Sound("go");
-
-        var wave = Art.Text("WaveText", canvas, "", 0, 300);
-        wave.gameObject.AddComponent<CanvasGroup>();
-        var waveText = wave.gameObject.AddComponent<WaveText>();
-        wave.gameObject.SetActive(false);
-
-        var clear = Art.Ui("WaveClearPanel", canvas, 0, 0, 1000, 600, typeof(Image), typeof(ScoreTally));
-        var tally = clear.GetComponent<ScoreTally>();
-        Art.Text("WaveClearTitle", clear.transform, "Wave clear!", 0, 200);
-        tally.scoreField = Art.Text("WaveScore", clear.transform, "Score: 0", 0, 50);
-        tally.ticketField = Art.Text("WaveTickets", clear.transform, "x 0", 0, -80);
-        tally.tallyA = Art.Sound("tally_a", 0.1f); tally.tallyB = Art.Sound("tally_b", 0.5f);
-        clear.SetActive(false);
+        var cd = GameScene.Countdown(canvas, 100, "Tap to start", 400, 80);
+        var waveText = GameScene.WaveText(canvas);
+        var clear = GameScene.WaveClearPanel(canvas).gameObject;
 
         var tutorial = Art.Add<GauntletSmash.Tutorial>("Tutorial");
         tutorial.disable = false;
         tutorial.totalSteps = 5;
         tutorial.player = player;
         tutorial.tutorialEnemy = Enemy("TutorialEnemy", "tutorial", 150, 1, true);
-        tutorial.stepUI = new[] { null, Step("TutorialHold", canvas, "Hold a side of the screen, then let go to punch!"), null, null,
-            Step("TutorialEnemyStep", canvas, "Punch the enemy when it gets close!") };
+        tutorial.stepUI = new[] { null, GameScene.FadingText(canvas, "TutorialHold", "Hold a side of the screen, then let go to punch!", 400).gameObject,
+            null, null, GameScene.FadingText(canvas, "TutorialEnemyStep", "Punch the enemy when it gets close!", 400).gameObject };
 
-        var pause = Art.Ui("PausePanel", canvas, 0, 0, 2048, 1536, typeof(Image));
-        Art.Text("PauseTitle", pause.transform, "Paused", 0, 300);
-        Art.Button("ResumeButton", pause.transform, () => gm.Resume(true), 0, 0, "Resume");
-        Art.Button("QuitButton", pause.transform, () => gm.ChangeScene("GameSelectionMenu"), 0, -150, "Quit");
-        pause.SetActive(false);
+        var pause = GameScene.PausePanel(canvas, gm, false);
 
         gm.spawner = spawner; gm.player = input; gm.scoreKeeper = score; gm.waveClearPanel = clear; gm.waveText = waveText;
         gm.successClip = Art.Sound("wave_clear"); gm.lostClip = Art.Sound("lost");
@@ -134,31 +105,9 @@ public static class GauntletSmashScene
         gm.gameOverPanel = Cabinets.GameOverPanel(canvas).gameObject;
     }
 
-    // A GAF clip object named name under parent.
-    static GameObject Clip(string name, Transform parent)
-    {
-        var go = Art.Obj(name, parent, 0, 0, typeof(GAFBakedMovieClip));
-        return go;
-    }
-
-    static AudioClip[] Sounds(string name, int n)
-    {
-        var a = new AudioClip[n];
-        for (int i = 0; i < n; i++) a[i] = Art.Sound(name + i, 0.6f);
-        return a;
-    }
-
     // A range meter bar growing from the centre towards side dir.
     static RectTransform Meter(string name, Transform canvas, int dir, float width = 0)
         => (RectTransform)Art.Image(name, canvas, dir * 10, -700, width, 40).transform;
-
-    static GameObject Step(string name, Transform canvas, string text)
-    {
-        var t = Art.Text(name, canvas, text, 0, 400);
-        t.gameObject.AddComponent<CanvasGroup>();
-        t.gameObject.SetActive(false);
-        return t.gameObject;
-    }
 
     // A floating score text: on layer "ScoreText" with a box the next popup avoids.
     static GameObject Popup(string name)
@@ -178,7 +127,7 @@ public static class GauntletSmashScene
         var box = go.GetComponent<BoxCollider2D>();
         box.size = new Vector2(200, 300);
         box.isTrigger = true;
-        Clip(anim + "_clip", go.transform);
+        Art.Clip(anim + "_clip", go.transform);
         var ps = Art.Obj(name + "Particles", typeof(ParticleSystem), typeof(EnemyParticles));
         var main = ps.GetComponent<ParticleSystem>().main;
         main.loop = false; main.duration = 0.3f; main.startLifetime = 0.5f;

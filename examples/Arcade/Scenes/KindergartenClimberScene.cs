@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using GAF.Core;
 using UnityEngine;
-using UnityEngine.UI;
-using TMPro;
 using KindergartenClimber;
 
 // KindergartenClimber (portrait): Amethyst climbs a shaft between two walls (x = ±700, 200 wide; the shaft is
@@ -36,8 +34,7 @@ public static class KindergartenClimberScene
         var gmObj = Art.Obj("GameManager", typeof(GameManager), typeof(TrophyActivator));
         var gm = gmObj.GetComponent<GameManager>();
         Art.Obj("ObjectPool", typeof(ObjectPool));
-        Art.Camera(1024f, typeof(ScreenShake));
-        var canvas = Art.Canvas().transform;
+        var canvas = GameScene.Begin(true, false).canvas;
         Art.Obj("Background", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>().sprite = Art.Sprite("kinder_bg", 1536, 2048);
 
         // HUD: distance, tickets, the star meter
@@ -57,9 +54,9 @@ public static class KindergartenClimberScene
         body.bodyType = RigidbodyType2D.Kinematic;
         body.gravityScale = 0;
         var costume = player.GetComponent<PlayerCostume>();
-        costume.defaultCostume = new CostumeData { costumeObject = Clip(Costumes[0], player.transform) };
+        costume.defaultCostume = new CostumeData { costumeObject = Art.MeshClip(Costumes[0], player.transform) };
         costume.costumeData = Costumes.Skip(1).Select(n => new CostumeData
-            { costumeObject = Clip(n, player.transform, false), extraAsset = Clip(n + "_leg", player.transform, false) }).ToArray();
+            { costumeObject = Art.MeshClip(n, player.transform, false), extraAsset = Art.MeshClip(n + "_leg", player.transform, false) }).ToArray();
         player.GetComponent<Blinking>().Set("duration", 2f).Set("interval", 0.1f);
         var score = player.GetComponent<PlayerScore>();
         score.scoreText = scoreText;
@@ -71,7 +68,7 @@ public static class KindergartenClimberScene
         var dirt = Dirt();
         var whip = Art.Add<WhipMeter>("WhipMeter", null, 550, -520);
         whip.whipSpeed = 3000; whip.maxSize = 1200; whip.period = 1;
-        foreach (var n in Costumes) Clip(n, whip.transform, false).GetComponent<GAFBakedMovieClip>().settings.wrapMode = GAFInternal.Core.GAFWrapMode.Once;
+        foreach (var n in Costumes) Art.MeshClip(n, whip.transform, false).GetComponent<GAFBakedMovieClip>().settings.wrapMode = GAFInternal.Core.GAFWrapMode.Once;
         whip.whipObject = Art.Obj("WhipObject", whip.transform, 0, 200);
         whip.whipTop = Art.Obj("WhipTop", whip.whipObject.transform, 0, 0, typeof(GAFMovieClip));
         whip.whipMask = Art.Obj("WhipMask", whip.transform, 0, 0, typeof(SpriteRenderer));
@@ -87,13 +84,13 @@ public static class KindergartenClimberScene
         pc.whipMeter = whip;
         pc.dirtParticlePrefab = dirt.GetComponent<DirtParticles>();
         pc.boostParticles = boost.GetComponent<BoostParticles>();
-        pc.landVoiceOver = Sounds("ame_land", 2);
+        pc.landVoiceOver = Art.Sounds("ame_land", 2, 0.6f);
         pc.Set("jumpForce", 1500f).Set("gravity", -2000f).Set("maxSlidingSpeed", 600f).Set("upwardsDampning", 0.5f).Set("whipSlideSpeed", 0.5f)
-            .Set("actionVoiceOver", Sounds("ame_action", 2)).Set("fallVoiceOver", Sounds("ame_fall", 2));
+            .Set("actionVoiceOver", Art.Sounds("ame_action", 2, 0.6f)).Set("fallVoiceOver", Art.Sounds("ame_fall", 2, 0.6f));
         foreach (var c in new[] { "damageClip", "jumpClip", "landClip", "slideClip", "whipClip", "boostStartClip", "boostLoopClip", "boostEndClip", "fallOutClip" })
             pc.Set(c, Art.Sound("kinder_" + c.Replace("Clip", ""), c.StartsWith("slide") || c.StartsWith("boostLoop") ? 3f : 0.5f));
         var anim = player.GetComponent<PlayerAnimation>();
-        anim.kinderLeg = Clip("kinder_amethyst_leg", player.transform);
+        anim.kinderLeg = Art.MeshClip("kinder_amethyst_leg", player.transform);
         anim.whipmeter = whip;
 
         // The ledge Amethyst starts on (in the scene, not a pattern: the spawner may pick any pattern again later)
@@ -105,20 +102,11 @@ public static class KindergartenClimberScene
         var prefabs = Prefabs();
         spawner.spawnPatternGameObjects.AddRange(prefabs);
         foreach (var p in Patterns)
-        {
-            var pat = new Pattern();
-            pat.objectList.Add(new PatternObject { name = "Wall", x = -700 });
-            pat.objectList.Add(new PatternObject { name = "Wall", x = 700 });
-            foreach (var o in p.objs) pat.objectList.Add(new PatternObject { name = o.obj, x = o.x, y = o.y });
-            spawner.AddPatterns(JsonUtility.ToJson(pat), p.name, p.delay);
-        }
+            GameScene.AddPattern(spawner, p.name, p.delay, new[] { ("Wall", -700f, 0f), ("Wall", 700f, 0f) }.Concat(p.objs).ToArray());
         spawner.Set("firstPattern", "Start").Set("patternHeight", 2048f).Set("spawnMargin", 512f).Set("startOffset", 0f);
 
         // Tap to start / Ready? / GO!
-        var countdown = Art.Text("CountdownText", canvas, "Tap to start", 0, 200);
-        countdown.gameObject.AddComponent<CanvasGroup>();
-        var cd = countdown.gameObject.AddComponent<CountdownText>();
-        cd.readySound = Art.Sound("ready"); cd.goSound = Art.Sound("go");
+        var cd = GameScene.Countdown(canvas, 200, "Tap to start", 400, 80);
 
         // The first-run tutorial: five captions
         var tutorial = Art.Add<KindergartenClimber.Tutorial>("Tutorial");
@@ -127,13 +115,9 @@ public static class KindergartenClimberScene
         tutorial.totalSteps = 5;
         tutorial.stepUI = new[] { "Tap to jump to the other wall!", "Climb as high as you can!", "Hold, then let go to whip up!",
             "Grab stars to fill the meter and blast off!", "Watch out for the monsters!" }
-            .Select((t, i) => Caption("TutorialStep" + i, canvas, t)).ToArray();
+            .Select((t, i) => GameScene.Caption(canvas, "TutorialStep" + i, t, -700, 150)).ToArray();
 
-        var pause = Art.Ui("PausePanel", canvas, 0, 0, 1536, 2048, typeof(Image));
-        Art.Text("PauseTitle", pause.transform, "Paused", 0, 300);
-        Art.Button("ResumeButton", pause.transform, () => gm.Resume(true), 0, 0, "Resume");
-        Art.Button("QuitButton", pause.transform, () => gm.ChangeScene("GameSelectionMenu"), 0, -150, "Quit");
-        pause.SetActive(false);
+        var pause = GameScene.PausePanel(canvas, gm, true);
 
         gm.player = pc;
         gm.playerObject = player;
@@ -168,8 +152,8 @@ public static class KindergartenClimberScene
         var zapper = Foe("ShockEnemy", 1200, 60, null, typeof(ParticleSystem));
         var shock = zapper.GetComponent<ShockEnemy>();
         shock.beam = Art.Obj("Beam", zapper.transform, 0, 0, typeof(SpriteRenderer));
-        shock.zapLeft = Clip("ZapLeft", zapper.transform).GetComponent<GAFBakedMovieClip>();
-        shock.zapRight = Clip("ZapRight", zapper.transform).GetComponent<GAFBakedMovieClip>();
+        shock.zapLeft = Art.MeshClip("ZapLeft", zapper.transform).GetComponent<GAFBakedMovieClip>();
+        shock.zapRight = Art.MeshClip("ZapRight", zapper.transform).GetComponent<GAFBakedMovieClip>();
         shock.zapLeft.transform.localPosition = new Vector3(-560, 0); shock.zapRight.transform.localPosition = new Vector3(560, 0);
         shock.Set("zapClip", Art.Sound("zap", 1f));
         var spike = Foe("SpikeEnemy", 100, 100, null);
@@ -209,7 +193,7 @@ public static class KindergartenClimberScene
         go.tag = "Bad";
         go.GetComponent<BoxCollider2D>().size = new Vector2(w, h);
         go.GetComponent<BoxCollider2D>().isTrigger = true;
-        if (clip != null) { go.AddComponent<AnimationLayer>(); Clip(clip, go.transform); }
+        if (clip != null) { go.AddComponent<AnimationLayer>(); Art.MeshClip(clip, go.transform); }
         else go.AddComponent<SpriteRenderer>().sprite = Art.Sprite(name);
         return go;
     }
@@ -220,24 +204,5 @@ public static class KindergartenClimberScene
         var main = go.GetComponent<ParticleSystem>().main;
         main.loop = false; main.playOnAwake = true; main.duration = 0.3f; main.startLifetime = 0.5f;
         return Art.Prefab(go);
-    }
-
-    static AudioClip[] Sounds(string name, int n) => Enumerable.Range(0, n).Select(i => Art.Sound(name + i, 0.6f)).ToArray();
-
-    static GameObject Caption(string name, Transform canvas, string text)
-    {
-        var go = Art.Ui(name, canvas, 0, -700, 1200, 150, typeof(CanvasGroup));
-        Art.Text(name + "Text", go.transform, text);
-        go.SetActive(false);
-        return go;
-    }
-
-    // A child holding a GAF clip (any sequence name plays) and its renderer (Blinking switches it).
-    static GameObject Clip(string name, Transform parent, bool active = true)
-    {
-        var go = Art.Obj(name, parent, 0, 0, typeof(GAFBakedMovieClip), typeof(MeshRenderer));
-        go.GetComponent<MeshRenderer>().material = Art.Material(name);
-        go.SetActive(active);
-        return go;
     }
 }

@@ -1,9 +1,7 @@
-using System;
 using GAF.Core;
 using GAFInternal.Core;
 using UnityEngine;
 using UnityEngine.UI;
-using TMPro;
 using LaserLightPanic;
 
 // LaserLightPanic (landscape, map x ±1024, y ±768): Rose's cannon at the bottom, dragged left and right, fires by
@@ -13,9 +11,7 @@ public static class LaserLightPanicScene
     [Scene("LaserLightPanic")]
     public static void Build()
     {
-        Art.Camera(768f, typeof(ScreenShake));
-        var canvas = Art.Canvas().transform;
-        Art.Obj("ObjectPool", typeof(ObjectPool));
+        var canvas = GameScene.Begin(false).canvas;
         Art.Obj("Background", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>().sprite = Art.Sprite("laser_background", 2048, 1536);
         var gmObj = Art.Obj("GameManager", typeof(LaserLightPanic.GameManager), typeof(LaserLightPanic.TrophyActivator));
         var gm = gmObj.GetComponent<LaserLightPanic.GameManager>();
@@ -25,9 +21,9 @@ public static class LaserLightPanicScene
         var player = Art.Obj("Player", null, 0, -600, typeof(AnimationLayer), typeof(PlayerHealth), typeof(LaserLightPanic.PlayerScore),
             typeof(LaserLightPanic.PlayerInput));
         player.tag = "Player";
-        Box(player, 200, 150, true);
-        Clip("CannonClip", player.transform).AddComponent<MeshRenderer>().materials = new[] { Art.Material("cannon", "BlinkWhite") };
-        var charger = Clip("SuperShotCharger", player.transform, 0, 150).GetComponent<GAFBakedMovieClip>();
+        GameScene.TriggerBox(player, 200, 150, true);
+        Art.Clip("CannonClip", player.transform).AddComponent<MeshRenderer>().materials = new[] { Art.Material("cannon", "BlinkWhite") };
+        var charger = Art.Clip("SuperShotCharger", player.transform, 0, 150).GetComponent<GAFBakedMovieClip>();
         charger.settings.wrapMode = GAFWrapMode.Once;
         charger.gameObject.SetActive(false);
         var accessory = Art.Obj("LaserAccessory", player.transform, 0, 100, typeof(SpriteRenderer));
@@ -39,8 +35,7 @@ public static class LaserLightPanicScene
         axes.Set("axeClip", Art.Sound("axe_throw", 0.3f));
         axes.gameObject.SetActive(false);
 
-        var hearts = new GameObject[3];
-        for (int i = 0; i < 3; i++) hearts[i] = Art.Image("Heart" + i, canvas, -950 + i * 110, 680, 100, 100).gameObject;
+        var hearts = GameScene.Hearts(canvas, 3, -950, 680);
         var extraHeart = Art.Image("ExtraHeart", canvas, -950 + 3 * 110, 680, 100, 100).gameObject;
         extraHeart.GetComponent<Image>().sprite = hearts[0].GetComponent<Image>().sprite;
         extraHeart.SetActive(false);
@@ -67,7 +62,7 @@ public static class LaserLightPanicScene
             plates[i] = Art.Obj("FloorPlate" + i, plating.transform, -896 + i * 256, 0, typeof(SpriteRenderer), typeof(FloorPlate));
             plates[i].GetComponent<SpriteRenderer>().sprite = Art.Sprite("floor_plate", 256, 40);
             plates[i].GetComponent<FloorPlate>().Set("powerupParent", plating);
-            Box(plates[i], 250, 40, false);
+            GameScene.TriggerBox(plates[i], 250, 40, false);
             plates[i].SetActive(false);
         }
         plating.time = 10;
@@ -111,29 +106,10 @@ public static class LaserLightPanicScene
             PowerUp<AxesPowerUp>("AxesPowerUp").gameObject, PowerUp<FloorPlatingPowerUp>("FloorPlatingPowerUp").gameObject };
 
         // UI: countdown, wave banner (GauntletSmash's WaveText), the wave tally, pause panel, game over.
-        var countdown = Art.Text("CountdownText", canvas, "Tap to start", 0, 100);
-        countdown.gameObject.AddComponent<CanvasGroup>();
-        var cd = countdown.gameObject.AddComponent<CountdownText>();
-        cd.readySound = Art.Sound("ready"); cd.goSound = Art.Sound("go");
-
-        var wave = Art.Text("WaveText", canvas, "", 0, 300);
-        wave.gameObject.AddComponent<CanvasGroup>();
-        gm.waveText = wave.gameObject.AddComponent<GauntletSmash.WaveText>();
-        wave.gameObject.SetActive(false);
-
-        var clear = Art.Ui("WaveClearPanel", canvas, 0, 0, 1000, 600, typeof(Image), typeof(ScoreTally));
-        var tally = clear.GetComponent<ScoreTally>();
-        Art.Text("WaveClearTitle", clear.transform, "Wave clear!", 0, 200);
-        tally.scoreField = Art.Text("WaveScore", clear.transform, "Score: 0", 0, 50);
-        tally.ticketField = Art.Text("WaveTickets", clear.transform, "x 0", 0, -80);
-        tally.tallyA = Art.Sound("tally_a", 0.1f); tally.tallyB = Art.Sound("tally_b", 0.5f);
-        clear.SetActive(false);
-
-        var pause = Art.Ui("PausePanel", canvas, 0, 0, 2048, 1536, typeof(Image));
-        Art.Text("PauseTitle", pause.transform, "Paused", 0, 300);
-        Art.Button("ResumeButton", pause.transform, () => gm.Resume(true), 0, 0, "Resume");
-        Art.Button("QuitButton", pause.transform, () => gm.ChangeScene("GameSelectionMenu"), 0, -150, "Quit");
-        pause.SetActive(false);
+        var cd = GameScene.Countdown(canvas, 100, "Tap to start", 400, 80);
+        gm.waveText = GameScene.WaveText(canvas);
+        var tally = GameScene.WaveClearPanel(canvas);
+        var pause = GameScene.PausePanel(canvas, gm, false);
 
         gm.player = player; gm.playerObject = player; gm.waveSeperator = tally; gm.livesLeft = 1; gm.Set("livesLeftText", livesText);
         gm.successClip = Art.Sound("wave_clear"); gm.lostClip = Art.Sound("lost");
@@ -142,52 +118,30 @@ public static class LaserLightPanicScene
         gm.gameOverPanel = Cabinets.GameOverPanel(canvas).gameObject;
     }
 
-    // A GAF clip object under parent.
-    static GameObject Clip(string name, Transform parent, float x = 0, float y = 0) => Art.Obj(name, parent, x, y, typeof(GAFBakedMovieClip));
-
-    // A trigger box; `moves`: with a kinematic Rigidbody2D (so trigger pairs with it report).
-    static void Box(GameObject go, float w, float h, bool moves)
-    {
-        var box = go.AddComponent<BoxCollider2D>();
-        box.size = new Vector2(w, h);
-        box.isTrigger = true;
-        if (!moves) return;
-        var rb = go.AddComponent<Rigidbody2D>();
-        rb.bodyType = RigidbodyType2D.Kinematic;
-        rb.gravityScale = 0;
-    }
-
-    static GameObject Sprite(string name, float w, float h, params Type[] components)
-    {
-        var go = Art.Obj(name, components);
-        go.AddComponent<SpriteRenderer>().sprite = Art.Sprite(name.ToLowerInvariant(), (int)w, (int)h);
-        return go;
-    }
-
     // A bullet prefab (a Bullet or subclass T): speed, direction, side; `gaf`: an AnimationLayer with a clip child.
     static GameObject Bullet<T>(string name, float speed, Vector3 dir, bool friendly, float w, float h, bool indestructable = false, bool gaf = false) where T : LaserLightPanic.Bullet
     {
-        var go = Sprite(name, w, h);
-        if (gaf) { go.AddComponent<AnimationLayer>(); Clip(name + "Clip", go.transform); }
+        var go = Art.SpriteObject(name, (int)w, (int)h);
+        if (gaf) { go.AddComponent<AnimationLayer>(); Art.Clip(name + "Clip", go.transform); }
         var b = go.AddComponent<T>();
         b.speed = speed; b.direction = dir; b.isFriendly = friendly; b.indestructable = indestructable;
-        Box(go, w, h, true);
+        GameScene.TriggerBox(go, w, h, true);
         return Art.Prefab(go);
     }
 
     static GameObject Explosion()
     {
         var go = Art.Obj("Explosion", typeof(AnimationLayer));
-        Clip("ExplosionClip", go.transform);
+        Art.Clip("ExplosionClip", go.transform);
         go.AddComponent<Explosion>().Set("animationPrefix", "laser_explosion");
         return Art.Prefab(go);
     }
 
     static T Enemy<T>(string name, GameObject shot, GameObject explosion, float speed, float shotsPerSecond) where T : EnemyEntity
     {
-        var go = Sprite(name, 150, 150);
+        var go = Art.SpriteObject(name, 150, 150);
         go.tag = "Bad";
-        Box(go, 150, 150, false);
+        GameScene.TriggerBox(go, 150, 150, false);
         var e = go.AddComponent<T>();
         e.speed = speed; e.enterSpeed = 700; e.shotsPerSecond = shotsPerSecond;
         e.bulletPrefab = shot; e.explosionPrefab = explosion;
@@ -198,8 +152,8 @@ public static class LaserLightPanicScene
 
     static T PowerUp<T>(string name) where T : Entity
     {
-        var go = Sprite(name, 100, 100);
-        Box(go, 100, 100, false);
+        var go = Art.SpriteObject(name, 100, 100);
+        GameScene.TriggerBox(go, 100, 100, false);
         var p = go.AddComponent<T>();
         p.Set("fallSpeed", 250f);
         Art.Prefab(go);

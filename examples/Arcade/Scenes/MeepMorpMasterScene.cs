@@ -1,11 +1,8 @@
-using System;
-using System.Collections.Generic;
 using System.Linq;
 using GAF.Core;
 using GAFInternal.Core;
 using UnityEngine;
 using UnityEngine.UI;
-using TMPro;
 using MeepMorpMaster;
 
 // MeepMorpMaster (portrait, camera size 1024: world units are the 1536x2048 design pixels). Peridot walks along the
@@ -22,18 +19,17 @@ public static class MeepMorpMasterScene
         var gm = gmObj.GetComponent<MeepMorpMaster.GameManager>();
         var trophies = gmObj.GetComponent<MeepMorpMaster.TrophyActivator>();
         Art.Obj("ObjectPool", typeof(ObjectPool));
-        Art.Camera(1024f, typeof(ScreenShake));
-        var canvas = Art.Canvas().transform;
+        var canvas = GameScene.Begin(true, false).canvas;
         Art.Obj("Background", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>().sprite = Art.Sprite("mm_background", 1536, 2048);
         var ground = Art.Obj("Ground", null, 0, -1000);
         ground.tag = "Ground";
-        Box(ground, 3000, 100, false);
+        GameScene.TriggerBox(ground, 3000, 100, false);
 
         // Peridot: costumes (children named after them, each with a "body" and a "face" clip), the basket
         var player = Art.Obj("Player", null, 0, -780, typeof(PlayerCostume), typeof(PlayerHealth), typeof(MeepMorpMaster.PlayerScore),
             typeof(MeepMorpMaster.PlayerInput));
         player.tag = "Player";
-        Box(player, 120, 200, true);
+        GameScene.TriggerBox(player, 120, 200, true);
         var costume = player.GetComponent<PlayerCostume>();
         costume.defaultCostume = Costume("mm_peridot", player.transform);
         costume.costumeData = new[] { Costume("mm_betaperidot", player.transform), Costume("mm_squaridot", player.transform) };
@@ -42,17 +38,16 @@ public static class MeepMorpMasterScene
         var basket = Art.Add<BasketScript>("Basket", player.transform, -50, 150);
         basket.maxCapacity = 5; basket.bottomHeight = -40; basket.hangTime = 1f;
         basket.gameObject.AddComponent<SpriteRenderer>().sprite = Art.Sprite("mm_basket", 200, 100);
-        Box(basket.gameObject, 200, 100, true);
+        GameScene.TriggerBox(basket.gameObject, 200, 100, true);
 
-        var hearts = new List<GameObject>();
-        for (int i = 0; i < 3; i++) hearts.Add(Art.Image("Heart" + i, canvas, -650 + i * 110, 940, 100, 100).gameObject);
+        var hearts = GameScene.Hearts(canvas, 3, -650, 940);
         player.GetComponent<PlayerHealth>().Set("hearts", hearts).Set("maxLives", 3).Set("maxInvincibilityTime", 1f)
             .Set("healthyHeartSprite", hearts[0].GetComponent<Image>().sprite).Set("takeDamageSound", Art.Sound("mm_hurt", 0.4f))
             .Set("takeDamageVoiceOver", new[] { Art.Sound("peridot_ow1", 0.6f), Art.Sound("peridot_ow2", 0.6f) });
 
         var shooting = Art.Ui("ShootingText", canvas, 0, 0, 200, 80, typeof(Text)).GetComponent<Text>();
         shooting.gameObject.SetActive(false);
-        var bullet = Sprite("GreenBullet", 40, 40, typeof(MeepMorpMaster.Bullet));
+        var bullet = Art.SpriteObject("GreenBullet", 40, 40, typeof(MeepMorpMaster.Bullet));
         bullet.GetComponent<MeepMorpMaster.Bullet>().speed = 2000;
         var input = player.GetComponent<MeepMorpMaster.PlayerInput>();
         input.shootingText = shooting;
@@ -83,12 +78,12 @@ public static class MeepMorpMasterScene
         var powerUp = Falling<PowerUp>("PowerUp", "Untagged", new[] { "mm_powerup_peridot", "mm_powerup_pumpkin", "mm_powerup_lapis" }, 120, 120, flash, poof, hit, false);
         powerUp.GetComponent<BoxCollider2D>().size = new Vector2(120, 120);   // PowerUp.Awake hides FallingObject.Awake, which sizes it
         powerUp.GetComponent<PowerUp>().Set("powerupClip", Art.Sound("mm_powerup", 0.5f));
-        var oil = Sprite("OilCan", 160, 100, typeof(SwipeObject));
+        var oil = Art.SpriteObject("OilCan", 160, 100, typeof(SwipeObject));
         oil.tag = "Oil";
-        Box(oil, 160, 100, true);
+        GameScene.TriggerBox(oil, 160, 100, true);
         var rb = oil.GetComponent<Rigidbody2D>();
         rb.bodyType = RigidbodyType2D.Dynamic; rb.gravityScale = 50;
-        Art.Obj("OilCanClip", oil.transform, 0, 0, typeof(GAFBakedMovieClip));
+        Art.Clip("OilCanClip", oil.transform);
         oil.GetComponent<SwipeObject>().brokenSprite = Art.Sprite("mm_oil_puddle", 200, 60);
         oil.GetComponent<SwipeObject>().tossSprite = Art.Sprite("mm_oil_toss", 160, 100);
         oil.GetComponent<SwipeObject>().Set("breakClip", Art.Sound("mm_oil_break", 0.5f)).Set("squishClip", Art.Sound("mm_squish", 0.3f));
@@ -103,8 +98,8 @@ public static class MeepMorpMasterScene
 
         // Lapis's hands (trophy 3): a wide trigger across the middle of the screen, shown by UseTrophy3
         var lapis = Art.Obj("LapiHands", null, 0, -150, typeof(LapiHands), typeof(AnimationLayer));   // LapiHands.Update sees the end clip stop before AnimationLayer goes back to the loop
-        Art.Obj("LapiHandsClip", lapis.transform, 0, 0, typeof(GAFBakedMovieClip));
-        Box(lapis, 1536, 150, false);
+        Art.Clip("LapiHandsClip", lapis.transform);
+        GameScene.TriggerBox(lapis, 1536, 150, false);
         var lapisParticles = Art.Add<ParticleSystem>("LapisParticles", lapis.transform);
         lapisParticles.gameObject.SetActive(false);
         lapis.GetComponent<LapiHands>().lapiParticles = lapisParticles;
@@ -115,10 +110,7 @@ public static class MeepMorpMasterScene
             .Set("pumpkinEndClip", Art.Sound("pumpkin_end", 0.5f)).Set("lapisStartClip", Art.Sound("lapis_start", 0.8f));
 
         // Countdown, tutorial, pause and game-over panels
-        var countdown = Art.Text("CountdownText", canvas, "Tap to start", 0, 100);
-        countdown.gameObject.AddComponent<CanvasGroup>();
-        var cd = countdown.gameObject.AddComponent<CountdownText>();
-        cd.readySound = Art.Sound("ready"); cd.goSound = Art.Sound("go");
+        var cd = GameScene.Countdown(canvas, 100, "Tap to start", 400, 80);
 
         var tutorial = Art.Add<MeepMorpMaster.Tutorial>("Tutorial");
         tutorial.disable = false;
@@ -128,14 +120,10 @@ public static class MeepMorpMasterScene
             "Catch the falling junk in your basket!", "Catch one more!", "Tap the basket to turn your junk into a meep morp!",
             "Don't let garbage fall in your basket: it knocks your junk out!", "Don't let junk hit the ground: it costs a heart!",
             "Oil is slippery! Grab the oil can and fling it away!", "Great! Now make some meep morps!" }
-            .Select((t, i) => Step(canvas, "TutorialStep" + i, t)).ToArray();
+            .Select((t, i) => GameScene.Caption(canvas, "TutorialStep" + i, t, 500)).ToArray();
 
-        var pause = Art.Ui("PausePanel", canvas, 0, 0, 1536, 2048, typeof(Image));
-        Art.Text("PausedText", pause.transform, "Paused", 0, 300);
-        Art.Button("ResumeButton", pause.transform, () => gm.Resume(true), 0, 0, "Resume");
-        Art.Button("QuitButton", pause.transform, () => gm.ChangeScene("GameSelectionMenu"), 0, -150, "Quit");
-        pause.SetActive(false);
-        Art.Button("PauseButton", canvas, () => gm.Pause(true), 650, 820, "II");
+        var pause = GameScene.PausePanel(canvas, gm, true, "PausedText");
+        GameScene.PauseButton(canvas, gm, 650, 820);
 
         gm.spawner = spawner; gm.player = player; gm.playerObject = player;
         gm.gameOverClip = Art.Sound("mm_gameover", 1.5f);
@@ -156,25 +144,6 @@ public static class MeepMorpMasterScene
         body.GetComponent<MeshRenderer>().sharedMaterial = material;
         Art.Obj("face", go.transform, 0, 60, typeof(GAFBakedMovieClip)).GetComponent<GAFBakedMovieClip>().settings.targetFPS = 12;
         return new CostumeData { costumeObject = go, material = material };
-    }
-
-    // A trigger box; `moves`: with a kinematic Rigidbody2D (trigger pairs need a body on one side).
-    static void Box(GameObject go, float w, float h, bool moves)
-    {
-        var box = go.AddComponent<BoxCollider2D>();
-        box.size = new Vector2(w, h);
-        box.isTrigger = true;
-        if (!moves) return;
-        var rb = go.AddComponent<Rigidbody2D>();
-        rb.bodyType = RigidbodyType2D.Kinematic;
-        rb.gravityScale = 0;
-    }
-
-    static GameObject Sprite(string name, int w, int h, params Type[] components)
-    {
-        var go = Art.Obj(name, components);
-        go.AddComponent<SpriteRenderer>().sprite = Art.Sprite(name.ToLowerInvariant(), w, h);
-        return go;
     }
 
     // A falling object prefab (FallingObject or PowerUp): random sprites (each with a glow twin), stack offsets,
@@ -205,13 +174,5 @@ public static class MeepMorpMasterScene
         var main = ps.main;
         main.loop = false; main.playOnAwake = onAwake; main.duration = 0.5f; main.startLifetime = 0.5f;
         return Art.Prefab(ps.gameObject);
-    }
-
-    static GameObject Step(Transform canvas, string name, string text)
-    {
-        var go = Art.Ui(name, canvas, 0, 500, 1200, 200, typeof(CanvasGroup));
-        Art.Text(name + "Text", go.transform, text);
-        go.SetActive(false);
-        return go;
     }
 }

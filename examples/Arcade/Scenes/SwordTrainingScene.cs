@@ -1,7 +1,6 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using GAF.Core;
 using TMPro;
 
 namespace SwordTraining
@@ -24,9 +23,7 @@ namespace SwordTraining
         [Scene("SwordTraining")]
         public static void Build()
         {
-            var cam = Art.Camera(768f, typeof(ScreenShake));
-            var canvas = Art.Canvas().transform;
-            Art.Obj("ObjectPool", typeof(ObjectPool));
+            var (cam, canvas) = GameScene.Begin(false);
             var world = Art.Obj("WorldCanvas", typeof(RectTransform)).AddComponent<Canvas>();
             world.renderMode = RenderMode.WorldSpace;
             Art.Obj("Background", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>().sprite = Art.Sprite("training_room", 2732, 1536);
@@ -63,7 +60,7 @@ namespace SwordTraining
             var afterImage = AfterImagePrefab();
             enemies.enemyArray = new[] { "HoloPearl", "HoloPearlBlue", "HoloPearlRed" }.Select(n => EnemyPrefab(n, afterImage)).ToArray();
             enemies.healthBar = enemyBar;
-            enemies.damageText = DamageText("EnemyDamageText", world.transform);
+            enemies.damageText = GameScene.FadingText(world.transform, "EnemyDamageText");
             enemies.Set("startHealth", 800).Set("healthIncrease", 200).Set("enemiesBeforeIncrease", 1);
 
             // Connie: input, health, score, costumes (one GAF clip each; the default one is "connie")
@@ -76,7 +73,7 @@ namespace SwordTraining
             pc.line = line;
             pc.shapeController = shapes;
             pc.drawParticles = Art.Add<ParticleSystem>("DrawParticles", player.transform);
-            pc.damageText = DamageText("PlayerDamageText", world.transform);
+            pc.damageText = GameScene.FadingText(world.transform, "PlayerDamageText");
             pc.attackSound = Art.Sound("connie_attack");
             pc.blockSound = Art.Sound("connie_block");
             pc.damageSound = Art.Sound("connie_damage");
@@ -85,8 +82,8 @@ namespace SwordTraining
             player.GetComponent<PlayerHealth>().Set("totalHealth", 100).Set("healthBar", playerBar)
                 .Set("takeDamageLines", new[] { Art.Sound("connie_ow"), Art.Sound("connie_oof") });
             var costume = player.GetComponent<PlayerCostume>();
-            costume.defaultCostume = new CostumeData { costumeObject = Clip("connie", player.transform) };
-            costume.costumeData = Costumes.Select(n => new CostumeData { costumeObject = Clip(n, player.transform, false) }).ToArray();
+            costume.defaultCostume = new CostumeData { costumeObject = Art.MeshClip("connie", player.transform) };
+            costume.costumeData = Costumes.Select(n => new CostumeData { costumeObject = Art.MeshClip(n, player.transform, false) }).ToArray();
 
             // The first-run tutorial: four steps' captions
             var tutorial = Art.Add<Tutorial>("Tutorial");
@@ -95,7 +92,7 @@ namespace SwordTraining
             tutorial.totalSteps = 4;
             tutorial.stepUI = new[] { "Train with Holo-Pearl!", "Trace the shape with your finger. Start inside it!",
                 "A good trace swings your sword!", "In BLOCK, trace well to parry her attack!" }
-                .Select((t, i) => Caption("TutorialStep" + i, canvas, t)).ToArray();
+                .Select((t, i) => GameScene.Caption(canvas, "TutorialStep" + i, t, -500, 150)).ToArray();
 
             // The tally shown when an enemy is down
             var downPanel = Art.Ui("EnemyDownPanel", canvas, 0, 0, 900, 500, typeof(Image), typeof(ScoreTally));
@@ -108,16 +105,10 @@ namespace SwordTraining
             downPanel.SetActive(false);
 
             // Tap to start / Ready? / GO!
-            var countdown = Art.Ui("CountdownText", canvas, 0, 0, 800, 200, typeof(TextMeshProUGUI), typeof(CanvasGroup), typeof(CountdownText));
-            countdown.GetComponent<CountdownText>().readySound = Art.Sound("ready");
-            countdown.GetComponent<CountdownText>().goSound = Art.Sound("go");
+            GameScene.Countdown(canvas);
 
             // Pause menu: Resume and Quit, as the scene's buttons called the GameManager
-            var pause = Art.Ui("PausePanel", canvas, 0, 0, 2048, 1536, typeof(Image));
-            Art.Text("PauseTitle", pause.transform, "Paused", 0, 300);
-            Art.Button("ResumeButton", pause.transform, () => gm.Resume(true), 0, 0, "Resume");
-            Art.Button("QuitButton", pause.transform, () => gm.ChangeScene("GameSelectionMenu"), 0, -150, "Quit");
-            pause.SetActive(false);
+            var pause = GameScene.PausePanel(canvas, gm, false);
 
             gm.shapeController = shapes;
             gm.enemyController = enemies;
@@ -152,31 +143,6 @@ namespace SwordTraining
             return t;
         }
 
-        static TMP_Text DamageText(string name, Transform parent)
-        {
-            var t = Art.Text(name, parent);
-            t.gameObject.AddComponent<CanvasGroup>();
-            t.gameObject.SetActive(false);
-            return t;
-        }
-
-        static GameObject Caption(string name, Transform canvas, string text)
-        {
-            var go = Art.Ui(name, canvas, 0, -500, 1200, 150, typeof(CanvasGroup));
-            Art.Text(name + "Text", go.transform, text);
-            go.SetActive(false);
-            return go;
-        }
-
-        // A child holding a GAF clip (any sequence: connie_idle, pearl_attack, ...).
-        static GameObject Clip(string name, Transform parent, bool active = true)
-        {
-            var go = Art.Obj(name, parent, 0, 0, typeof(GAFBakedMovieClip), typeof(MeshRenderer));
-            go.GetComponent<MeshRenderer>().material = Art.Material(name);
-            go.SetActive(active);
-            return go;
-        }
-
         static GameObject ShapePrefab(string name, float[] xy)
         {
             var go = Art.Obj(name, typeof(SpriteRenderer), typeof(Shape), typeof(PolygonCollider2D), typeof(EdgeCollider2D));
@@ -193,7 +159,7 @@ namespace SwordTraining
         static GameObject EnemyPrefab(string name, GameObject afterImagePrefab)
         {
             var go = Art.Obj(name, typeof(Enemy), typeof(AnimationLayer));
-            Clip("pearl", go.transform);
+            Art.MeshClip("pearl", go.transform);
             var after = Art.Add<GafAfterImage>("AfterImages", go.transform);
             after.maxAfterImages = 4;
             after.timeBetweenImages = 0.05f;
@@ -208,7 +174,7 @@ namespace SwordTraining
         static GameObject AfterImagePrefab()
         {
             var go = Art.Obj("PearlAfterImage", typeof(AnimationLayer));
-            Clip("pearl", go.transform);
+            Art.MeshClip("pearl", go.transform);
             return Art.Prefab(go);
         }
     }

@@ -42,8 +42,7 @@ namespace KindergartenClimber
             CheckTutorial();
 
             InitCountdown();
-            if (countdownText != null)
-                countdownText.DoNotDestroy();
+            countdownText.DoNotDestroy();
         }
 
         void Update()

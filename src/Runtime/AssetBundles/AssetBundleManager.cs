@@ -36,16 +36,6 @@ public class AssetBundleManager : Singleton<AssetBundleManager>
 
     void Update()
     {
-        for (int i = 0; i < inProgressOperations.Count;)
-        {
-            if (!inProgressOperations[i].Update())
-            {
-                inProgressOperations.RemoveAt(i);
-            }
-            else
-            {
-                i++;
-            }
-        }
+        inProgressOperations.RemoveAll(operation => !operation.Update());
     }
 }

@@ -21,9 +21,6 @@ public static class AchievementController {
 
     // Reports how many of the thresholds value has reached, in percent (nothing when none is reached)
     public static void CalculateProgressAndReport(string id, int value, params int[] values) {
-        if (values == null || values.Length == 0) {
-            return;
-        }
         int reached = 0;
         foreach (int threshold in values) {
             if (value >= threshold) {

@@ -22,18 +22,6 @@ namespace LaserLightPanic
             health.AddHealth(1);
         }
 
-        //Bismuth: the axes power-up drops
-        protected override void ActivateTrophy2()
-        {
-            base.ActivateTrophy2();
-        }
-
-        //1800s Rose: the floor plating power-up drops
-        protected override void ActivateTrophy3()
-        {
-            base.ActivateTrophy3();
-        }
-
         //Stevonnie
         protected override void ActivateTrophy4()
         {
@@ -48,12 +36,14 @@ namespace LaserLightPanic
             GameManager.instance.player.GetComponent<PlayerInput>().costumePrefix = "armor";
         }
 
+        //Bismuth: the axes power-up
         public override void UseTrophy2()
         {
             base.UseTrophy2();
             axeThrower.gameObject.SetActive(true);
         }
 
+        //1800s Rose: the floor plating power-up
         public override void UseTrophy3()
         {
             base.UseTrophy3();

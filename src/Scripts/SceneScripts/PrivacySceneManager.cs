@@ -1,11 +1,8 @@
-using UnityEngine;
-
 public class PrivacySceneManager : MenuController {
 
 	public void AcceptAgreement()
 	{
-		PlayerPrefs.SetInt("AgreementAccepted", 1);
-		PlayerPrefs.Save();
+		ProgressTracker.SaveInt("AgreementAccepted", 1);
 		ChangeScene("IntroScene");
 	}
 }

@@ -18,35 +18,28 @@ public class LoadingScreen : MonoBehaviour {
             copy.name = name;
         }
         GameObject canvas = GameObject.Find("Canvas");
-        if (canvas == null && FindObjectOfType<Canvas>() != null) {
-            canvas = FindObjectOfType<Canvas>().gameObject;
-        }
         if (canvas != null) {
             copy.transform.SetParent(canvas.transform, false);
             copy.transform.SetAsLastSibling();
         }
         copy.gameObject.SetActive(true);
-        if (copy.orientationPopUp != null) {
-            copy.orientationPopUp.SetActive(false);
-        }
+        copy.orientationPopUp.SetActive(false);
         UpdateProgress(0f);
     }
 
     public void UpdateProgress(float percent) {
-        if (copy != null && copy.progressText != null) {
+        if (copy != null) {
             copy.progressText.text = "Loading... " + Mathf.RoundToInt(percent) + "%";
         }
     }
 
     // Asks the player to turn the device to the orientation the next screen needs
     public void ShowOrientationPopUp(string orientation) {
-        if (copy == null || copy.orientationPopUp == null) {
+        if (copy == null) {
             return;
         }
         copy.orientationPopUp.SetActive(true);
-        if (copy.orientationText != null) {
-            copy.orientationText.text = "Please rotate your device to " + (orientation.StartsWith("Portrait") ? "portrait" : "landscape");
-        }
+        copy.orientationText.text = "Please rotate your device to " + (orientation.StartsWith("Portrait") ? "portrait" : "landscape");
     }
 
     public void RemoveCopyFromCanvas() {

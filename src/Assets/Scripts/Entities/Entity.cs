@@ -10,7 +10,6 @@ namespace KindergartenClimber
 
         protected virtual void OnEnable()
         {
-            entered = false;
             enabledFrame = Time.frameCount;
         }
 

@@ -10,7 +10,6 @@ public class TrophyShopButton : Button {
     public Color notBoughtColor = new Color(0.3f, 0.3f, 0.3f, 1f);
 
     private string game;
-    private Sprite trophySprite;
 
     public void SetGame(string game) {
         this.game = game;
@@ -26,12 +25,11 @@ public class TrophyShopButton : Button {
     }
 
     public void SetTrophySprite(Sprite sprite) {
-        trophySprite = sprite;
         trophyImage.sprite = sprite;
     }
 
     public Sprite GetTrophySprite() {
-        return trophySprite;
+        return trophyImage.sprite;
     }
 
     //Trophies of a locked game can't be bought

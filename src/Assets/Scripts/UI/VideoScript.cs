@@ -6,8 +6,7 @@ public class VideoScript : MonoBehaviour {
 
     //The machine screen plays the SD clip when the SD assets are in use
     public void SetClip(VideoClip clip, VideoClip clipSD) {
-        string[] variants = Singleton<AssetBundleManager>.instance.activeVariants;
-        if(clipSD != null && variants != null && System.Array.IndexOf(variants, "sd") >= 0) {
+        if(clipSD != null && System.Array.IndexOf(Singleton<AssetBundleManager>.instance.activeVariants, "sd") >= 0) {
             videoPlayer.clip = clipSD;
         } else {
             videoPlayer.clip = clip;
