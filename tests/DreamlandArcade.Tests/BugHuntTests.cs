@@ -17,14 +17,9 @@ public class BugHuntTests : Play
     LineRenderer Line => Find("Player").GetComponent<LineRenderer>();
     string Onion => Find("bug_onion").GetComponent<GAFBakedMovieClip>().currentSequence.name;
 
+    // forceBug: a scene value of the Spawner (-1: any kind)
     void Begin(bool tutorialSeen = true, int forceBug = -1)
-    {
-        if (tutorialSeen) ProgressTracker.SaveInt("BugHunt_tutorial", 1);
-        Load("BugHunt");
-        Find("Spawner").GetComponent<Spawner>().forceBug = forceBug;   // a scene value (-1: any kind)
-        Tap(0, 0);
-        Wait(2.5f);
-    }
+        => StartGame("BugHunt", 2.5f, !tutorialSeen, () => Find("Spawner").GetComponent<Spawner>().forceBug = forceBug);
 
     // A loop of radius r round c in `steps` moves; a full turn ends on its start
     void Loop(Vector2 c, float r, float turns = 1f, int steps = 24, bool lift = true)
@@ -64,16 +59,7 @@ public class BugHuntTests : Play
     [Fact]
     public void Countdown_TapToStart_ReadyGo_ThenTheClockRuns()
     {
-        ProgressTracker.SaveInt("BugHunt_tutorial", 1);
-        Load("BugHunt");
-        Assert.Equal("Tap to start", Text("CountdownText"));
-        Wait(1);
-        Assert.Empty(Gm.entities);
-        Assert.Equal(30f, Left);
-        Tap(0, 0);
-        Assert.Equal("Ready?", Text("CountdownText"));
-        Wait(1.2f);
-        Assert.Equal("GO!", Text("CountdownText"));
+        TapReadyGo("BugHunt", () => { Assert.Empty(Gm.entities); Assert.Equal(30f, Left); });
         Wait(1.5f);
         Assert.Null(Text("CountdownText"));
         Assert.True(Left < 30f);
@@ -136,7 +122,7 @@ public class BugHuntTests : Play
         Assert.StartsWith("bug_onion_lose", Onion);
         Assert.NotEqual(new Vector3(0, 0, -10), Camera.main.transform.position);   // the shake
         Wait(2);
-        for (float w = 0; w < 30 && !Shows("-2 seconds!"); w += Frame) Wait(Frame);   // one flies into Onion
+        Within(30, () => Shows("-2 seconds!"));   // one flies into Onion
         Assert.Contains("-2 seconds!", Texts());
     }
 
@@ -156,10 +142,7 @@ public class BugHuntTests : Play
         Assert.Contains("Game Over", Texts());
         Assert.Equal(2 * bugs, Tickets);
         Wait(2);
-        Click("NoThanksButton");
-        Wait(3);
-        Assert.Equal("Score: " + bugs, Text("BugHuntRetryScore"));
-        Assert.Equal("x " + 2 * bugs, Text("BugHuntRetryTickets"));
+        Tally("BugHunt", bugs, 2 * bugs);
     }
 
     [Fact]
@@ -167,12 +150,7 @@ public class BugHuntTests : Play
     {
         Begin();
         Wait(Left + 2);
-        Click("ContinueButton");
-        Wait(1);
-        Assert.Equal("Ready?", Text("CountdownText"));
-        Assert.InRange(Left, 20f, 20.2f);
-        Wait(3);
-        Assert.False(Gm.IsPaused());
+        ContinueAfterAd(() => Assert.InRange(Left, 20f, 20.2f));
         Assert.InRange(Left, 17f, 19.9f);
     }
 
@@ -180,24 +158,8 @@ public class BugHuntTests : Play
     public void Pause_ByEscapeOrFocusLoss_FreezesTheGameAndDropsTheLine_UntilResume()
     {
         Begin();
-        Action focusLoss = () => { EngineHost.SendApplicationFocus(false); EngineHost.Step(); EngineHost.SendApplicationFocus(true); };
-        foreach (var pause in new[] { () => Key("Escape"), focusLoss })
-        {
-            Down(0, 0); Move(150, 0);
-            pause();
-            Assert.Contains("Paused", Texts());
-            Assert.Equal(0, Line.positionCount);
-            Up(150, 0);
-            float left = Left;
-            var p = Pos(Gm.entities[0]);
-            Wait(2);
-            Assert.Equal(left, Left);
-            Assert.Equal(p, Pos(Gm.entities[0]));
-            Click("ResumeButton");
-            Assert.DoesNotContain("Paused", Texts());
-            Wait(1);
-            Assert.True(Left < left);
-        }
+        PauseByEscapeAndFocusLoss(() => (Left, Pos(Gm.entities[0])), 2, before: () => { Down(0, 0); Move(150, 0); },
+            paused: () => { Assert.Equal(0, Line.positionCount); Up(150, 0); }, resumed: (then, now) => Assert.True(now.Item1 < then.Item1));
     }
 
     [Fact]
@@ -229,19 +191,12 @@ public class BugHuntTests : Play
         Assert.True(Left < 30);
     }
 
-    void BuyAllTrophies()
-    {
-        Load("TrophyRoom");
-        Click("UnlockTrophiesButton");
-        Restart(null);
-    }
-
     [Fact]
     public void Trophy1_MakesThePlanesHarmlessFor5s()
     {
         Load("BugHunt");
         Assert.Null(Find("Trophy1Button"));
-        BuyAllTrophies();
+        UnlockAllTrophies();
         Begin();
         Assert.NotNull(Find("bug_onion"));   // costumes bought but not equipped
         var plane = WaitFor<Airplane>(InField);
@@ -259,7 +214,7 @@ public class BugHuntTests : Play
     [Fact]
     public void Trophy2_TheFlowerLuresTheBugsFor5s_Trophy3_SlowsTheGameToHalfSpeedFor5GameSeconds()
     {
-        BuyAllTrophies();
+        UnlockAllTrophies();
         Begin();
         Wait(6);
         var bugs = Gm.entities.OfType<Bug>().ToList();
@@ -284,20 +239,11 @@ public class BugHuntTests : Play
     [Fact]
     public void Trophies4And5_BoughtAndEquippedAtTheCabinet_DressOnion()
     {
-        Load("SettingsMenu");
-        Click("EarnTicketsButton");
-        Begin();
+        EarnTickets();
         foreach (var (trophy, costume) in new[] { (3, "bug_goldnet"), (4, "bug_headdress") })
         {
-            Wait(Left + 2);
-            Click("NoThanksButton");
-            Wait(3);
-            if (trophy == 4) { Click("BugHuntTrophy3"); Click("EquipTrophyButton"); }   // the net off
-            Click("BugHuntTrophy" + trophy);
-            Click("BuyTrophyButton");
-            Click("EquipTrophyButton");
-            Click("BugHuntRetry");
-            Wait(4);
+            OpenCabinet("BugHunt");
+            Shop("BugHunt", trophy == 3 ? new[] { 3 } : new[] { 3, 4 }, 3, 4);   // for 4, the net off
             Begin();
             Assert.Null(Find("bug_onion"));
             Assert.Equal(costume + "_idle", Find(costume).GetComponent<GAFBakedMovieClip>().currentSequence.name);

@@ -15,18 +15,7 @@ public class CabinetTests : Play
         WaitForScene("GameSelectionMenu");
     }
 
-    void OpenCabinet(string game) { Click(game); Wait(0.5f); }
-
-    // Settings' Earn Tickets button (10000), from the main menu.
-    void EarnTickets()
-    {
-        Restart("MainMenu");
-        Click("SettingsButton");
-        WaitForScene("SettingsMenu");
-        Click("EarnTicketsButton");
-        Click("BackButton");
-        WaitForScene("MainMenu");
-    }
+    void Choose(string game) { Click(game); Wait(0.5f); }
 
     // Taps `button` on the open popup that says `text` (popups stack; the player taps the one on top).
     void PopupClick(string text, string button)
@@ -38,12 +27,11 @@ public class CabinetTests : Play
     }
 
     string CurrentCabinet => UnityEngine.Object.FindObjectOfType<SnappyScrollView>().GetCurrentGameView().name;
-    bool Active(string name) => Find(name) != null;
 
     // Plays BugHunt from its cabinet: the tutorial's bugs caught with loops, then time runs out.
     void LoseBugHunt()
     {
-        OpenCabinet("BugHunt");
+        Choose("BugHunt");
         Click("BugHuntPlay");
         WaitForScene("BugHunt");
         Tap(0, 0);
@@ -64,7 +52,7 @@ public class CabinetTests : Play
     public void ChooseGame_CabinetShowsHighscoreTrophiesAndPlay_ScrollsWithItsDot_EscapeBackToMainMenu()
     {
         ToCabinets();
-        OpenCabinet("BugHunt");
+        Choose("BugHunt");
         Assert.Equal("BugHunt", CurrentCabinet);
         Assert.Equal("Highscore: 0", Text("BugHuntHighscore"));
         Assert.Equal("2000", Text("BugHuntTrophyPrice3"));
@@ -85,7 +73,7 @@ public class CabinetTests : Play
         WaitForScene("MainMenu");
 
         ToCabinets(false);
-        OpenCabinet("BugHunt");
+        Choose("BugHunt");
         Click("BugHuntPlay");
         WaitForScene("BugHunt");
     }
@@ -94,7 +82,7 @@ public class CabinetTests : Play
     public void EggTutorial_ShowsOnTheFirstVisitOnly()
     {
         ToCabinets();
-        OpenCabinet("MeepMorpMaster");
+        Choose("MeepMorpMaster");
         Assert.True(Shows("Tap a trophy to see what it does!"));
         Click("MeepMorpMasterTrophy0");
         Assert.True(Shows("Angry Peridot"));
@@ -103,7 +91,7 @@ public class CabinetTests : Play
         Assert.False(Shows("Buy trophies with your tickets"));
 
         ToCabinets();
-        OpenCabinet("MeepMorpMaster");
+        Choose("MeepMorpMaster");
         Assert.False(Shows("Tap a trophy"));
     }
 
@@ -111,7 +99,7 @@ public class CabinetTests : Play
     public void UnlockGame_EnoughTickets_SpendsSavesAndStartsIt()
     {
         EarnTickets();
-        ToCabinets(false);
+        ToCabinets();
         Assert.Equal("ClusterBuster: 1000t", Text("ClusterBusterLabel"));
         Assert.True(Active("ClusterBusterRope"));
         Click("ClusterBuster");
@@ -125,7 +113,7 @@ public class CabinetTests : Play
         Assert.Equal(9000, Tickets);
         Assert.Equal("ClusterBuster", Text("ClusterBusterLabel"));
         Assert.False(Active("ClusterBusterRope"));
-        OpenCabinet("ClusterBuster");
+        Choose("ClusterBuster");
         Assert.True(Active("ClusterBusterPlay"));
     }
 
@@ -137,13 +125,13 @@ public class CabinetTests : Play
         PopupClick("Game is locked\nUnlock for", "OkButton");
         Assert.True(Shows("Not enough tickets!"));
         PopupClick("Not enough tickets!", "OkButton");
-        OpenCabinet("BugHunt");
+        Choose("BugHunt");
         Click("SkySwimmerUnlock");   // the locked cabinet's own unlock button
         Assert.True(Shows("Not enough tickets!"));
 
         EarnTickets();
-        ToCabinets(false);
-        OpenCabinet("BugHunt");
+        ToCabinets();
+        Choose("BugHunt");
         Assert.Equal("1000?", Text("SkySwimmerLockedPrice"));
         Click("SkySwimmerUnlock");
         PopupClick("Are you sure?", "CloseButton");
@@ -163,8 +151,8 @@ public class CabinetTests : Play
     public void TrophyShop_BuyAndEquip_SavedAndSwitchedOnInTheNextRun()
     {
         EarnTickets();
-        ToCabinets(false);
-        OpenCabinet("BugHunt");
+        ToCabinets();
+        Choose("BugHunt");
         Click("BugHuntTrophy3");
         Assert.Equal("Soup ", Text("TrophyName"));
         Assert.Equal("2000", Text("TrophyPrice"));
@@ -177,7 +165,7 @@ public class CabinetTests : Play
 
         ToCabinets();
         Assert.Equal(8000, Tickets);
-        OpenCabinet("BugHunt");
+        Choose("BugHunt");
         Assert.Null(Text("BugHuntTrophyPrice3"));   // bought: no price
         Assert.True(Active("BugHuntTrophyEquipped3"));
         Click("BugHuntPlay");
@@ -189,7 +177,7 @@ public class CabinetTests : Play
     public void TrophyShop_RefusesWithTooFewTickets_OrForALockedGame()
     {
         ToCabinets();
-        OpenCabinet("BugHunt");
+        Choose("BugHunt");
         Click("BugHuntTrophy1");
         Click("BuyTrophyButton");
         Assert.True(Shows("Not enough tickets!"));
@@ -201,7 +189,7 @@ public class CabinetTests : Play
         Assert.False(Active("TrophyPanel"));
 
         ToCabinets();
-        OpenCabinet("BugHunt");
+        Choose("BugHunt");
         Assert.Equal("500", Text("BugHuntTrophyPrice1"));   // nothing was bought
     }
 
@@ -229,7 +217,7 @@ public class CabinetTests : Play
 
         ToCabinets();
         Assert.Equal(banked, Tickets);
-        OpenCabinet("BugHunt");
+        Choose("BugHunt");
         Assert.Equal("Highscore: " + score, Text("BugHuntHighscore"));
     }
 

@@ -15,18 +15,13 @@ public class ClusterBusterTests : Play
     static PlayerInput Drill => ClusterBuster.GameManager.instance.playerInput;
     static float X => Drill.transform.position.x;
     static Bounds Box => Drill.GetComponent<Collider2D>().bounds;
-    static T[] All<T>() where T : Component => Object.FindObjectsOfType<T>();
     static void Force(params int[] patterns) => Object.FindObjectOfType<Spawner>().forcePattern = patterns.ToList();
     int Distance => int.Parse(Text("DistanceText").Substring("Distance: ".Length));
     int Hearts => Enumerable.Range(0, 4).Count(i => Find("Heart" + i) != null && Find("Heart" + i).GetComponent<Image>().color == Color.white);
     bool Hears(string clip) => Host.Sounds().Any(s => s.StartsWith(clip + "@"));
 
     // Opens the game (tutorial seen) with the spawner held to `patterns`, and taps through the countdown.
-    void Start(params int[] patterns)
-    {
-        ProgressTracker.SaveInt("ClusterBuster_tutorial", 1); if (Scene != "ClusterBuster") Load("ClusterBuster");
-        if (patterns.Length > 0) Force(patterns); Tap(0, 0); Wait(2.2f);
-    }
+    void Start(params int[] patterns) => StartGame("ClusterBuster", 2.2f, setup: () => { if (patterns.Length > 0) Force(patterns); });
 
     // The same, the drill then steered to the left edge, out of the gems' way; hazards are put in its path.
     void StartAside()
@@ -43,38 +38,13 @@ public class ClusterBusterTests : Play
         return ObjectPool.SpawnGameObject(prefab, new Vector3(x, y, 0));
     }
 
-    bool WaitFor(Func<bool> done, float seconds)
-    {
-        for (float end = Time.time + seconds; Time.time < end; EngineHost.Step()) if (done()) return true;
-        return done();
-    }
-
     // Earns tickets, unlocks the game, buys trophies (0-4; costumes equipped) in its cabinet and plays it.
-    void Buy(params int[] trophies)
-    {
-        Load("SettingsMenu"); Click("EarnTicketsButton"); Load("GameSelectionMenu"); Click("ClusterBuster");
-        Click("OkButton");
-        var sure = Object.FindObjectsOfType<TMPro.TMP_Text>().First(t => t.text == "Are you sure?");
-        sure.transform.parent.GetComponentsInChildren<Button>().First(b => b.name == "OkButton").onClick.Invoke();
-        ProgressTracker.SaveInt("ClusterBuster_tutorial", 1); WaitForScene("ClusterBuster");
-        Load("GameSelectionMenu"); Click("ClusterBuster"); Wait(0.5f);
-        foreach (int i in trophies)
-        {
-            Click("ClusterBusterTrophy" + i);
-            Click("BuyTrophyButton");
-            if (i >= 3) Click("EquipTrophyButton");
-            Click("CloseTrophyPanelButton");
-        }
-        Click("ClusterBusterPlay"); WaitForScene("ClusterBuster");
-    }
+    void Buy(params int[] trophies) => BuyTrophies("ClusterBuster", trophies, 3, 4);
 
     [Fact]
     public void Countdown_TapReadyGo_ThenTheDrillDigs()
     {
-        ProgressTracker.SaveInt("ClusterBuster_tutorial", 1); Load("ClusterBuster");
-        Assert.Equal("Tap to start", Text("CountdownText")); Wait(1); Assert.Equal(0, Distance);
-        Tap(0, 0); Wait(0.2f); Assert.Equal("Ready?", Text("CountdownText"));
-        Assert.True(WaitFor(() => Text("CountdownText") == "GO!", 2)); Wait(1.5f);
+        TapReadyGo("ClusterBuster", () => Assert.Equal(0, Distance)); Wait(1.5f);
         Assert.Null(Text("CountdownText")); Assert.True(Distance > 0 && Hears("drill_idle_loop"));
     }
 
@@ -83,7 +53,7 @@ public class ClusterBusterTests : Play
     {
         Load("ClusterBuster"); Tap(0, 0); Wait(2.2f); Assert.True(Shows("Drag left and right to steer the drill!"));
         Assert.Null(Find("ForcefieldButton")); Hold(0, 0, 0.5f);
-        Assert.True(WaitFor(() => Shows("Hold the forcefield button"), 8));
+        Assert.True(Within(8, () => Shows("Hold the forcefield button")));
         int d = Distance;
         Wait(1);
         Assert.Equal(d, Distance);   // held until the player tries the forcefield
@@ -100,15 +70,9 @@ public class ClusterBusterTests : Play
     [Fact]
     public void Pause_ByEscapeAndFocusLoss_ResumeGoesOn()
     {
-        Start(Gems); Key("Escape"); Assert.NotNull(Find("PausePanel"));
-        int d = Distance;
-        Wait(1); Assert.Equal(d, Distance); Assert.False(Hears("drill_idle_loop"));
-        Click("ResumeButton"); Wait(0.5f); Assert.Null(Find("PausePanel"));
-        Assert.True(Distance > d && Hears("drill_idle_loop"));
-
-        EngineHost.SendApplicationFocus(false); EngineHost.Step(); Assert.NotNull(Find("PausePanel")); d = Distance;
-        Wait(1); EngineHost.SendApplicationFocus(true); Assert.Equal(d, Distance);
-        Click("ResumeButton"); Wait(0.5f); Assert.True(Distance > d);
+        Start(Gems);
+        PauseByEscapeAndFocusLoss(() => Distance, paused: () => Assert.False(Hears("drill_idle_loop")),
+            resumed: (d, now) => Assert.True(now > d && Hears("drill_idle_loop")));
     }
 
     [Fact]
@@ -136,7 +100,7 @@ public class ClusterBusterTests : Play
         Tap(0, 0); Wait(14.2f);
         Assert.InRange(Spawned(), Distance / 15, Distance / 15 + 2);   // 1500 units = 15 of distance
         Assert.DoesNotContain("(patrol)", Log.ToString()); Assert.DoesNotContain("(chaser)", Log.ToString());
-        Assert.True(WaitFor(() => Log.ToString().Contains("(patrol)") || Log.ToString().Contains("(thrower)"), 20));
+        Assert.True(Within(20, () => Log.ToString().Contains("(patrol)") || Log.ToString().Contains("(thrower)")));
     }
 
     [Fact]
@@ -146,24 +110,24 @@ public class ClusterBusterTests : Play
         int tickets = Tickets;
         var patroller = Place("HorizontalPatroller", X + 700, -400).transform;
         var chaser = Place("DroppingChaser", X + 300, -1400).transform;
-        Assert.True(WaitFor(() => chaser.position.y > 1000, 1));   // drops in from the top
-        Assert.True(WaitFor(() => Hearts == 2, 4)); Assert.True(Hears("cluster_chaser_death"));
+        Assert.True(Within(1, () => chaser.position.y > 1000));   // drops in from the top
+        Assert.True(Within(4, () => Hearts == 2)); Assert.True(Hears("cluster_chaser_death"));
         var xs = new List<float>();
         for (int i = 0; i < 60; i++) { xs.Add(patroller.position.x); EngineHost.Step(); }
         Assert.True(xs.Max() - xs.Min() > 300);
 
-        Place("RockThrower", X + 250, -800); Assert.True(WaitFor(() => All<Bullet>().Length > 0, 4));
+        Place("RockThrower", X + 250, -800); Assert.True(Within(4, () => All<Bullet>().Length > 0));
         var bullet = All<Bullet>()[0].transform;
         float far = Vector2.Distance(bullet.position, Drill.transform.position);
         EngineHost.Step(); Assert.True(Vector2.Distance(bullet.position, Drill.transform.position) < far);
-        Assert.True(WaitFor(() => Hearts == 1, 3)); Wait(1.5f); Place("Enemy", X, -200);
-        Assert.True(WaitFor(() => Hearts == 0, 3));
+        Assert.True(Within(3, () => Hearts == 1)); Wait(1.5f); Place("Enemy", X, -200);
+        Assert.True(Within(3, () => Hearts == 0));
 
         Wait(0.5f); Assert.True(Shows("Game Over"));
         int d = Distance;
         Wait(1);
         Assert.Equal(d, Distance);   // paused
-        Assert.True(WaitFor(() => Shows("Watch an ad to continue?"), 2));
+        Assert.True(Within(2, () => Shows("Watch an ad to continue?")));
         Assert.Equal(d, Object.FindObjectOfType<GameOverUI>().GetScore());
         Assert.Equal(tickets, Tickets);   // no kills, no tickets
     }
@@ -175,11 +139,11 @@ public class ClusterBusterTests : Play
         var rock = Place("Rock", X, -200).transform;
         float Scroll() { float y = rock.position.y; EngineHost.Step(); return (rock.position.y - y) / EngineHost.FrameTime; }
         float full = Scroll();
-        Assert.True(WaitFor(() => Hearts == 2, 3)); Assert.True(Hears("rock_hit"));
+        Assert.True(Within(3, () => Hearts == 2)); Assert.True(Hears("rock_hit"));
         Assert.True(Scroll() < 0);   // knocked back: the world goes back down
         Wait(0.5f);
         Assert.InRange(Scroll(), 0, full * 0.7f);   // then picks up speed again
-        Wait(0.5f); Assert.Equal(full, Scroll(), 1); Assert.True(WaitFor(() => Hearts == 1, 3));
+        Wait(0.5f); Assert.Equal(full, Scroll(), 1); Assert.True(Within(3, () => Hearts == 1));
     }
 
     [Fact]
@@ -187,7 +151,7 @@ public class ClusterBusterTests : Play
     {
         Start(Gems);
         var fill = Find("BoostFill").transform;
-        Assert.True(WaitFor(() => fill.localScale.x > 0.05f, 4)); Assert.True(WaitFor(() => Drill.boosting, 6));
+        Assert.True(Within(4, () => fill.localScale.x > 0.05f)); Assert.True(Within(6, () => Drill.boosting));
         Assert.True(Hears("drill_boost") || Hears("drill_boost_loop"));
         Force(PowerUps);   // no more gems
         Wait(1);
@@ -201,7 +165,7 @@ public class ClusterBusterTests : Play
         Assert.True(refuelled);   // the bar drains while boosting; a gem puts back a second
 
         Force(Chasers);   // until the boost is over and the game lost
-        Assert.True(WaitFor(() => Shows("Game Over"), 40));
+        Assert.True(Within(40, () => Shows("Game Over")));
         int kills = int.Parse(Text("EnemiesText").Substring("Enemies: ".Length));
         Assert.True(kills >= 1); Assert.Equal(tickets + 10 * kills, Tickets);
     }
@@ -225,15 +189,15 @@ public class ClusterBusterTests : Play
     [Fact]
     public void HeartPickup_RestoresALostHeart()
     {
-        StartAside(); Place("Enemy", X, -200); Assert.True(WaitFor(() => Hearts == 2, 3)); Wait(1.5f);
-        Place("DroppedHeart", X, -200); Assert.True(WaitFor(() => Hearts == 3, 3));
+        StartAside(); Place("Enemy", X, -200); Assert.True(Within(3, () => Hearts == 2)); Wait(1.5f);
+        Place("DroppedHeart", X, -200); Assert.True(Within(3, () => Hearts == 3));
         Assert.True(Hears("heart_pickup"));
     }
 
     [Fact]
     public void Trophy1_RoadiePickupsClearTheScreen()
     {
-        Buy(0); Start(PowerUps); Assert.True(WaitFor(() => Hears("roadie_pickup"), 40));
+        Buy(0); Start(PowerUps); Assert.True(Within(40, () => Hears("roadie_pickup")));
         var enemies = All<Enemy>();
         Assert.NotEmpty(enemies); Wait(1); Assert.All(enemies, e => Assert.False(e.gameObject.activeSelf));
     }
@@ -249,7 +213,7 @@ public class ClusterBusterTests : Play
     [Fact]
     public void Trophy3_CatHandsSlowEnemies_CooldownRestartsAfterUse()
     {
-        Buy(2); Start(PowerUps); Assert.True(WaitFor(() => Hears("cathands_pickup"), 40));
+        Buy(2); Start(PowerUps); Assert.True(Within(40, () => Hears("cathands_pickup")));
         var patroller = Place("HorizontalPatroller", -500, -400).transform;
         EngineHost.Step();
         float x = patroller.position.x;
@@ -264,10 +228,7 @@ public class ClusterBusterTests : Play
     public void Trophies4And5_DressTheDrill()
     {
         Buy(3); Assert.True(Find("cluster_steven") != null && Find("cluster_drill") == null);
-        Load("GameSelectionMenu"); Click("ClusterBuster"); Wait(0.5f); Click("ClusterBusterTrophy3");
-        Click("EquipTrophyButton");   // takes Steven's drill off
-        Click("ClusterBusterTrophy4"); Click("BuyTrophyButton"); Click("EquipTrophyButton");
-        Click("ClusterBusterPlay"); WaitForScene("ClusterBuster");
+        OpenCabinet("ClusterBuster"); Shop("ClusterBuster", new[] { 3, 4 }, 3, 4);   // Steven's drill off, 4 on
         Assert.True(Find("cluster_peridot") != null && Find("cluster_steven") == null);
     }
 
@@ -276,8 +237,8 @@ public class ClusterBusterTests : Play
     {
         StartAside();
         for (int i = 0; i < 3; i++) { Place("Enemy", X, -200); Wait(2); }
-        Assert.True(WaitFor(() => Shows("Watch an ad to continue?"), 4)); Click("ContinueButton");
-        Assert.True(WaitFor(() => Text("CountdownText") == "Ready?", 3)); Assert.Equal(3, Hearts); Wait(2.5f);
+        Assert.True(Within(4, () => Shows("Watch an ad to continue?"))); 
+        ContinueAfterAd(() => Assert.Equal(3, Hearts));
         int d = Distance;
         Wait(1); Assert.True(Distance > d && !Shows("Game Over"));
     }

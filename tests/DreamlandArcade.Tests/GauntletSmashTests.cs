@@ -14,17 +14,10 @@ public class GauntletSmashTests : Play
     static Enemy[] Enemies => Object.FindObjectsOfType<Enemy>().Where(e => !e.IsDead()).ToArray();
     static PunchScript Punch => Object.FindObjectOfType<PunchScript>();
     static PlayerScore Score => GM.instance.scoreKeeper;
-    bool Active(string name) => Find(name) != null;
     bool Cleared() => Active("WaveClearPanel");
 
     // Opens the game (its tutorial already seen unless `tutorial`) and taps through the countdown.
-    void Start(bool tutorial = false)
-    {
-        if (!tutorial) ProgressTracker.SaveInt("GauntletSmash_tutorial", 1);
-        Load("GauntletSmash");
-        Tap(0, 0);
-        Wait(2.6f);
-    }
+    void Start(bool tutorial = false) => StartGame("GauntletSmash", 2.6f, tutorial);
 
     // Holds e's side and lets go when the meter reaches e (where it will be when Garnet's dash ends).
     void PunchAt(Enemy e)
@@ -69,27 +62,10 @@ public class GauntletSmashTests : Play
         return e;
     }
 
-    // Clicks the button named `button` on the panel showing `text` (one popup may lie over another).
-    void ClickOn(string text, string button)
-    {
-        var panel = Object.FindObjectsOfType<TMPro.TMP_Text>().First(t => t.text == text).transform.parent;
-        panel.GetComponentsInChildren<Button>().First(b => b.name == button).onClick.Invoke();
-        EngineHost.Step();
-    }
-
     [Fact]
     public void Countdown_TapToStart_Ready_Go()
     {
-        ProgressTracker.SaveInt("GauntletSmash_tutorial", 1);
-        Load("GauntletSmash");
-        Wait(1);
-        Assert.Equal("Tap to start", Text("CountdownText"));
-        Assert.True(GM.instance.IsPaused());
-        Tap(0, 0);
-        Wait(0.3f);
-        Assert.Equal("Ready?", Text("CountdownText"));
-        Wait(0.9f);
-        Assert.Equal("GO!", Text("CountdownText"));
+        TapReadyGo("GauntletSmash");
         Wait(1);
         Assert.False(GM.instance.IsPaused());
         Assert.Equal("Wave 1", Text("WaveText"));
@@ -100,24 +76,8 @@ public class GauntletSmashTests : Play
     public void Pause_ByEscapeAndFocusLoss_ResumeButton()
     {
         Start();
-        Key("Escape");
-        Assert.True(GM.instance.IsPaused() && Active("PausePanel"));
-        var e = Enemies[0];
-        float x = e.transform.position.x;
-        Wait(1);
-        Assert.Equal(x, e.transform.position.x);
-        Click("ResumeButton");
-        Assert.False(GM.instance.IsPaused() || Active("PausePanel"));
-        Wait(0.5f);
-        Assert.NotEqual(x, e.transform.position.x);
-        EngineHost.SendApplicationFocus(false);
-        EngineHost.Step();
-        Assert.True(GM.instance.IsPaused() && Active("PausePanel"));
-        EngineHost.SendApplicationFocus(true);
-        Wait(0.5f);
-        Assert.True(GM.instance.IsPaused());
-        Click("ResumeButton");
-        Assert.False(GM.instance.IsPaused());
+        var e = Enemies[0].transform;
+        PauseByEscapeAndFocusLoss(() => e.position.x);
     }
 
     [Fact]
@@ -147,27 +107,17 @@ public class GauntletSmashTests : Play
     {
         string[] costumes = { "guantlet_brassknuckles", "guantlet_meatbeat", "gauntlet_sardonyx", "guantlet_answer", "guantlet_1800s" };
         float[] radius = { 1, 1.5f, 2, 1, 1 };
-        Load("SettingsMenu");
-        Click("EarnTicketsButton");
-        Load("GameSelectionMenu");
-        Click("GauntletSmash");
-        Click("OkButton");
-        ClickOn("Are you sure?", "OkButton");
-        WaitForScene("GauntletSmash");
-        ProgressTracker.SaveInt("GauntletSmash_tutorial", 1);
+        EarnTickets();
         for (int i = 0; i < 5; i++)
         {
-            Load("GameSelectionMenu");
-            Click("GauntletSmash");
-            Wait(0.5f);
+            OpenCabinet("GauntletSmash");
             if (i > 0) { Click("GauntletSmashTrophy" + (i - 1)); Click("EquipTrophyButton"); }   // unequip the last one
             Click("GauntletSmashTrophy" + i);
             Click("BuyTrophyButton");
             Click("EquipTrophyButton");
             Assert.Equal("Unequip", Text("EquipText"));
             Click("CloseTrophyPanelButton");
-            Click("GauntletSmashPlay");
-            WaitForScene("GauntletSmash");
+            Shop("GauntletSmash", new int[0]);
             Wait(0.5f);
             Assert.Equal(costumes[i], Player.GetComponent<PlayerCostume>().GetCostume());
             Assert.True(Active(costumes[i]) && !Active("gauntlet"));
@@ -196,16 +146,13 @@ public class GauntletSmashTests : Play
         Assert.True(score > 0 && tickets > 0);
         Assert.Equal(0, Tickets);
         Wait(6);   // wave 2 walks in; Garnet does nothing
-        for (int i = 0; i < 900 && Lives > 0; i++) EngineHost.Step();
+        Within(30, () => Lives == 0);
         Assert.Equal(0, Lives);
         Wait(0.7f);
         Assert.True(GM.instance.IsPaused());
         Assert.Equal("Game Over", Text("GameOverLabel"));
         Wait(2);
-        Click("NoThanksButton");
-        Wait(3);
-        Assert.Equal("Score: " + score, Text("GauntletSmashRetryScore"));
-        Assert.Equal("x " + tickets, Text("GauntletSmashRetryTickets"));
+        Tally("GauntletSmash", score, tickets);
         Assert.Equal(tickets, Tickets);
     }
 
@@ -213,21 +160,16 @@ public class GauntletSmashTests : Play
     public void ContinueAfterAd_RefillsHeartsAndCountsDown()
     {
         Start();
-        for (int i = 0; i < 3000 && Lives > 0; i++) EngineHost.Step();
+        Within(100, () => Lives == 0);
         Wait(3);
-        Click("ContinueButton");
-        Wait(1);
-        Assert.Equal(3, Lives);
-        Assert.Equal("Ready?", Text("CountdownText"));
-        Wait(2);
-        Assert.False(GM.instance.IsPaused() || Active("GameOverUI"));
+        ContinueAfterAd(() => Assert.Equal(3, Lives));
     }
 
     [Fact]
     public void HoldChargesTheMeter_ReleaseDashesAndPunches()
     {
         Start();
-        while (!Enemies.Any(x => Mathf.Abs(x.transform.position.x) < 700)) EngineHost.Step();
+        Assert.True(Within(20, () => Enemies.Any(x => Mathf.Abs(x.transform.position.x) < 700)));
         var e = Enemies.OrderBy(x => Mathf.Abs(x.transform.position.x)).First();
         int dir = Math.Sign(e.transform.position.x);
         Down(dir * 500, 0);
@@ -294,7 +236,7 @@ public class GauntletSmashTests : Play
         Start();
         Assert.Contains(Enemies, e => e.transform.position.x < -500 && e.transform.localScale.x == 1);
         Assert.Contains(Enemies, e => e.transform.position.x > 500 && e.transform.localScale.x == -1);
-        for (int i = 0; i < 900 && Lives == 3; i++) EngineHost.Step();
+        Within(30, () => Lives < 3);
         Assert.Equal(2, Lives);
         Assert.Single(Enemies);
         Assert.Equal(new Color(0.2f, 0.2f, 0.2f), Find("Heart2").GetComponent<Image>().color);
@@ -310,7 +252,7 @@ public class GauntletSmashTests : Play
         var e = Place(Prefabs.slowPrefab1, -650);
         int dir = -1;
         Down(dir * 500, 0);
-        while (Player.rangeMeterLeft.sizeDelta.x + 50 < 800) EngineHost.Step();
+        Assert.True(Within(5, () => Player.rangeMeterLeft.sizeDelta.x + 50 >= 800));
         Up(dir * 500, 0);
         e.transform.position = new Vector3(Punch.transform.position.x + 150, -460, 0);  // Garnet's dash stops on it
         Wait(1);
@@ -337,7 +279,7 @@ public class GauntletSmashTests : Play
         Assert.Equal("Wave 2", Text("WaveText"));
         Assert.Equal(3, Enemies.Length);
         Fight(Cleared);
-        while (Enemies.Length == 0) EngineHost.Step();
+        Assert.True(Within(10, () => Enemies.Length > 0));
         // wave 3 is random, all off-screen: a straggler is brought to the edge
         int wave3 = Enemies.Length;
         Assert.True(wave3 > 3);
@@ -348,7 +290,7 @@ public class GauntletSmashTests : Play
         Wait(0.8f);
         Assert.Equal("Wave 3", Text("WaveText"));
         Fight(Cleared, 120);
-        while (Enemies.Length == 0) EngineHost.Step();
+        Assert.True(Within(10, () => Enemies.Length > 0));
         Assert.True(Enemies.Length > wave3, wave3 + " then " + Enemies.Length);
         Assert.DoesNotContain("Spawning pattern 2", Log.ToString());
         Assert.DoesNotContain("Exception", Log.ToString());

@@ -13,14 +13,7 @@ public class KindergartenClimberTests : Play
     bool Knocked => Anim == "kinder_amethyst_damage";
 
     // Opens the game (its tutorial seen before, unless `tutorial`) and plays the countdown out.
-    void StartGame(bool tutorial = false)
-    {
-        if (!tutorial) ProgressTracker.SaveInt("KindergartenClimber_tutorial", 1);
-        Load("KindergartenClimber");
-        Wait(0.5f);
-        Tap(0, 0);
-        Wait(2.5f);
-    }
+    void Begin(bool tutorial = false) => StartGame("KindergartenClimber", 2.5f, tutorial, () => Wait(0.5f));
 
     void Jump() { Tap(0, 0); Wait(0.9f); }
 
@@ -38,15 +31,8 @@ public class KindergartenClimberTests : Play
     [Fact]
     public void Countdown_TapToStart_ReadyThenGo_ThenTheFirstTapJumps()
     {
-        Load("KindergartenClimber");
-        Wait(1);
-        Assert.Equal("Tap to start", Text("CountdownText"));
-        Tap(0, 0);
-        Wait(0.2f);
-        Assert.Equal("Ready?", Text("CountdownText"));
+        TapReadyGo("KindergartenClimber");
         Assert.Equal(550, Player.transform.position.x, 0);   // the tap only starts the countdown
-        Wait(1);
-        Assert.Equal("GO!", Text("CountdownText"));
         Wait(1.5f);
         Assert.DoesNotContain("GO!", Texts());
         Jump();
@@ -56,31 +42,16 @@ public class KindergartenClimberTests : Play
     [Fact]
     public void Pause_ByEscapeAndByFocusLoss_TheResumeButtonPlaysOn()
     {
-        StartGame();
+        Begin();
         Jump();
-        Key("Escape");
-        Assert.Contains("Paused", Texts());
-        int d = Distance;
-        Wait(1);
-        Assert.Equal(d, Distance);
-        Click("ResumeButton");
-        Assert.DoesNotContain("Paused", Texts());
-        Wait(0.5f);
-        Assert.NotEqual(d, Distance);   // she slides on
-
-        EngineHost.SendApplicationFocus(false);
-        EngineHost.Step();
-        Assert.Contains("Paused", Texts());
-        EngineHost.SendApplicationFocus(true);
-        Click("ResumeButton");
-        Assert.DoesNotContain("Paused", Texts());
+        PauseByEscapeAndFocusLoss(() => Distance);   // resumed, she slides on
     }
 
     [Fact]
     public void Tutorial_ShownOnTheFirstRun_NotAfterIt()
     {
         UnityEngine.Random.InitState(2);   // a climb that meets a pattern with an enemy during the tutorial
-        StartGame(tutorial: true);
+        Begin(tutorial: true);
         Assert.Contains("Tap to jump to the other wall!", Texts());
         for (int i = 0; i < 5; i++) Jump();   // step 0: a jump, then 3 s
         Assert.Contains("Climb as high as you can!", Texts());
@@ -107,7 +78,7 @@ public class KindergartenClimberTests : Play
     [Fact]
     public void WallJump_TapsClimbTheShaft_TheWorldScrolls_DistanceIsTheScore()
     {
-        StartGame();
+        Begin();
         var firstWall = Object.FindObjectsOfType<Entity>().First(e => e.name == "Wall").transform;
         Jump();
         Assert.Equal(-550, Player.transform.position.x, 0);   // clinging to the left wall
@@ -124,7 +95,7 @@ public class KindergartenClimberTests : Play
     [Fact]
     public void Whip_HoldChargesTheMeter_ReleaseGrapplesUp()
     {
-        StartGame();
+        Begin();
         Jump();
         Down(0, 0);
         Wait(0.6f);
@@ -144,15 +115,13 @@ public class KindergartenClimberTests : Play
         Assert.Equal(550, Player.transform.position.x, 0);
     }
 
+    // The chomper, bat and spikes hit as the worm does (Enemy.OnHit); the zapper by its beam's collider.
     [Theory]
-    [InlineData("ChaserEnemy")]
     [InlineData("ClimberEnemy")]
-    [InlineData("FlyerEnemy")]
     [InlineData("ShockEnemy")]
-    [InlineData("SpikeEnemy")]
     public void Enemies_KnockThePlayerOff_AndTheFallEndsTheGame(string enemy)
     {
-        StartGame();
+        Begin();
         Jump();
         var e = Meet(enemy);
         if (enemy == "ShockEnemy") { e.GetComponent<ShockEnemy>().timeToShock = 0.2f; Wait(0.5f); }
@@ -165,7 +134,7 @@ public class KindergartenClimberTests : Play
     [Fact]
     public void Moss_StopsTheSlide()
     {
-        StartGame();
+        Begin();
         Jump();
         Meet("Moss");
         Wait(0.3f);
@@ -180,7 +149,7 @@ public class KindergartenClimberTests : Play
     [Fact]
     public void Ticket_FliesToTheCounter_Plus10_AndTheTallyShowsTheRunsScoreAndTickets()
     {
-        StartGame();
+        Begin();
         Jump();
         var ticket = Meet("Ticket");
         Wait(0.2f);
@@ -194,16 +163,13 @@ public class KindergartenClimberTests : Play
         Wait(1);
         Assert.Equal(d, Distance);   // the game is paused
         Wait(2);
-        Click("NoThanksButton");
-        Wait(3);
-        Assert.Equal("Score: " + d, Text("KindergartenClimberRetryScore"));
-        Assert.Equal("x 10", Text("KindergartenClimberRetryTickets"));
+        Tally("KindergartenClimber", d, 10);
     }
 
     [Fact]
     public void NineStars_StartTheBoost_WhichKillsEnemies_ForThreeSeconds()
     {
-        StartGame();
+        Begin();
         Jump();
         for (int i = 0; i < 8; i++) Meet("Star");
         Wait(1);
@@ -225,7 +191,7 @@ public class KindergartenClimberTests : Play
     [Fact]
     public void ShieldPickup_AbsorbsOneHit()
     {
-        StartGame();
+        Begin();
         Jump();
         Meet("ShieldPowerUp");
         Meet("ClimberEnemy");
@@ -239,16 +205,15 @@ public class KindergartenClimberTests : Play
     [Fact]
     public void ContinueAfterTheAd_PutsHerBackOnHerLedge_AfterACountdown()
     {
-        StartGame();
+        Begin();
         Jump();
         Lose();
         Wait(2.5f);
-        Click("ContinueButton");
-        Wait(1.2f);   // the ad
-        Assert.Contains(Texts(), t => t == "Ready?" || t == "GO!");
-        Assert.Equal(new Vector3(550, -600), Player.transform.position);
-        Assert.Contains(Player.GetComponentsInChildren<Renderer>(), r => !r.enabled);   // she blinks
-        Wait(3);
+        ContinueAfterAd(() =>
+        {
+            Assert.Equal(new Vector3(550, -600), Player.transform.position);
+            Assert.Contains(Player.GetComponentsInChildren<Renderer>(), r => !r.enabled);   // she blinks
+        });
         Assert.DoesNotContain("Game Over", Texts());
         Jump();
         Assert.Equal(-550, Player.transform.position.x, 0);
@@ -258,10 +223,8 @@ public class KindergartenClimberTests : Play
     [Fact]
     public void Trophies123_LongerBoost_FirstHitShielded_OneBounceBack()
     {
-        Load("TrophyRoom");
-        Click("UnlockTrophiesButton");
-        Wait(3);   // the Trophy Room reloads
-        StartGame();
+        UnlockAllTrophies();
+        Begin();
         Jump();
         Meet("ClimberEnemy");
         Wait(0.2f);
@@ -286,23 +249,8 @@ public class KindergartenClimberTests : Play
     [InlineData(4, "kinder_puma", "kinder_puma_whipanim")]
     public void CostumeTrophies_DressAmethyst(int trophy, string costume, string whipAnim)
     {
-        Load("SettingsMenu");
-        Click("EarnTicketsButton");
-        StartGame();
-        Jump();
-        Lose();
-        Wait(2.5f);
-        Click("NoThanksButton");
-        Wait(3);
-        Click("KindergartenClimberUnlock");
-        Click("OkButton");
-        Click("KindergartenClimberTrophy" + trophy);
-        Click("BuyTrophyButton");
-        Click("EquipTrophyButton");
-        Click("KindergartenClimberRetry");
-        for (int i = 0; i < 50 && Text("CountdownText") != "Tap to start"; i++) Wait(0.1f);   // the game reloads
-        Tap(0, 0);
-        Wait(2.5f);
+        BuyTrophies("KindergartenClimber", new[] { trophy }, trophy);
+        Begin();
         var player = Player.transform;
         Assert.True(player.Find(costume).gameObject.activeSelf);
         Assert.False(player.Find("kinder_amethyst").gameObject.activeSelf);

@@ -19,7 +19,6 @@ public class LaserLightPanicTests : Play
     static int Score => Cannon.GetComponent<LaserLightPanic.PlayerScore>().GetScore();
     static int RunTickets => Cannon.GetComponent<LaserLightPanic.PlayerScore>().GetTickets();
     static float Interval => Cannon.GetComponent<LaserLightPanic.PlayerInput>().weapon.shootInterval;
-    static T[] All<T>() where T : Component => Object.FindObjectsOfType<T>();
     static Bullet[] Shots(string name) => All<Bullet>().Where(b => b.name == name).ToArray();
     static bool Dropped => All<Entity>().Any(e => e is QuartizineTrio || e is HereticAnguish || e is LaserLightCannonPowerup);
     static string CannonClip => Cannon.transform.Find("CannonClip").GetComponent<GAFBakedMovieClip>().currentSequence.name;
@@ -30,10 +29,7 @@ public class LaserLightPanicTests : Play
     // Opens the game (at wave index `wave`, by the Spawner's forcePattern) and taps through "Ready? GO!".
     void Begin(int wave = 0, bool invulnerable = false)
     {
-        Load("LaserLightPanic");
-        if (wave > 0) LaserLightPanic.Spawner.instance.forcePattern = new List<int> { wave };
-        Tap(0, 0);
-        Wait(2.2f);
+        StartGame("LaserLightPanic", 2.2f, setup: () => { if (wave > 0) LaserLightPanic.Spawner.instance.forcePattern = new List<int> { wave }; });
         if (invulnerable) Cannon.GetComponent<PlayerHealth>().SetInvurnability(1000);
     }
 
@@ -54,44 +50,22 @@ public class LaserLightPanicTests : Play
     // A power-up falls from above the cannon, as an enemy's death drops it (EnemyEntity.PowerupDrop).
     static void Drop(string name) => ObjectPool.SpawnGameObject(GM.instance.powerups.First(p => p.name == name), new Vector3(CannonX, -200));
 
-    // True as soon as cond holds, within `seconds`.
-    static bool Seen(float seconds, Func<bool> cond)
-    {
-        for (float t = 0; t < seconds; t += EngineHost.FrameTime) { if (cond()) return true; EngineHost.Step(); }
-        return cond();
-    }
-
     static float NormalWeaponSince(float start)
     {
-        Assert.True(Seen(12, () => Interval == 0.25f));
+        Assert.True(Within(12, () => Interval == 0.25f));
         return Time.time - start;
-    }
-
-    // The topmost of several active buttons of that name (a popup opened over another).
-    static void ClickTop(string name)
-    {
-        Object.FindObjectsOfType<Button>().Last(b => b.name == name && b.isActiveAndEnabled).onClick.Invoke();
-        EngineHost.Step();
     }
 
     [Fact]
     public void TapToStart_ReadyGo_WaveOne_NoTutorialOnAnyRun()
     {
-        Load("LaserLightPanic");
         for (int run = 0; run < 2; run++)
         {
-            Assert.Equal("Tap to start", Text("CountdownText"));
-            Wait(2);
-            Assert.Empty(All<EnemyEntity>());
-            Tap(0, 0);
-            Wait(0.3f);
-            Assert.Equal("Ready?", Text("CountdownText"));
-            Wait(0.9f);
-            Assert.Equal("GO!", Text("CountdownText"));
+            TapReadyGo("LaserLightPanic", () => { Wait(1); Assert.Empty(All<EnemyEntity>()); });
             Wait(0.6f);
             Assert.Equal("Wave 1", Text("WaveText"));
             Assert.Equal(2, All<SingleMoveEnemy>().Length);
-            if (run == 0) Restart("LaserLightPanic");
+            Restart(null);
         }
         Assert.Equal(2, Regex.Matches(Log.ToString(), "No tutorial object assigned").Count);
     }
@@ -102,19 +76,7 @@ public class LaserLightPanicTests : Play
         Begin();
         Wait(1);  // (a pause while "GO!" still fades is undone as it ends)
         var single = All<SingleMoveEnemy>()[0].transform;
-        for (int way = 0; way < 2; way++)
-        {
-            if (way == 0) Key("Escape");
-            else { EngineHost.SendApplicationFocus(false); EngineHost.Step(); EngineHost.SendApplicationFocus(true); }
-            Assert.True(Shows("Paused"));
-            var at = single.position;
-            Wait(1);
-            Assert.Equal(at, single.position);
-            Click("ResumeButton");
-            Assert.False(Shows("Paused"));
-            Wait(0.5f);
-            Assert.NotEqual(at, single.position);
-        }
+        PauseByEscapeAndFocusLoss(() => single.position);
     }
 
     [Fact]
@@ -151,7 +113,7 @@ public class LaserLightPanicTests : Play
         Assert.InRange(xs.Max(), -120, -90);
         var stepper = All<StepperEnemy>().First().transform;
         var y = stepper.position.y;
-        Assert.True(Seen(6, () => Shots("EnemyBullet").Length > 0));
+        Assert.True(Within(6, () => Shots("EnemyBullet").Length > 0));
         Wait(6);
         Assert.True(stepper.position.y < y - 50);  // steps sideways, then down
         Assert.Equal(0, Score);
@@ -162,14 +124,14 @@ public class LaserLightPanicTests : Play
         Begin(2);  // wave 3: rushers, then a tanky
         var rusher = All<RusherEnemy>().OrderBy(e => e.transform.position.x).First().transform;
         Assert.Equal(-1124, rusher.position.x, 0);  // enters from the side ...
-        Assert.True(Seen(3, () => rusher.position.y < -700));  // ... by the bottom ...
-        Assert.True(Seen(3, () => All<TankyEnemy>().Length > 0));
+        Assert.True(Within(3, () => rusher.position.y < -700));  // ... by the bottom ...
+        Assert.True(Within(3, () => All<TankyEnemy>().Length > 0));
         var tanky = All<TankyEnemy>().Single().GetComponent<SpriteRenderer>();
         var seen = new List<string>();
         while (tanky.gameObject.activeSelf) { seen.Add(tanky.sprite.name); EngineHost.Step(); }
         Assert.Equal(new[] { "tanky_health3", "tanky_health2", "tanky_health1", "tanky_health0" }, seen.Distinct());  // 4 hits
         Assert.Equal(1, Score);
-        Assert.True(Seen(4, () => (Vector2)rusher.position == new Vector2(-400, 450)));  // ... to its formation point
+        Assert.True(Within(4, () => (Vector2)rusher.position == new Vector2(-400, 450)));  // ... to its formation point
     }
 
     [Fact]
@@ -185,7 +147,7 @@ public class LaserLightPanicTests : Play
         Assert.Equal("x " + score, Text("WaveTickets"));
         Wait(1.2f);
         Assert.Equal("Ready?", Text("CountdownText"));
-        Assert.True(Seen(3, () => Text("WaveText") == "Wave 9"));
+        Assert.True(Within(3, () => Text("WaveText") == "Wave 9"));
         Steer(60, LowestEnemy, () => Shows("Wave clear!"));  // wave 9: the whole score is added again
         Wait(3);
         Assert.Equal("x " + (score + Score), Text("WaveTickets"));
@@ -209,16 +171,16 @@ public class LaserLightPanicTests : Play
         Drag(0, 0, -1200, 0, 1);
         Wait(1);
         Drop("QuartizineTrio");
-        Assert.True(Seen(2, () => Shots("TrioBullet").Length >= 3));
+        Assert.True(Within(2, () => Shots("TrioBullet").Length >= 3));
         Assert.Equal(new[] { -0.3f, 0f, 0.3f }, Shots("TrioBullet").Take(3).Select(b => b.direction.x).OrderBy(d => d));
         Assert.InRange(NormalWeaponSince(Time.time), 7.8f, 8.2f);
 
         Drop("HereticAnguish");
-        Assert.True(Seen(2, () => Shots("HereticBullet").Length > 0));
+        Assert.True(Within(2, () => Shots("HereticBullet").Length > 0));
         float start = Time.time;
-        Assert.True(Seen(3, () => Shots("HereticBullet").Select(b => Math.Sign(b.direction.x)).Distinct().Count() == 2));  // random angles
+        Assert.True(Within(3, () => Shots("HereticBullet").Select(b => Math.Sign(b.direction.x)).Distinct().Count() == 2));  // random angles
         var dirs = new Dictionary<Bullet, float>();  // ... bouncing off the walls
-        Assert.True(Seen(3, () => Shots("HereticBullet").Any(b =>
+        Assert.True(Within(3, () => Shots("HereticBullet").Any(b =>
         {
             bool flipped = dirs.TryGetValue(b, out float d) && d != Math.Sign(b.direction.x) && Math.Abs(b.transform.position.x) > 950;
             dirs[b] = Math.Sign(b.direction.x);
@@ -227,7 +189,7 @@ public class LaserLightPanicTests : Play
         Assert.InRange(NormalWeaponSince(start), 7.8f, 8.2f);
 
         Drop("LaserLightCannonPowerup");
-        Assert.True(Seen(2, () => Shots("LaserLightCannon").Length > 0));
+        Assert.True(Within(2, () => Shots("LaserLightCannon").Length > 0));
         start = Time.time;
         var beam = Shots("LaserLightCannon")[0].transform;
         Assert.True(Find("LaserAccessory").activeSelf);
@@ -236,7 +198,7 @@ public class LaserLightPanicTests : Play
         Wait(3.5f);
         Assert.False(beam.gameObject.activeSelf);  // gone after its time
         Assert.Null(Find("LaserAccessory"));
-        Assert.True(Seen(1, () => Shots("LaserLightCannon").Length > 0));  // fires again until the weapon's 10 s are over
+        Assert.True(Within(1, () => Shots("LaserLightCannon").Length > 0));  // fires again until the weapon's 10 s are over
         Assert.InRange(NormalWeaponSince(start), 9.8f, 10.2f);
     }
 
@@ -256,7 +218,7 @@ public class LaserLightPanicTests : Play
 
         Begin(2);  // rushers come in by the bottom corners
         Drag(0, 0, 1500, 0, 0.5f);
-        Assert.True(Seen(5, () => Hearts < 3));  // one flies into the cannon ...
+        Assert.True(Within(5, () => Hearts < 3));  // one flies into the cannon ...
         Assert.Equal(2, Hearts);
         Assert.Single(All<RusherEnemy>());  // ... and explodes
         Assert.Equal(0, Score);
@@ -272,73 +234,43 @@ public class LaserLightPanicTests : Play
         Assert.Null(Find("Player"));  // exploded
         int paid = Tickets;  // the run's tickets so far
         Assert.Equal(RunTickets, paid);
-        Assert.True(Seen(3, () => Shows("Watch an ad to continue?")));
-        Click("ContinueButton");
-        Wait(1.5f);  // the ad
-        Assert.Equal(3, Hearts);
-        Assert.Equal("Ready?", Text("CountdownText"));
-        Wait(2);
-        Assert.False(GM.instance.IsPaused());
+        Assert.True(Within(3, () => Shows("Watch an ad to continue?")));
+        ContinueAfterAd(() => Assert.Equal(3, Hearts));
 
         Steer(120, NextEnemyShot, () => Shows("Game Over"));
-        Assert.True(Seen(3, () => Shows("Watch an ad to continue?")));
-        Click("NoThanksButton");
-        Wait(3);
-        Assert.Equal("Score: " + Score, Text("LaserLightPanicRetryScore"));
-        Assert.Equal("x " + RunTickets, Text("LaserLightPanicRetryTickets"));
+        Assert.True(Within(3, () => Shows("Watch an ad to continue?")));
+        Tally("LaserLightPanic", Score, RunTickets);
         Assert.Equal(paid + RunTickets, Tickets);  // (a continued run pays its first tickets twice)
     }
 
     // Trophies 0-3 bought in the cabinet (4 equipped), then 4 unequipped and 5 bought and equipped.
-    void Shop(params int[] trophies)
-    {
-        Load("GameSelectionMenu");
-        Click("LaserLightPanic");
-        Wait(1);
-        foreach (int i in trophies)
-        {
-            Click("LaserLightPanicTrophy" + i);
-            Host.Click("BuyTrophyButton");  // (hidden once bought)
-            if (i >= 3) Click("EquipTrophyButton");
-            Click("CloseTrophyPanelButton");
-        }
-        Click("LaserLightPanicPlay");
-        WaitForScene("LaserLightPanic");
-        Tap(0, 0);
-        Wait(2.2f);
-    }
-
     [Fact]
     public void Trophies_BoughtInTheCabinet_DoWhatTheirTextsSay()
     {
-        Load("SettingsMenu");
-        Click("EarnTicketsButton");
-        Load("GameSelectionMenu");
-        Click("LaserLightPanic");  // unlock the game (it starts)
-        Click("OkButton");
-        ClickTop("OkButton");
-        WaitForScene("LaserLightPanic");
-        Shop(0, 1, 2, 3);
+        BuyTrophies("LaserLightPanic", new[] { 0, 1, 2, 3 }, 3);
+        Begin();
         Assert.Equal(4, Hearts);  // 1: one extra heart
         Assert.True(Find("ExtraHeart").activeSelf);
         Assert.Equal("laser_player_stevonnie_idle", CannonClip);  // 4: the Stevonnie cannon
         Assert.Equal(5, GM.instance.powerups.Count);  // 2, 3: their power-ups drop too
 
         Drop("AxesPowerUp");  // 2: axes thrown up-left and up-right in turn
-        Assert.True(Seen(3, () => Shots("Axe").Length >= 2));
+        Assert.True(Within(3, () => Shots("Axe").Length >= 2));
         Assert.Equal(new[] { -0.6f, 0.6f }, Shots("Axe").Take(2).Select(b => b.direction.x).OrderBy(x => x));
         Wait(8);
         Assert.Null(Find("AxeThrower"));
 
         Drop("FloorPlatingPowerUp");  // 3: floor plates block enemy shots for a while
-        Assert.True(Seen(3, () => Find("FloorPlating") != null));
+        Assert.True(Within(3, () => Find("FloorPlating") != null));
         int hearts = Hearts;
-        Assert.True(Seen(10, () => All<FloorPlate>().Length < 8));  // a shot blocked, a plate gone
+        Assert.True(Within(10, () => All<FloorPlate>().Length < 8));  // a shot blocked, a plate gone
         Assert.Equal(hearts, Hearts);
         Wait(10);
         Assert.Null(Find("FloorPlating"));
 
-        Shop(3, 4);  // 5: the Armor of the Fallen
+        OpenCabinet("LaserLightPanic");
+        Shop("LaserLightPanic", new[] { 3, 4 }, 3, 4);  // 5: the Armor of the Fallen
+        Begin();
         Assert.Equal("laser_player_armor_idle", CannonClip);
     }
 
@@ -350,25 +282,25 @@ public class LaserLightPanicTests : Play
         Wait(1);
         Drag(0, 0, 400, 0, 0.5f);  // under one, and let go
         var lives = new List<int>();
-        Assert.True(Seen(3, () => { lives.Add(tanky.GetComponent<SpriteRenderer>().sprite.name.Last() - '0'); return !tanky.gameObject.activeSelf; }));
+        Assert.True(Within(3, () => { lives.Add(tanky.GetComponent<SpriteRenderer>().sprite.name.Last() - '0'); return !tanky.gameObject.activeSelf; }));
         lives = lives.Distinct().ToList();
         Assert.Contains(2, lives.Zip(lives.Skip(1), (a, b) => a - b));  // the super shot: 2 lives at once
 
         Begin(2);  // rushers sleep at (±400, 450), then dive at the cannon
-        Assert.True(Seen(6, () => All<RusherEnemy>().All(r => r.transform.position.y == 450)));
-        Assert.True(Seen(20, () => All<RusherEnemy>().Any(r => r.transform.position.y < 440)));
+        Assert.True(Within(6, () => All<RusherEnemy>().All(r => r.transform.position.y == 450)));
+        Assert.True(Within(20, () => All<RusherEnemy>().Any(r => r.transform.position.y < 440)));
         var rusher = All<RusherEnemy>().First(r => r.transform.position.y < 440).transform;
         Drag(0, 0, -Math.Sign(rusher.position.x) * 800, 0, 0.5f);  // out of its way
-        Assert.True(Seen(5, () => rusher.position.y > 800));  // it left by the bottom and comes back from the top
-        Assert.True(Seen(5, () => rusher.position.y == 450));
+        Assert.True(Within(5, () => rusher.position.y > 800));  // it left by the bottom and comes back from the top
+        Assert.True(Within(5, () => rusher.position.y == 450));
         Assert.Equal(3, Hearts);
 
         Begin(0, true);
         Drop("QuartizineTrio");
-        Assert.True(Seen(2, () => Interval == 0.2f));
+        Assert.True(Within(2, () => Interval == 0.2f));
         float start = Time.time;
         Steer(30, LowestEnemy, () => Shows("Wave clear!"));
-        Assert.True(Seen(1, () => Interval == 0.25f));
+        Assert.True(Within(1, () => Interval == 0.25f));
         Assert.True(Time.time - start < 6);
     }
 }

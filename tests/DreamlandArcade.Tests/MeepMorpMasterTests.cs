@@ -23,21 +23,15 @@ public class MeepMorpMasterTests : Play
     static float BasketX => Basket.X();
     static int Lives => P.GetComponent<PlayerHealth>().GetHealth();
     static string Body => P.GetComponentsInChildren<GAF.Core.GAFBakedMovieClip>().First(c => c.name == "body").currentSequence.name;
-    static T[] All<T>() where T : Object => Object.FindObjectsOfType<T>();
     static FallingObject[] Falling(string tag) => All<FallingObject>().Where(f => f.tag == tag && !f.IsCollected()).ToArray();
     static bool Paused => GM.instance.IsPaused();
-    bool Active(string name) => Find(name) != null;
     float goTime;
-
-    static void Seen() => ProgressTracker.SaveInt("MeepMorpMaster_tutorial", 1);
 
     // Opens the game (tutorial seen unless `tutorial`) and taps through the countdown.
     void Begin(bool tutorial = false)
     {
-        if (!tutorial) Seen();
-        Load("MeepMorpMaster");
-        Tap(0, 0);
-        while (Paused) EngineHost.Step();
+        StartGame("MeepMorpMaster", 0, tutorial);
+        Assert.True(Within(5, () => !Paused));
         goTime = Time.time;
         Wait(0.1f);
     }
@@ -74,17 +68,7 @@ public class MeepMorpMasterTests : Play
     [Fact]
     public void Countdown_TapToStart_ReadyGo()
     {
-        Seen();
-        Load("MeepMorpMaster");
-        Wait(3);
-        Assert.Equal("Tap to start", Text("CountdownText"));
-        Assert.True(Paused);
-        Assert.Empty(Falling("Good"));
-        Tap(0, 0);
-        Wait(0.3f);
-        Assert.Equal("Ready?", Text("CountdownText"));
-        Wait(0.9f);
-        Assert.Equal("GO!", Text("CountdownText"));
+        TapReadyGo("MeepMorpMaster", () => { Wait(2); Assert.Empty(Falling("Good")); });
         Wait(1.5f);
         Assert.False(Paused || Active("CountdownText"));
         Assert.Single(Falling("Good"));
@@ -95,25 +79,8 @@ public class MeepMorpMasterTests : Play
     {
         Begin();
         Wait(1);
-        Key("Escape");
-        Assert.True(Paused && Active("PausePanel"));
         var junk = Falling("Good")[0].transform;
-        float y = junk.position.y;
-        Wait(1);
-        Assert.Equal(y, junk.position.y);
-        Click("ResumeButton");
-        Wait(0.5f);
-        Assert.False(Paused || Active("PausePanel"));
-        Assert.InRange(y - junk.position.y, 250f, 270f);
-
-        EngineHost.SendApplicationFocus(false);
-        EngineHost.Step();
-        Assert.True(Paused && Active("PausePanel"));
-        EngineHost.SendApplicationFocus(true);
-        Wait(0.5f);
-        Assert.True(Paused);
-        Click("ResumeButton");
-        Assert.False(Paused);
+        PauseByEscapeAndFocusLoss(() => junk.position.y, resumed: (y, now) => Assert.InRange(y - now, 250f, 270f));
     }
 
     [Fact]
@@ -240,14 +207,14 @@ public class MeepMorpMasterTests : Play
     {
         Begin();
         var junk = Falling("Good")[0];
-        while (Lives == 3) EngineHost.Step();
+        Assert.True(Within(20, () => Lives < 3));
         Assert.InRange(junk.Y(), -950f, -800f);
         Assert.Equal("mm_peridot_damage", Body);
         Assert.NotEqual(new Vector3(0, 0, -10), Camera.main.transform.position);
         Assert.NotEqual(Find("Heart0").GetComponent<UnityEngine.UI.Image>().color, Find("Heart2").GetComponent<UnityEngine.UI.Image>().color);   // a heart greyed
         Wait(1);
         var bad = Falling("Bad").OrderBy(f => f.Y()).First();
-        while (bad.GetComponent<Collider2D>().enabled) EngineHost.Step();
+        Assert.True(Within(10, () => !bad.GetComponent<Collider2D>().enabled));
         Assert.Equal(2, Lives);
         Assert.NotNull(bad.transform.Find("hitParticle"));
     }
@@ -279,24 +246,8 @@ public class MeepMorpMasterTests : Play
     // Buys the MeepMorpMaster trophies (by index), equipping those that are costumes, and starts the game.
     void Buy(params int[] trophies)
     {
-        Load("SettingsMenu");
-        Click("EarnTicketsButton");
-        Load("GameSelectionMenu");
-        Click("MeepMorpMaster");
-        Wait(2);
-        foreach (int i in trophies)
-        {
-            Click("MeepMorpMasterTrophy" + i);
-            Wait(0.5f);
-            Click("BuyTrophyButton");
-            if (i >= 3) Click("EquipTrophyButton");
-            Click("CloseTrophyPanelButton");
-        }
-        Seen();
-        Click("MeepMorpMasterPlay");
-        WaitForScene("MeepMorpMaster");
-        Tap(0, 0);
-        Wait(2.2f);
+        BuyTrophies("MeepMorpMaster", trophies, 3, 4);
+        StartGame("MeepMorpMaster", 2.2f);
         goTime = Time.time;
     }
 
@@ -372,7 +323,7 @@ public class MeepMorpMasterTests : Play
     {
         Catch(() => Basket.GetCapacity() == 1);
         TapBasket();
-        while (!Paused) EngineHost.Step();
+        Assert.True(Within(60, () => Paused));
         Assert.True(Active("GameOverText"));
         Wait(2.5f);
         Assert.True(Active("WatchAdPanel"), Show());
@@ -383,11 +334,7 @@ public class MeepMorpMasterTests : Play
     {
         Begin();
         Lose();
-        string score = Text("ScoreText");
-        Click("NoThanksButton");
-        Wait(3);
-        Assert.Equal(score, Text("MeepMorpMasterRetryScore"));
-        Assert.Equal("x 2", Text("MeepMorpMasterRetryTickets"));
+        Tally("MeepMorpMaster", int.Parse(Text("ScoreText").Substring("Score: ".Length)), 2);
         Assert.Equal(2, Tickets);
     }
 
@@ -396,10 +343,7 @@ public class MeepMorpMasterTests : Play
     {
         Begin();
         Lose();
-        Click("ContinueButton");
-        Wait(3);
-        Assert.False(Paused || Active("GameOverUI"));
-        Assert.Equal(3, Lives);
+        ContinueAfterAd(() => Assert.Equal(3, Lives));
         Catch(() => Basket.GetCapacity() == 1);
     }
 }

@@ -15,6 +15,20 @@ public class ShellTests : Play
         WaitForScene("MainMenu", 40);
     }
 
+    void ToCabinets()
+    {
+        StartToMainMenu();
+        Click("StartButton");
+        WaitForScene("GameSelectionMenu");
+    }
+
+    void ToTrophyRoom()
+    {
+        ToCabinets();
+        Click("TrophyRoomButton");
+        WaitForScene("TrophyRoom");
+    }
+
     // From the main menu: Start, the BugHunt cabinet, Play.
     void PlayBugHunt(bool waitForIt = true)
     {
@@ -160,11 +174,7 @@ public class ShellTests : Play
         Wait(0.5f);
         Click("OkButton");
         WaitForScene("ClusterBuster");
-        StartToMainMenu();
-        Click("StartButton");
-        WaitForScene("GameSelectionMenu");
-        Click("TrophyRoomButton");
-        WaitForScene("TrophyRoom");
+        ToTrophyRoom();
         Click("UnlockTrophiesButton");
         Wait(2);   // the room reloads
         Key("Escape");
@@ -191,28 +201,17 @@ public class ShellTests : Play
     [Fact]
     public void TrophyRoom_UnlocksAndResetsAllTrophies_EscapeGoesToTheCabinets()
     {
-        StartToMainMenu();
-        Click("StartButton");
-        WaitForScene("GameSelectionMenu");
-        Click("TrophyRoomButton");
-        WaitForScene("TrophyRoom");
+        ToTrophyRoom();
         Click("UnlockTrophiesButton");
         Wait(2);   // the room reloads
         StartToMainMenu();
         Assert.True(TrophyController.GetAllTrophiesInGame("SwordTraining").All(t => t.IsPurchased()));
-
-        Click("StartButton");
-        WaitForScene("GameSelectionMenu");
-        Click("TrophyRoomButton");
-        WaitForScene("TrophyRoom");
+        ToTrophyRoom();
         Click("ResetTrophiesButton");
         Wait(2);   // the room reloads
         StartToMainMenu();
-        Assert.False(TrophyController.GetAllTrophiesInGame("SwordTraining").Any(t => t.IsPurchased()));
-        Click("StartButton");
-        WaitForScene("GameSelectionMenu");
-        Click("TrophyRoomButton");
-        WaitForScene("TrophyRoom");
+        Assert.DoesNotContain(TrophyController.GetAllTrophiesInGame("SwordTraining"), t => t.IsPurchased());
+        ToTrophyRoom();
         Key("Escape");
         WaitForScene("GameSelectionMenu");
     }

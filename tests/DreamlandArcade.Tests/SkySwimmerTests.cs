@@ -15,18 +15,10 @@ public class SkySwimmerTests : Play
     static float Py => P.transform.position.y;
     static int Lives => P.GetComponent<PlayerHealth>().GetHealth();
     static SkySwimmer.PlayerScore Score => P.GetComponent<SkySwimmer.PlayerScore>();
-    static T[] All<T>() where T : Component => Object.FindObjectsOfType<T>();
     static string Seq(Component c) => c.GetComponentInChildren<GAFBakedMovieClip>().currentSequence.name;
-    bool Active(string name) => Find(name) != null;
 
     // Opens the game (its tutorial seen unless `tutorial`) and taps through the countdown.
-    void Begin(bool tutorial = false)
-    {
-        if (!tutorial) ProgressTracker.SaveInt("SkySwimmer_tutorial", 1);
-        Load("SkySwimmer");
-        Tap(0, 0);
-        Wait(2.5f);
-    }
+    void Begin(bool tutorial = false) => StartGame("SkySwimmer", 2.5f, tutorial);
 
     // One frame of a player steering for height y (away from enemies close ahead but the one `chasing`): a tap
     // when Lapis swims the wrong way.
@@ -64,16 +56,7 @@ public class SkySwimmerTests : Play
     [Fact]
     public void Countdown_TapToStart_ReadyGo_ThenTheSkyScrollsFromTheRight()
     {
-        ProgressTracker.SaveInt("SkySwimmer_tutorial", 1);
-        Load("SkySwimmer");
-        Assert.Equal("Tap to start", Text("CountdownText"));
-        Wait(1);
-        Assert.True(GM.instance.IsPaused());
-        Assert.Equal(0, Py);
-        Tap(0, 0);
-        Assert.Equal("Ready?", Text("CountdownText"));
-        Wait(1.2f);
-        Assert.Equal("GO!", Text("CountdownText"));
+        TapReadyGo("SkySwimmer", () => Assert.Equal(0, Py));
         Wait(1.3f);
         Assert.False(Active("CountdownText"));
         Assert.True(P.enabled && Py > 0);
@@ -86,28 +69,9 @@ public class SkySwimmerTests : Play
     public void Pause_ByEscapeAndFocusLoss_ResumeButton()
     {
         Begin();
-        Key("Escape");
-        Assert.True(GM.instance.IsPaused() && Active("PausePanel"));
-        float y = Py; string distance = Text("DistanceText");
-        var e = All<Enemy>()[0];
-        float x0 = e.transform.position.x;
-        Tap(0, 0);   // no steering while paused
-        Wait(1);
-        Assert.True(y == Py && x0 == e.transform.position.x && P.GetDirection() == 1);
-        Assert.Equal(distance, Text("DistanceText"));
-        Click("ResumeButton");
-        Wait(0.5f);
-        Assert.False(Active("PausePanel"));
-        Assert.True(Py > y && e.transform.position.x < x0);
-
-        EngineHost.SendApplicationFocus(false);
-        EngineHost.Step();
-        Assert.True(GM.instance.IsPaused() && Active("PausePanel"));
-        EngineHost.SendApplicationFocus(true);
-        Wait(0.5f);
-        Assert.True(GM.instance.IsPaused());
-        Click("ResumeButton");
-        Assert.False(GM.instance.IsPaused());
+        var e = All<Enemy>()[0].transform;
+        PauseByEscapeAndFocusLoss(() => (Py, e.position.x, Text("DistanceText"), P.GetDirection()), paused: () => Tap(0, 0),   // no steering while paused
+            resumed: (then, now) => Assert.True(now.Item1 > then.Item1 && now.Item2 < then.Item2 && now.Item4 == 1));
     }
 
     [Fact]
@@ -227,9 +191,7 @@ public class SkySwimmerTests : Play
     [Fact]
     public void Trophies123_ExtraHeart_MalachiteClearsTheSky_HydrokinesisWaveKills()
     {
-        Load("TrophyRoom");
-        Click("UnlockTrophiesButton");
-        Wait(3);
+        UnlockAllTrophies();
         Begin();
         Assert.True(Lives == 4 && Find("Heart3").GetComponent<Image>().enabled);
 
@@ -264,35 +226,10 @@ public class SkySwimmerTests : Play
     [InlineData(4, "sky_waterdup")]
     public void CostumeTrophies_DressLapis(int trophy, string costume)
     {
-        ProgressTracker.SaveInt("SkySwimmer_tutorial", 1);
-        Load("SettingsMenu");
-        Click("EarnTicketsButton");
-        Load("GameSelectionMenu");
-        Click("SkySwimmer");
-        ClickOk("Game is locked");
-        ClickOk("Are you sure?");
-        WaitForScene("SkySwimmer");
-        Load("GameSelectionMenu");
-        Click("SkySwimmer");
-        Wait(2);
-        Click("SkySwimmerTrophy" + trophy);
-        Click("BuyTrophyButton");
-        Click("EquipTrophyButton");
-        Click("CloseTrophyPanelButton");
-        Click("SkySwimmerPlay");
-        WaitForScene("SkySwimmer");
-        Tap(0, 0);
-        Wait(2.5f);
+        BuyTrophies("SkySwimmer", new[] { trophy }, trophy);
+        Begin();
         Assert.True(Active(costume) && !Active("sky_lapis"));
         Assert.Equal(costume + "_idle", P.GetComponent<AnimationLayer>().GetCurrentSequenceName());
-    }
-
-    void ClickOk(string text)
-    {
-        Wait(0.5f);
-        All<PopupController>().First(p => p.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text.StartsWith(text)))
-            .GetComponentsInChildren<Button>().First(b => b.name == "OkButton").onClick.Invoke();
-        EngineHost.Step();
     }
 
     // Catches a ticket, then swims into enemies until the hearts are gone.
@@ -313,10 +250,7 @@ public class SkySwimmerTests : Play
         Assert.True(tickets >= 10 && GM.instance.IsPaused());
         Assert.Equal("Game Over", Text("GameOverLabel"));
         Wait(2);
-        Click("NoThanksButton");
-        Wait(3);
-        Assert.Equal("Score: " + score, Text("SkySwimmerRetryScore"));
-        Assert.Equal("x " + tickets, Text("SkySwimmerRetryTickets"));
+        Tally("SkySwimmer", score, tickets);
         Assert.Equal(tickets, Tickets);
     }
 
@@ -325,12 +259,7 @@ public class SkySwimmerTests : Play
     {
         LoseWithATicket();
         Wait(3);
-        Click("ContinueButton");
-        Wait(1);
-        Assert.Equal(3, Lives);
-        Assert.Equal("Ready?", Text("CountdownText"));
-        Wait(2);
-        Assert.False(GM.instance.IsPaused() || Active("GameOverUI"));
+        ContinueAfterAd(() => Assert.Equal(3, Lives));
         float y = Py;
         Wait(0.5f);
         Assert.NotEqual(y, Py);

@@ -14,16 +14,12 @@ public class SwordTrainingTests : Play
     static bool Attack => GM.instance.GetState() == GM.state.attack;
     static float EnemyBar => GameObject.Find("EnemyHealthBarFill").transform.localScale.x;
     static float PlayerBar => GameObject.Find("PlayerHealthBarFill").transform.localScale.x;
-    static bool Active(string name) => GameObject.Find(name) != null;
 
     // Opens the game in landscape (its tutorial already seen) and taps through the countdown.
     void Start()
     {
-        ProgressTracker.SaveInt("SwordTraining_tutorial", 1);
         EngineHost.SetScreen(2048, 1536);
-        Load("SwordTraining");
-        Tap(0, 0);
-        Wait(3f);
+        StartGame("SwordTraining", 3);
     }
 
     // Waits until a new shape is ready in the middle (or `stop` holds); returns whether there is one.
@@ -78,17 +74,8 @@ public class SwordTrainingTests : Play
     [Fact]
     public void TapToStartThenReadyGoThenPlay()
     {
-        ProgressTracker.SaveInt("SwordTraining_tutorial", 1);
-        Load("SwordTraining");
-        Wait(1);
-        Assert.Equal("Tap to start", Text("CountdownText"));
-        Assert.True(GM.instance.IsPaused());
-        Tap(0, 0);
-        Wait(0.3f);
-        Assert.Equal("Ready?", Text("CountdownText"));
-        Wait(1.2f);
-        Assert.Equal("GO!", Text("CountdownText"));
-        Wait(2);
+        TapReadyGo("SwordTraining");
+        Wait(2.3f);
         Assert.Equal("ATTACK", Text("StateText"));
         NextShape();
     }
@@ -98,19 +85,11 @@ public class SwordTrainingTests : Play
     {
         Start();
         bool critical = NextShape();
-        Key("Escape");
-        Assert.True(Active("PausePanel"));
-        Wait(10);   // longer than a shape's time
-        Assert.DoesNotContain("Time's up!", Texts());
-        Click("ResumeButton");
-        Assert.False(Active("PausePanel"));
+        PauseByEscapeAndFocusLoss(() => Text("FeedbackText"), 10, resumed: (a, b) => { });   // longer than a shape's time: no "Time's up!"
         Trace();
         Wait(0.3f);
         Assert.StartsWith("Precision bonus: 75", Text("FeedbackText"));
-        EngineHost.SendApplicationFocus(false);
-        EngineHost.Step();
-        Assert.True(Active("PausePanel"));
-        EngineHost.SendApplicationFocus(true);
+        Key("Escape");
         Wait(5);
         Assert.Equal(1f, EnemyBar);   // the sword's hit waits too
         Click("ResumeButton");
@@ -263,10 +242,7 @@ public class SwordTrainingTests : Play
     {
         Start();
         int score = 75 * Lose();
-        Click("NoThanksButton");
-        Wait(3);
-        Assert.Equal("Score: " + score, Text("SwordTrainingRetryScore"));
-        Assert.Equal("x 0", Text("SwordTrainingRetryTickets"));
+        Tally("SwordTraining", score, 0);
     }
 
     [Fact]
@@ -274,7 +250,7 @@ public class SwordTrainingTests : Play
     {
         Start();
         Lose();
-        Click("ContinueButton");
+        Click("ContinueButton");   // (no new countdown in this game)
         Wait(1.5f);
         Assert.False(Active("GameOverUI"));
         Assert.Equal(1f, PlayerBar);
@@ -287,41 +263,8 @@ public class SwordTrainingTests : Play
     // Unlocks the game with earned tickets, buys and toggles (equips/unequips) trophies on its cabinet, plays it.
     void Equip(params int[] trophies)
     {
-        ProgressTracker.SaveInt("SwordTraining_tutorial", 1);
-        Load("SettingsMenu");
-        Click("EarnTicketsButton");
-        Load("GameSelectionMenu");
-        Click("SwordTraining");
-        Wait(0.5f);
-        if (Shows("Game is locked"))
-        {
-            ClickOk("Game is locked");
-            Wait(0.5f);
-            ClickOk("Are you sure?");
-            WaitForScene("SwordTraining");
-            Load("GameSelectionMenu");
-            Click("SwordTraining");
-        }
-        Wait(2f);
-        foreach (int i in trophies)
-        {
-            Click("SwordTrainingTrophy" + i);
-            Wait(0.5f);
-            if (Active("BuyTrophyButton")) Click("BuyTrophyButton");
-            Click("EquipTrophyButton");
-            Click("CloseTrophyPanelButton");
-        }
-        Click("SwordTrainingPlay");
-        WaitForScene("SwordTraining");
-        Tap(0, 0);
-        Wait(3f);
-    }
-
-    void ClickOk(string text)
-    {
-        var popup = Object.FindObjectsOfType<PopupController>().First(p => p.GetComponentInChildren<TMPro.TMP_Text>().text.StartsWith(text));
-        popup.GetComponentsInChildren<UnityEngine.UI.Button>().First(b => b.name == "OkButton").onClick.Invoke();
-        EngineHost.Step();
+        BuyTrophies("SwordTraining", trophies, trophies);
+        StartGame("SwordTraining", 3);
     }
 
     // Connie is drawn by this costume's clip.
