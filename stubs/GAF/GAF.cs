@@ -16,7 +16,6 @@ namespace GAF.Core
     {
         public uint targetFPS;
         public int spriteLayerValue;
-        public string spriteLayerName;
         public bool playAutomatically;
         public GAFWrapMode wrapMode;
     }
@@ -50,8 +49,6 @@ namespace GAF.Core
 
         public GAFAnimationPlayerSettings settings = new GAFAnimationPlayerSettings { targetFPS = 30, playAutomatically = true, wrapMode = GAFWrapMode.Loop };
         public GAFAnimationAsset asset = new GAFAnimationAsset();
-        public Color color = Color.white;
-        public Vector4 colorOffset;
 
         private GAFSequence sequence = new GAFSequence("Default", 1, FramesPerSequence);
         private uint frame = 1;
@@ -64,8 +61,6 @@ namespace GAF.Core
         public bool isLoaded { get { return true; } }
         public GAFSequence currentSequence { get { return sequence; } }
         public uint currentFrameNumber { get { return frame; } }
-        public uint getCurrentFrameNumber() { return frame; }
-        public GAFWrapMode getAnimationWrapMode() { return settings.wrapMode; }
         public bool isPlaying() { return playing; }
 
         private void Start()
@@ -102,7 +97,7 @@ namespace GAF.Core
         public void gotoAndStop(uint frameNumber) { started = true; frame = Clamp(frameNumber); frameTime = 0f; playing = false; }
         public void gotoAndPlay(uint frameNumber) { started = true; frame = Clamp(frameNumber); frameTime = 0f; playing = true; }
 
-        public void setColorAndOffset(Color color, Vector4 offset) { this.color = color; colorOffset = offset; }
+        public void setColorAndOffset(Color color, Vector4 offset) { }
         public void reload() { }
 
         private uint Clamp(uint f) { return Math.Max(sequence.startFrame, Math.Min(sequence.endFrame, f)); }

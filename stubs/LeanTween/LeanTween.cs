@@ -6,11 +6,8 @@ using UnityEngine.UI;
 
 public enum LeanTweenType
 {
-    notUsed, linear, easeOutQuad, easeInQuad, easeInOutQuad, easeInCubic, easeOutCubic, easeInOutCubic,
-    easeInQuart, easeOutQuart, easeInOutQuart, easeInQuint, easeOutQuint, easeInOutQuint, easeInSine, easeOutSine,
-    easeInOutSine, easeInExpo, easeOutExpo, easeInOutExpo, easeInCirc, easeOutCirc, easeInOutCirc, easeInBounce,
-    easeOutBounce, easeInOutBounce, easeInBack, easeOutBack, easeInOutBack, easeInElastic, easeOutElastic,
-    easeInOutElastic, easeSpring, easeShake, punch, once, clamp, pingPong, animationCurve
+    linear, easeOutQuad, easeInOutQuad, easeOutCubic, easeInOutCubic, easeInOutSine, easeOutExpo,
+    easeOutBounce, easeInBack, easeOutBack, easeOutElastic, once, pingPong
 }
 
 // A path of cubic Bézier segments: points come in fours (start, control, control, end).
@@ -38,14 +35,12 @@ public class LTDescr
     private static int lastId;
 
     public int id;
-    public int uniqueId { get { return id; } }
     public GameObject gameObject;       // the tweened object; the tween is dropped when it is destroyed
     internal bool hasObject;
     public float time;                  // duration
     public float delay;
     public float passed;
     public bool useEstimatedTime;       // ignore time scale
-    public LeanTweenType tweenType = LeanTweenType.linear;
     public LeanTweenType loopType = LeanTweenType.once;
     public int loopCount;
     public bool isPaused;
@@ -72,12 +67,9 @@ public class LTDescr
         hasObject = go != null;
     }
 
-    public LTDescr setEase(LeanTweenType ease) { tweenType = ease; return this; }
-    public LTDescr setEaseLinear() { return setEase(LeanTweenType.linear); }
-    public LTDescr setEaseInQuad() { return setEase(LeanTweenType.easeInQuad); }
+    public LTDescr setEase(LeanTweenType ease) { return this; }
     public LTDescr setEaseOutQuad() { return setEase(LeanTweenType.easeOutQuad); }
     public LTDescr setEaseInOutQuad() { return setEase(LeanTweenType.easeInOutQuad); }
-    public LTDescr setEaseInCubic() { return setEase(LeanTweenType.easeInCubic); }
     public LTDescr setEaseOutCubic() { return setEase(LeanTweenType.easeOutCubic); }
     public LTDescr setEaseInOutCubic() { return setEase(LeanTweenType.easeInOutCubic); }
     public LTDescr setEaseInOutSine() { return setEase(LeanTweenType.easeInOutSine); }
@@ -94,12 +86,8 @@ public class LTDescr
     public LTDescr setLoopPingPong() { return setLoopPingPong(-1); }
     public LTDescr setLoopPingPong(int loops) { loopType = LeanTweenType.pingPong; loopCount = loops == 0 ? -1 : loops; return this; }
 
-    public LTDescr setFrom(float from) { return setFrom(new Vector3(from, 0f, 0f)); }
-    public LTDescr setFrom(Vector3 from) { this.from = from; fromSet = true; return this; }
-
     public LTDescr setOnComplete(Action onComplete) { this.onComplete = onComplete; return this; }
     public LTDescr setOnComplete(Action<object> onComplete) { onCompleteObject = onComplete; return this; }
-    public LTDescr setOnComplete(Action<object> onComplete, object onCompleteParam) { onCompleteObject = onComplete; this.onCompleteParam = onCompleteParam; return this; }
     public LTDescr setOnCompleteParam(object onCompleteParam) { this.onCompleteParam = onCompleteParam; return this; }
 
     // angleOffset (radians) is added to the path's direction when the object is turned along it.
@@ -109,9 +97,6 @@ public class LTDescr
         orientOffset = angleOffset;
         return this;
     }
-
-    public LTDescr pause() { isPaused = true; return this; }
-    public LTDescr resume() { isPaused = false; return this; }
 
     internal bool ObjectGone { get { return hasObject && gameObject == null; } }
 
@@ -252,12 +237,6 @@ public class LeanTween : MonoBehaviour
         return Add(gameObject, time, () => t.position, to, v => t.position = v);
     }
 
-    public static LTDescr move(GameObject gameObject, Vector2 to, float time)
-    {
-        Transform t = gameObject.transform;
-        return Add(gameObject, time, () => t.position, new Vector3(to.x, to.y, t.position.z), v => t.position = v);
-    }
-
     public static LTDescr move(GameObject gameObject, LTBezierPath to, float time)
     {
         Transform t = gameObject.transform;
@@ -382,12 +361,6 @@ public class LeanTween : MonoBehaviour
             if (d.id == uniqueId) { d.done = true; tweens.Remove(d); }
     }
 
-    public static void cancel(GameObject gameObject, int uniqueId)
-    {
-        foreach (LTDescr d in Live())
-            if (d.id == uniqueId && ReferenceEquals(d.gameObject, gameObject)) { d.done = true; tweens.Remove(d); }
-    }
-
     public static void cancelAll() { cancelAll(false); }
 
     public static void cancelAll(bool callComplete)
@@ -401,23 +374,13 @@ public class LeanTween : MonoBehaviour
     }
 
     public static void pause(GameObject gameObject) { foreach (LTDescr d in Live()) if (d.hasObject && ReferenceEquals(d.gameObject, gameObject)) d.isPaused = true; }
-    public static void pause(int uniqueId) { foreach (LTDescr d in Live()) if (d.id == uniqueId) d.isPaused = true; }
     public static void resume(GameObject gameObject) { foreach (LTDescr d in Live()) if (d.hasObject && ReferenceEquals(d.gameObject, gameObject)) d.isPaused = false; }
-    public static void resume(int uniqueId) { foreach (LTDescr d in Live()) if (d.id == uniqueId) d.isPaused = false; }
     public static void pauseAll() { foreach (LTDescr d in Live()) d.isPaused = true; }
     public static void resumeAll() { foreach (LTDescr d in Live()) d.isPaused = false; }
 
     public static bool isTweening(GameObject gameObject)
     {
         foreach (LTDescr d in Live()) if (d.hasObject && ReferenceEquals(d.gameObject, gameObject)) return true;
-        return false;
-    }
-
-    public static bool isTweening(RectTransform rectTransform) { return rectTransform != null && isTweening(rectTransform.gameObject); }
-
-    public static bool isTweening(int uniqueId)
-    {
-        foreach (LTDescr d in Live()) if (d.id == uniqueId) return true;
         return false;
     }
 }

@@ -1,5 +1,4 @@
 // Stand-in for the Android app-presence check (CheckURLExists): no other app is installed here, so the answer is always false; not the vendor's code.
-using System;
 
 public static class CheckURLExists
 {

@@ -1,5 +1,4 @@
 // Stand-in for the DFP (DoubleClick for Publishers) banner-ad manager: there is no banner service here, so Instance is null; not the vendor's code.
-using System;
 using UnityEngine;
 
 public class DFPManager : MonoBehaviour

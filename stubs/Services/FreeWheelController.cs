@@ -31,19 +31,15 @@ public class FreeWheelController : MonoBehaviour
 
     public event Action<string> FreeWheelEvent;
 
-    public bool isShowingAd;
-
     public void RequestPrerollAd()
     {
         Debug.Log("[FreeWheel] showing a blank preroll ad");
-        isShowingAd = true;
         StartCoroutine(ShowAd());
     }
 
     private IEnumerator ShowAd()
     {
         yield return new WaitForSecondsRealtime(AdSeconds);
-        isShowingAd = false;
         Debug.Log("[FreeWheel] ad ended");
         if (FreeWheelEvent != null) FreeWheelEvent("SHOW_ENDED");
     }

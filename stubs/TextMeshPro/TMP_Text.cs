@@ -1,4 +1,4 @@
-// Stand-in for TextMesh Pro (TMPro: TMP_Text, TextMeshProUGUI, TextMeshPro): text components holding their values, no drawing; not the vendor's code.
+// Stand-in for TextMesh Pro (TMPro: TMP_Text, TextMeshProUGUI): text components holding their values, no drawing; not the vendor's code.
 using System;
 using UnityEngine;
 using UnityEngine.UI;
@@ -11,13 +11,6 @@ namespace TMPro
         [SerializeField] protected float m_fontSize = 36f;
 
         public virtual string text { get { return m_text; } set { m_text = value ?? ""; } }
-        public float fontSize { get { return m_fontSize; } set { m_fontSize = value; } }
-
-        public float alpha
-        {
-            get { return color.a; }
-            set { Color c = color; c.a = value; color = c; }
-        }
 
         // No font here: about half an em per character, one line per '\n'.
         public float preferredWidth
@@ -31,14 +24,7 @@ namespace TMPro
         }
 
         public float preferredHeight { get { return m_text.Split('\n').Length * m_fontSize; } }
-
-        public void SetText(string sourceText) { text = sourceText; }
     }
 
     public class TextMeshProUGUI : TMP_Text { }
-
-    public class TextMeshPro : TMP_Text
-    {
-        public int sortingOrder;
-    }
 }

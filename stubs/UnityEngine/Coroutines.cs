@@ -11,8 +11,6 @@ namespace UnityEngine
     {
         internal enum Wait { Frame, Fixed, EndOfFrame }
         internal MonoBehaviour m_Owner;
-        internal IEnumerator m_Routine;
-        internal string m_MethodName;
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal bool m_Done;
         object m_Yield;
@@ -100,24 +98,16 @@ namespace UnityEngine
         public WaitUntil(Func<bool> predicate) { m_Pred = predicate; }
         public override bool keepWaiting => !m_Pred();
     }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Pred;
-        public WaitWhile(Func<bool> predicate) { m_Pred = predicate; }
-        public override bool keepWaiting => m_Pred();
-    }
 
     public class AsyncOperation : YieldInstruction
     {
         internal float m_Progress;
         internal bool m_Done;
         internal bool m_Allow = true;
-        internal string m_Scene;
         internal int m_SceneIndex = -1;
         internal SceneManagement.LoadSceneMode m_Mode;
         public bool isDone => m_Done;
         public float progress => m_Progress;
-        public int priority { get; set; }
         public bool allowSceneActivation { get { return m_Allow; } set { m_Allow = value; } }
         public event Action<AsyncOperation> completed;
         internal void Complete()

@@ -28,7 +28,6 @@ namespace UnityEngine
             Screen.Reset();
             Physics2D.Reset();
             Random.Reset();
-            Social.Reset();
             Application.Reset(persistentDataPath);
             PlayerPrefs.Load();
             s_Quit = false;
@@ -42,7 +41,6 @@ namespace UnityEngine
                 if (SceneManager.s_Registered[i].Key == name) { SceneManager.s_Registered[i] = new KeyValuePair<string, Action>(name, builder); return; }
             SceneManager.s_Registered.Add(new KeyValuePair<string, Action>(name, builder));
         }
-        public static IList<string> SceneNames { get { var l = new List<string>(); foreach (var kv in SceneManager.s_Registered) l.Add(kv.Key); return l; } }
 
         // Loads a registered scene at once (as at app start or the editor's play button), outside the frame loop.
         public static void LoadSceneNow(string name)
@@ -73,8 +71,7 @@ namespace UnityEngine
 
         public static GameObject MakePrefab(GameObject go) => Rt.MakePrefab(go);
 
-        public static void SendApplicationPause(bool paused) => Rt.Broadcast(m => m.AppPause, paused, true);
-        public static void SendApplicationFocus(bool focused) { Application.isFocused = focused; Rt.Broadcast(m => m.AppFocus, focused, true); }
+        public static void SendApplicationFocus(bool focused) => Rt.Broadcast(m => m.AppFocus, focused, true);
 
         // Every GameObject in the loaded scenes (incl. DontDestroyOnLoad ones), active or not, in creation order.
         public static List<GameObject> AllObjects() { var l = new List<GameObject>(); foreach (var g in Rt.s.objects) if (Rt.Live(g)) l.Add(g); return l; }

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     public class Object
@@ -14,7 +13,6 @@ namespace UnityEngine
         [NonSerialized] internal bool m_Destroyed;
         [NonSerialized] internal int m_Id = s_NextId++;
         [NonSerialized] internal string m_Name = "";
-        [NonSerialized] public HideFlags hideFlags;
 
         public virtual string name { get { return m_Name; } set { m_Name = value; } }
         public int GetInstanceID() => m_Id;
@@ -39,16 +37,8 @@ namespace UnityEngine
         internal Object ShallowClone() { var c = (Object)MemberwiseClone(); c.m_Id = s_NextId++; c.m_Destroyed = false; c.m_Name = m_Name + "(Clone)"; return c; }
         internal static void ResetIds() { s_NextId = 1; }
 
-        public static Object Instantiate(Object original) => Rt.Instantiate(original, null, false, null, null);
-        public static Object Instantiate(Object original, Transform parent) => Rt.Instantiate(original, parent, false, null, null);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Rt.Instantiate(original, parent, instantiateInWorldSpace, null, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Rt.Instantiate(original, null, true, position, rotation);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Rt.Instantiate(original, parent, true, position, rotation);
         public static T Instantiate<T>(T original) where T : Object => (T)Rt.Instantiate(original, null, false, null, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Rt.Instantiate(original, parent, false, null, null);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Rt.Instantiate(original, parent, worldPositionStays, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Rt.Instantiate(original, null, true, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Rt.Instantiate(original, parent, true, position, rotation);
 
         public static void Destroy(Object obj) => Destroy(obj, 0f);
         public static void Destroy(Object obj, float t) { if (!IsNull(obj)) Rt.QueueDestroy(obj, t); }
@@ -57,13 +47,9 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object target) => Rt.DontDestroyOnLoad(target);
 
         public static T FindObjectOfType<T>() where T : Object { var a = Rt.FindObjects(typeof(T), false, true); return a.Count > 0 ? (T)a[0] : null; }
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object { var a = Rt.FindObjects(typeof(T), includeInactive, true); return a.Count > 0 ? (T)a[0] : null; }
         public static Object FindObjectOfType(Type type) { var a = Rt.FindObjects(type, false, true); return a.Count > 0 ? a[0] : null; }
-        public static Object FindObjectOfType(Type type, bool includeInactive) { var a = Rt.FindObjects(type, includeInactive, true); return a.Count > 0 ? a[0] : null; }
         public static T[] FindObjectsOfType<T>() where T : Object => (T[])Rt.ToArray(Rt.FindObjects(typeof(T), false, false), typeof(T));
-        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => (T[])Rt.ToArray(Rt.FindObjects(typeof(T), includeInactive, false), typeof(T));
         public static Object[] FindObjectsOfType(Type type) => (Object[])Rt.ToArray(Rt.FindObjects(type, false, false), type);
-        public static Object[] FindObjectsOfType(Type type, bool includeInactive) => (Object[])Rt.ToArray(Rt.FindObjects(type, includeInactive, false), type);
     }
 
     public class Component : Object
@@ -76,31 +62,14 @@ namespace UnityEngine
         public Transform transform => m_GameObject != null ? m_GameObject.m_Transform : null;
         public override string name { get { return m_GameObject != null ? m_GameObject.name : m_Name; } set { if (m_GameObject != null) m_GameObject.name = value; else m_Name = value; } }
         public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
-        public bool CompareTag(string t) => m_GameObject.CompareTag(t);
 
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
-        public Component GetComponent(string type) => m_GameObject.GetComponent(type);
-        public bool TryGetComponent<T>(out T component) => m_GameObject.TryGetComponent(out component);
         public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
-        public void GetComponents<T>(List<T> results) => m_GameObject.GetComponents(results);
-        public Component[] GetComponents(Type type) => m_GameObject.GetComponents(type);
         public T GetComponentInChildren<T>() => m_GameObject.GetComponentInChildren<T>(false);
-        public T GetComponentInChildren<T>(bool includeInactive) => m_GameObject.GetComponentInChildren<T>(includeInactive);
-        public Component GetComponentInChildren(Type t) => m_GameObject.GetComponentInChildren(t, false);
-        public Component GetComponentInChildren(Type t, bool includeInactive) => m_GameObject.GetComponentInChildren(t, includeInactive);
         public T[] GetComponentsInChildren<T>() => m_GameObject.GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) => m_GameObject.GetComponentsInChildren(includeInactive, result);
-        public Component[] GetComponentsInChildren(Type t, bool includeInactive = false) => m_GameObject.GetComponentsInChildren(t, includeInactive);
         public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>(false);
-        public T GetComponentInParent<T>(bool includeInactive) => m_GameObject.GetComponentInParent<T>(includeInactive);
-        public Component GetComponentInParent(Type t) => m_GameObject.GetComponentInParent(t);
         public T[] GetComponentsInParent<T>(bool includeInactive = false) => m_GameObject.GetComponentsInParent<T>(includeInactive);
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => m_GameObject.SendMessage(methodName, value, options);
-        public void SendMessage(string methodName, SendMessageOptions options) => m_GameObject.SendMessage(methodName, null, options);
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => m_GameObject.BroadcastMessage(methodName, value, options);
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => m_GameObject.SendMessageUpwards(methodName, value, options);
     }
 
     public class Behaviour : Component
@@ -112,9 +81,6 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout = true;
-        public static void print(object message) => Debug.Log(message);
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
@@ -132,21 +98,8 @@ namespace UnityEngine
             if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
             var e = m.Method.Invoke(this, m.Params == 0 ? null : new[] { value }) as IEnumerator;
             if (e == null) return null;
-            var c = StartCoroutine(e);
-            if (c != null) c.m_MethodName = methodName;
-            return c;
+            return StartCoroutine(e);
         }
-        public void StopCoroutine(IEnumerator routine) => Rt.StopCoroutines(this, c => c.m_Routine == routine);
-        public void StopCoroutine(Coroutine routine) { if (routine != null) Rt.StopCoroutines(this, c => c == routine); }
-        public void StopCoroutine(string methodName) => Rt.StopCoroutines(this, c => c.m_MethodName == methodName);
-        public void StopAllCoroutines() => Rt.StopCoroutines(this, null);
-
-        public void Invoke(string methodName, float time) => Rt.AddInvoke(this, methodName, time, -1f);
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => Rt.AddInvoke(this, methodName, time, repeatRate);
-        public void CancelInvoke() => Rt.CancelInvoke(this, null);
-        public void CancelInvoke(string methodName) => Rt.CancelInvoke(this, methodName);
-        public bool IsInvoking() => Rt.IsInvoking(this, null);
-        public bool IsInvoking(string methodName) => Rt.IsInvoking(this, methodName);
     }
 
     public sealed class GameObject : Object
@@ -176,12 +129,8 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public string tag { get { return m_Tag; } set { m_Tag = value ?? "Untagged"; } }
         public int layer { get { return m_Layer; } set { m_Layer = value; } }
-        public bool CompareTag(string t) => m_Tag == t;
         public bool activeSelf => m_ActiveSelf;
         public bool activeInHierarchy => m_AIH;
-        [Obsolete] public bool active { get { return m_AIH; } set { SetActive(value); } }
-        public bool isStatic { get; set; }
-        public SceneManagement.Scene scene => new SceneManagement.Scene(m_Scene);
         public void SetActive(bool value)
         {
             if (m_ActiveSelf == value) return;
@@ -202,20 +151,8 @@ namespace UnityEngine
             foreach (var c in m_Components) if (type.IsInstanceOfType(c) && !c.m_Destroyed) return c;
             return null;
         }
-        public Component GetComponent(string type)
-        {
-            foreach (var c in m_Components) if (!c.m_Destroyed && (c.GetType().Name == type || c.GetType().FullName == type)) return c;
-            return null;
-        }
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
         public T[] GetComponents<T>() { var l = new List<T>(); GetComponents(l); return l.ToArray(); }
         public void GetComponents<T>(List<T> results) { results.Clear(); foreach (var c in m_Components) if (c is T t && !c.m_Destroyed) results.Add(t); }
-        public Component[] GetComponents(Type type)
-        {
-            var l = new List<Component>();
-            foreach (var c in m_Components) if (type.IsInstanceOfType(c) && !c.m_Destroyed) l.Add(c);
-            return l.ToArray();
-        }
 
         internal void Walk(bool includeInactive, Action<GameObject> f)
         {
@@ -234,8 +171,6 @@ namespace UnityEngine
         }
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) { var c = FirstInChildren(x => x is T, includeInactive); return c is T t ? t : default(T); }
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
-        public Component GetComponentInChildren(Type type, bool includeInactive) => FirstInChildren(type.IsInstanceOfType, includeInactive);
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) { var l = new List<T>(); GetComponentsInChildren(includeInactive, l); return l.ToArray(); }
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> result)
@@ -243,24 +178,12 @@ namespace UnityEngine
             result.Clear();
             Walk(includeInactive, g => { foreach (var c in g.m_Components) if (c is T t && !c.m_Destroyed) result.Add(t); });
         }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            var l = new List<Component>();
-            Walk(includeInactive, g => { foreach (var c in g.m_Components) if (type.IsInstanceOfType(c) && !c.m_Destroyed) l.Add(c); });
-            return (Component[])Rt.ToArray(l, type.IsSubclassOf(typeof(Component)) || type == typeof(Component) ? type : typeof(Component));
-        }
         public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
         public T GetComponentInParent<T>(bool includeInactive)
         {
             for (var g = this; g != null; g = g.m_Transform.m_Parent != null ? g.m_Transform.m_Parent.m_GameObject : null)
                 if (includeInactive || g.m_AIH) foreach (var c in g.m_Components) if (c is T t && !c.m_Destroyed) return t;
             return default(T);
-        }
-        public Component GetComponentInParent(Type type)
-        {
-            for (var g = this; g != null; g = g.m_Transform.m_Parent != null ? g.m_Transform.m_Parent.m_GameObject : null)
-                if (g.m_AIH) foreach (var c in g.m_Components) if (type.IsInstanceOfType(c) && !c.m_Destroyed) return c;
-            return null;
         }
         public T[] GetComponentsInParent<T>(bool includeInactive = false)
         {
@@ -275,35 +198,7 @@ namespace UnityEngine
             if (!Rt.SendMessage(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool any = false;
-            Walk(false, g => any |= Rt.SendMessage(g, methodName, value));
-            if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-        }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool any = false;
-            for (var t = m_Transform; t != null; t = t.m_Parent) any |= Rt.SendMessage(t.m_GameObject, methodName, value);
-            if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
-        }
 
         public static GameObject Find(string name) => Rt.FindGameObject(name);
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (var g in Rt.s.objects) if (Rt.Live(g) && g.m_AIH && g.m_Tag == tag) return g;
-            return null;
-        }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            var l = new List<GameObject>();
-            foreach (var g in Rt.s.objects) if (Rt.Live(g) && g.m_AIH && g.m_Tag == tag) l.Add(g);
-            return l.ToArray();
-        }
-        public static GameObject CreatePrimitive(PrimitiveType type) => new GameObject(type.ToString());
     }
-
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 }

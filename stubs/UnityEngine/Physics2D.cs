@@ -6,10 +6,7 @@ namespace UnityEngine
 {
     public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1, Static = 2 }
     public enum ForceMode2D { Force = 0, Impulse = 1 }
-    [Flags] public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4, FreezePosition = 3, FreezeAll = 7 }
-    public enum RigidbodyInterpolation2D { None, Interpolate, Extrapolate }
-    public enum CollisionDetectionMode2D { Discrete, Continuous }
-    public enum RigidbodySleepMode2D { NeverSleep, StartAwake, StartAsleep }
+    [Flags] public enum RigidbodyConstraints2D { FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4 }
 
     public class Rigidbody2D : Component
     {
@@ -20,45 +17,23 @@ namespace UnityEngine
         public float drag, angularDrag = 0.05f;
         public RigidbodyType2D bodyType;
         public bool simulated = true;
-        public bool useFullKinematicContacts;
         public RigidbodyConstraints2D constraints;
-        public RigidbodyInterpolation2D interpolation;
-        public CollisionDetectionMode2D collisionDetectionMode;
-        public RigidbodySleepMode2D sleepMode = RigidbodySleepMode2D.StartAwake;
-        [NonSerialized] internal Vector2 m_Force; [NonSerialized] internal float m_Torque;
-        [NonSerialized] internal Vector2? m_MoveTo; [NonSerialized] internal float? m_RotateTo;
-        [NonSerialized] bool m_Sleeping;
+        [NonSerialized] internal Vector2 m_Force;
 
-        public Vector2 linearVelocity { get { return velocity; } set { velocity = value; } }
-        public bool isKinematic { get { return bodyType == RigidbodyType2D.Kinematic; } set { bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; } }
         public bool freezeRotation { get { return (constraints & RigidbodyConstraints2D.FreezeRotation) != 0; } set { if (value) constraints |= RigidbodyConstraints2D.FreezeRotation; else constraints &= ~RigidbodyConstraints2D.FreezeRotation; } }
-        public Vector2 position { get { return transform.position; } set { var p = transform.position; transform.position = new Vector3(value.x, value.y, p.z); } }
-        public float rotation { get { return transform.eulerAngles.z; } set { transform.rotation = Quaternion.Euler(0, 0, value); } }
-        public Vector2 worldCenterOfMass => position;
-        public void MovePosition(Vector2 p) { m_MoveTo = p; }
-        public void MoveRotation(float angle) { m_RotateTo = angle; }
         public void AddForce(Vector2 force) => AddForce(force, ForceMode2D.Force);
-        public void AddForce(Vector2 force, ForceMode2D mode) { if (mode == ForceMode2D.Impulse) velocity += force / Math.Max(mass, 1e-4f); else m_Force += force; m_Sleeping = false; }
-        public void AddRelativeForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force) => AddForce((Vector2)(transform.rotation * (Vector3)force), mode);
-        public void AddTorque(float torque, ForceMode2D mode = ForceMode2D.Force) { if (mode == ForceMode2D.Impulse) angularVelocity += torque / Math.Max(mass, 1e-4f); else m_Torque += torque; }
-        public void Sleep() { m_Sleeping = true; }
-        public void WakeUp() { m_Sleeping = false; }
-        public bool IsSleeping() => m_Sleeping;
-        public bool IsAwake() => !m_Sleeping;
+        public void AddForce(Vector2 force, ForceMode2D mode) { if (mode == ForceMode2D.Impulse) velocity += force / Math.Max(mass, 1e-4f); else m_Force += force; }
 
         internal void Integrate(float dt)
         {
-            if (m_MoveTo.HasValue) { position = m_MoveTo.Value; m_MoveTo = null; }
-            if (m_RotateTo.HasValue) { rotation = m_RotateTo.Value; m_RotateTo = null; }
-            if (bodyType == RigidbodyType2D.Static || m_Sleeping) { m_Force = Vector2.zero; m_Torque = 0; return; }
+            if (bodyType == RigidbodyType2D.Static) { m_Force = Vector2.zero; return; }
             if (bodyType == RigidbodyType2D.Dynamic)
             {
                 velocity += (Physics2D.gravity * gravityScale + m_Force / Math.Max(mass, 1e-4f)) * dt;
-                angularVelocity += m_Torque / Math.Max(mass, 1e-4f) * dt;
                 if (drag > 0) velocity *= 1f / (1f + drag * dt);
                 if (angularDrag > 0) angularVelocity *= 1f / (1f + angularDrag * dt);
             }
-            m_Force = Vector2.zero; m_Torque = 0;
+            m_Force = Vector2.zero;
             if ((constraints & RigidbodyConstraints2D.FreezePositionX) != 0) velocity.x = 0;
             if ((constraints & RigidbodyConstraints2D.FreezePositionY) != 0) velocity.y = 0;
             if (velocity.x != 0 || velocity.y != 0) { var p = transform.position; transform.position = new Vector3(p.x + velocity.x * dt, p.y + velocity.y * dt, p.z); }
@@ -183,10 +158,7 @@ namespace UnityEngine
     public abstract class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public bool usedByEffector, usedByComposite;
-        public float density = 1f;
         [SerializeField] Vector2 m_Offset;
-        public PhysicsMaterial2D sharedMaterial;
         public Vector2 offset { get { return m_Offset; } set { m_Offset = value; } }
         public Rigidbody2D attachedRigidbody
         {
@@ -211,15 +183,6 @@ namespace UnityEngine
             }
         }
         public bool OverlapPoint(Vector2 point) => Usable && WorldShape().Contains(point);
-        public bool IsTouching(Collider2D other) => other != null && Usable && other.Usable && WorldShape().Overlaps(other.WorldShape());
-        public bool IsTouchingLayers(int layerMask = -1)
-        {
-            if (!Usable) return false;
-            var me = WorldShape();
-            foreach (var c in Rt.s.colliders) if (c != this && c.Usable && ((1 << c.m_GameObject.m_Layer) & layerMask) != 0 && me.Overlaps(c.WorldShape())) return true;
-            return false;
-        }
-        public Vector2 ClosestPoint(Vector2 p) { var b = bounds; return b.ClosestPoint(p); }
         internal Vector2 W(Vector2 local) => transform.TransformPoint(new Vector3(local.x + m_Offset.x, local.y + m_Offset.y, 0));
     }
 
@@ -227,7 +190,6 @@ namespace UnityEngine
     {
         public Vector2 size = Vector2.one;
         public float edgeRadius;
-        public bool autoTiling;
         internal override Shape2D WorldShape()
         {
             float hx = size.x / 2f, hy = size.y / 2f;
@@ -249,21 +211,17 @@ namespace UnityEngine
     public class PolygonCollider2D : Collider2D
     {
         [SerializeField] List<Vector2[]> m_Paths = new List<Vector2[]> { new[] { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) } };
-        public bool autoTiling;
         public int pathCount
         {
             get { return m_Paths.Count; }
             set { while (m_Paths.Count < value) m_Paths.Add(new Vector2[0]); while (m_Paths.Count > value && value >= 0) m_Paths.RemoveAt(m_Paths.Count - 1); }
         }
         public Vector2[] points { get { return m_Paths.Count > 0 ? (Vector2[])m_Paths[0].Clone() : new Vector2[0]; } set { pathCount = 1; m_Paths[0] = value == null ? new Vector2[0] : (Vector2[])value.Clone(); } }
-        public Vector2[] GetPath(int index) => (Vector2[])m_Paths[index].Clone();
         public void SetPath(int index, Vector2[] pts)
         {
             if (index >= m_Paths.Count) pathCount = index + 1;
             m_Paths[index] = pts == null ? new Vector2[0] : (Vector2[])pts.Clone();
         }
-        public void SetPath(int index, List<Vector2> pts) => SetPath(index, pts.ToArray());
-        public int GetTotalPointCount() { int n = 0; foreach (var p in m_Paths) n += p.Length; return n; }
         internal override Shape2D WorldShape()
         {
             var loops = new List<Vector2[]>();
@@ -283,10 +241,6 @@ namespace UnityEngine
         [SerializeField] Vector2[] m_Points = { new Vector2(-0.5f, 0), new Vector2(0.5f, 0) };
         public float edgeRadius;
         public Vector2[] points { get { return (Vector2[])m_Points.Clone(); } set { m_Points = value == null ? new Vector2[0] : (Vector2[])value.Clone(); } }
-        public int pointCount => m_Points.Length;
-        public int edgeCount => Math.Max(0, m_Points.Length - 1);
-        public bool SetPoints(List<Vector2> pts) { points = pts.ToArray(); return true; }
-        public int GetPoints(List<Vector2> pts) { pts.Clear(); pts.AddRange(m_Points); return m_Points.Length; }
         internal override Shape2D WorldShape()
         {
             var w = new Vector2[m_Points.Length];
@@ -295,58 +249,25 @@ namespace UnityEngine
         }
     }
 
-    public class PhysicsMaterial2D : Object { public float friction = 0.4f, bounciness; }
-
     public struct RaycastHit2D
     {
-        public Vector2 point, normal, centroid;
-        public float distance, fraction;
+        public Vector2 point, normal;
+        public float distance;
         public Collider2D collider { get; internal set; }
-        public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
-        public Transform transform => collider != null ? collider.transform : null;
         public static implicit operator bool(RaycastHit2D h) => h.collider != null;
-    }
-
-    public struct ContactFilter2D
-    {
-        public bool useTriggers, useLayerMask, useDepth;
-        public LayerMask layerMask;
-        public float minDepth, maxDepth;
-        public ContactFilter2D NoFilter() { useTriggers = true; useLayerMask = false; useDepth = false; return this; }
-        public void SetLayerMask(LayerMask m) { layerMask = m; useLayerMask = true; }
-    }
-
-    public struct ContactPoint2D { public Vector2 point, normal; public Collider2D collider, otherCollider; }
-    public class Collision2D
-    {
-        public Collider2D collider, otherCollider;
-        public Rigidbody2D rigidbody, otherRigidbody;
-        public Vector2 relativeVelocity;
-        public GameObject gameObject => collider != null ? collider.gameObject : null;
-        public Transform transform => collider != null ? collider.transform : null;
-        public ContactPoint2D[] contacts = new ContactPoint2D[0];
     }
 
     public static class Physics2D
     {
-        public const int IgnoreRaycastLayer = 4;
         public const int DefaultRaycastLayers = -5;
-        public const int AllLayers = -1;
         public static Vector2 gravity = new Vector2(0f, -9.81f);
         public static bool queriesHitTriggers = true;
         public static bool queriesStartInColliders = true;
-        public static bool callbacksOnDisable = true;
-        public static bool autoSimulation = true;
         static readonly int[] s_IgnoreMatrix = new int[32];
         internal static void Reset()
         {
-            gravity = new Vector2(0f, -9.81f); queriesHitTriggers = true; queriesStartInColliders = true; callbacksOnDisable = true; autoSimulation = true;
+            gravity = new Vector2(0f, -9.81f); queriesHitTriggers = true; queriesStartInColliders = true;
             Array.Clear(s_IgnoreMatrix, 0, 32);
-        }
-        public static void IgnoreLayerCollision(int a, int b, bool ignore = true)
-        {
-            if (ignore) { s_IgnoreMatrix[a] |= 1 << b; s_IgnoreMatrix[b] |= 1 << a; }
-            else { s_IgnoreMatrix[a] &= ~(1 << b); s_IgnoreMatrix[b] &= ~(1 << a); }
         }
         public static bool GetIgnoreLayerCollision(int a, int b) => (s_IgnoreMatrix[a] & (1 << b)) != 0;
 
@@ -360,7 +281,6 @@ namespace UnityEngine
             return true;
         }
 
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) => Raycast(origin, direction, float.PositiveInfinity, DefaultRaycastLayers);
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) => Raycast(origin, direction, distance, DefaultRaycastLayers);
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
         {
@@ -378,12 +298,11 @@ namespace UnityEngine
                 if (!Pass(c, layerMask, minDepth, maxDepth, queriesHitTriggers)) continue;
                 float t = c.WorldShape().Ray(origin, d, distance, out var n);
                 if (t < 0) continue;
-                hits.Add(new RaycastHit2D { collider = c, point = origin + d * t, normal = n, distance = t, fraction = float.IsInfinity(distance) ? 0 : t / Math.Max(distance, 1e-6f), centroid = origin + d * t });
+                hits.Add(new RaycastHit2D { collider = c, point = origin + d * t, normal = n, distance = t });
             }
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
             return hits.ToArray();
         }
-        public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask = DefaultRaycastLayers) => Raycast(start, end - start, (end - start).magnitude, layerMask);
 
         static List<Collider2D> Overlap(Shape2D shape, int layerMask, float minDepth, float maxDepth, bool first)
         {
@@ -405,18 +324,12 @@ namespace UnityEngine
 
         public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
             => First(Overlap(Shape2D.Circle(point, 0), layerMask, minDepth, maxDepth, true));
-        public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-            => Overlap(Shape2D.Circle(point, 0), layerMask, minDepth, maxDepth, false).ToArray();
-        public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-            => First(Overlap(Shape2D.Circle(point, radius), layerMask, minDepth, maxDepth, true));
         public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
             => Overlap(Shape2D.Circle(point, radius), layerMask, minDepth, maxDepth, false).ToArray();
         public static Collider2D OverlapBox(Vector2 point, Vector2 size, float angle, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
             => First(Overlap(Box(point, size, angle), layerMask, minDepth, maxDepth, true));
         public static Collider2D[] OverlapBoxAll(Vector2 point, Vector2 size, float angle, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
             => Overlap(Box(point, size, angle), layerMask, minDepth, maxDepth, false).ToArray();
-        public static Collider2D OverlapArea(Vector2 a, Vector2 b, int layerMask = DefaultRaycastLayers)
-            => OverlapBox((a + b) / 2f, new Vector2(Math.Abs(a.x - b.x), Math.Abs(a.y - b.y)), 0f, layerMask);
 
         public static bool Simulate(float step) { Step(step); return true; }
 

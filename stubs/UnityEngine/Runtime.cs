@@ -10,9 +10,9 @@ namespace UnityEngine
 {
     internal sealed class SceneData
     {
-        public string name; public int buildIndex; public int handle; public bool loaded = true;
+        public string name; public int handle;
         static int s_Handle;
-        public SceneData(string name, int index) { this.name = name; buildIndex = index; handle = ++s_Handle; }
+        public SceneData(string name, int index) { this.name = name; handle = ++s_Handle; }
     }
 
     internal sealed class Msg
@@ -28,8 +28,8 @@ namespace UnityEngine
         readonly Type type;
         readonly Dictionary<string, Msg> byName = new Dictionary<string, Msg>();
         public Msg Awake, Start, Update, FixedUpdate, LateUpdate, OnEnable, OnDisable, OnDestroy,
-            TriggerEnter, TriggerStay, TriggerExit, CollisionEnter, CollisionStay, CollisionExit,
-            AppFocus, AppPause, AppQuit, LevelLoaded;
+            TriggerEnter, TriggerStay, TriggerExit,
+            AppFocus, AppQuit, LevelLoaded;
         public bool PerFrame;
 
         public static Msgs Get(Type t)
@@ -43,8 +43,7 @@ namespace UnityEngine
             Awake = ByName("Awake"); Start = ByName("Start"); Update = ByName("Update"); FixedUpdate = ByName("FixedUpdate");
             LateUpdate = ByName("LateUpdate"); OnEnable = ByName("OnEnable"); OnDisable = ByName("OnDisable"); OnDestroy = ByName("OnDestroy");
             TriggerEnter = ByName("OnTriggerEnter2D"); TriggerStay = ByName("OnTriggerStay2D"); TriggerExit = ByName("OnTriggerExit2D");
-            CollisionEnter = ByName("OnCollisionEnter2D"); CollisionStay = ByName("OnCollisionStay2D"); CollisionExit = ByName("OnCollisionExit2D");
-            AppFocus = ByName("OnApplicationFocus"); AppPause = ByName("OnApplicationPause"); AppQuit = ByName("OnApplicationQuit");
+            AppFocus = ByName("OnApplicationFocus"); AppQuit = ByName("OnApplicationQuit");
             LevelLoaded = ByName("OnLevelWasLoaded");
             PerFrame = Update != null || FixedUpdate != null || LateUpdate != null;
         }
@@ -69,8 +68,6 @@ namespace UnityEngine
         }
     }
 
-    internal sealed class InvokeEntry { public MonoBehaviour owner; public string name; public float time; public float rate; public bool dead; }
-
     internal sealed class RtState
     {
         public List<GameObject> objects = new List<GameObject>();      // every GameObject in a loaded scene (incl. DontDestroyOnLoad)
@@ -81,9 +78,7 @@ namespace UnityEngine
         public List<Camera> cameras = new List<Camera>();
         public List<Component> pendingStart = new List<Component>();
         public List<Coroutine> coroutines = new List<Coroutine>();
-        public List<InvokeEntry> invokes = new List<InvokeEntry>();
         public List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
-        public HashSet<long> triggerPairs = new HashSet<long>();
         public Dictionary<long, KeyValuePair<Collider2D, Collider2D>> triggerPairObjs = new Dictionary<long, KeyValuePair<Collider2D, Collider2D>>();
         public List<AsyncOperation> loads = new List<AsyncOperation>();
         public SceneData active = new SceneData("", -1);
@@ -141,9 +136,6 @@ namespace UnityEngine
                 g.m_Transform = rt;
                 return rt;
             }
-            foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var t in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (t != null && !t.IsAbstract && g.GetComponent(t) == null) AddComponent(g, t);
             var c = (Component)Activator.CreateInstance(type, true);
             g.Attach(c);
             if (g.m_Scene != null) { Register(c); if (!Building) Sync(c); }
@@ -278,7 +270,7 @@ namespace UnityEngine
             foreach (var c in g.m_Components)
             {
                 c.m_Registered = false; c.m_On = false; c.m_StartQueued = false;
-                if (c is MonoBehaviour mb) { StopCoroutines(mb, null); CancelInvoke(mb, null); }
+                if (c is MonoBehaviour mb) StopCoroutines(mb, null);
             }
             foreach (var ch in g.m_Transform.m_Children) MarkAsset(ch.m_GameObject);
         }
@@ -389,7 +381,7 @@ namespace UnityEngine
         static GameObject CloneSkeleton(GameObject src, Dictionary<object, object> map, List<KeyValuePair<Component, Component>> pairs)
         {
             var g = new GameObject(src.name, false, false);
-            g.m_Tag = src.m_Tag; g.m_Layer = src.m_Layer; g.m_ActiveSelf = src.m_ActiveSelf; g.hideFlags = src.hideFlags;
+            g.m_Tag = src.m_Tag; g.m_Layer = src.m_Layer; g.m_ActiveSelf = src.m_ActiveSelf;
             map[src] = g;
             foreach (var c in src.m_Components)
             {
@@ -435,7 +427,7 @@ namespace UnityEngine
         static void KillComponent(Component c)
         {
             c.m_Destroyed = true; c.m_On = false;
-            if (c is MonoBehaviour mb) { StopCoroutines(mb, null); CancelInvoke(mb, null); }
+            if (c is MonoBehaviour mb) StopCoroutines(mb, null);
         }
 
         static void DestroyGameObject(GameObject g)
@@ -461,7 +453,7 @@ namespace UnityEngine
         // ---------- coroutines ----------
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name)
         {
-            var c = new Coroutine { m_Owner = owner, m_Routine = routine, m_MethodName = name };
+            var c = new Coroutine { m_Owner = owner };
             c.m_Stack.Push(routine);
             s.coroutines.Add(c);
             c.Resume();
@@ -470,19 +462,6 @@ namespace UnityEngine
         internal static void StopCoroutines(MonoBehaviour owner, Predicate<Coroutine> match)
         {
             foreach (var c in s.coroutines) if (!c.m_Done && c.m_Owner == (object)owner && (match == null || match(c))) c.m_Done = true;
-        }
-
-        // ---------- invoke ----------
-        internal static void AddInvoke(MonoBehaviour owner, string name, float time, float rate)
-            => s.invokes.Add(new InvokeEntry { owner = owner, name = name, time = Time.s_Time + time, rate = rate });
-        internal static void CancelInvoke(MonoBehaviour owner, string name)
-        {
-            foreach (var e in s.invokes) if (e.owner == (object)owner && (name == null || e.name == name)) e.dead = true;
-        }
-        internal static bool IsInvoking(MonoBehaviour owner, string name)
-        {
-            foreach (var e in s.invokes) if (!e.dead && e.owner == (object)owner && (name == null || e.name == name)) return true;
-            return false;
         }
 
         // App restart: every object of the old run counts as destroyed (== null), without messages.
@@ -495,7 +474,6 @@ namespace UnityEngine
         }
 
         // ---------- frame ----------
-        static List<Component> s_Tmp = new List<Component>();
         internal static void Frame()
         {
             Time.BeginFrame();
@@ -518,9 +496,7 @@ namespace UnityEngine
             if (Time.timeScale > 0f)
             {
                 s.phase = "FixedUpdate";
-                Time.s_InFixed = true;
                 RunPerFrame(m => m.FixedUpdate);
-                Time.s_InFixed = false;
                 RunCoroutines(Coroutine.Wait.Fixed);
                 s.phase = "Physics";
                 Physics2D.Simulate(Time.deltaTime);
@@ -528,7 +504,6 @@ namespace UnityEngine
 
             s.phase = "Update";
             RunPerFrame(m => m.Update);
-            RunInvokes();
             s.phase = "Coroutines";
             RunCoroutines(Coroutine.Wait.Frame);
             s.phase = "LateUpdate";
@@ -553,22 +528,6 @@ namespace UnityEngine
                 var m = pick(c.m_Msgs);
                 if (m != null) Call(c, m);
             }
-        }
-
-        static void RunInvokes()
-        {
-            int n = s.invokes.Count;
-            for (int i = 0; i < n; i++)
-            {
-                var e = s.invokes[i];
-                if (e.dead || e.time > Time.s_Time) continue;
-                if (e.owner.m_Destroyed) { e.dead = true; continue; }
-                if (e.rate >= 0) e.time += Math.Max(e.rate, 1e-4f); else e.dead = true;
-                var m = Msgs.Get(e.owner.GetType()).ByName(e.name);
-                if (m == null) { Debug.LogError("Trying to Invoke method: " + e.owner.GetType().Name + "." + e.name + " couldn't be called."); e.dead = true; continue; }
-                Call(e.owner, m);
-            }
-            s.invokes.RemoveAll(x => x.dead);
         }
 
         internal static void RunCoroutines(Coroutine.Wait phase)

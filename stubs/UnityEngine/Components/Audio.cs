@@ -1,25 +1,19 @@
 // Stand-in for the Unity engine (UnityEngine.AudioClip, AudioSource): keeps play state and time, makes no sound; not Unity's code.
-using System;
 
 namespace UnityEngine
 {
     public class AudioClip : Object
     {
         private int m_Samples;
-        private int m_Channels = 1;
         private int m_Frequency = 44100;
 
         public float length { get { return m_Frequency > 0 ? (float)m_Samples / m_Frequency : 0f; } }
-        public int samples { get { return m_Samples; } }
-        public int channels { get { return m_Channels; } }
-        public int frequency { get { return m_Frequency; } }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
             AudioClip c = new AudioClip();
             c.name = name;
             c.m_Samples = lengthSamples;
-            c.m_Channels = channels;
             c.m_Frequency = frequency;
             return c;
         }
@@ -32,11 +26,8 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
-        public bool mute;
         public bool playOnAwake = true;
         public float spatialBlend;
-        public int priority = 128;
-        public bool ignoreListenerPause;
 
         private bool playing;
         private bool paused;
@@ -67,20 +58,11 @@ namespace UnityEngine
             if (position >= clip.length) position = 0f;
         }
 
-        public void Play(ulong delaySamples)
-        {
-            Play();
-            if (clip != null && clip.frequency > 0) delay = (float)delaySamples / clip.frequency;
-        }
-
         public void PlayDelayed(float seconds)
         {
             Play();
             delay = Mathf.Max(0f, seconds);
         }
-
-        public void PlayOneShot(AudioClip oneShot) { }
-        public void PlayOneShot(AudioClip oneShot, float volumeScale) { }
 
         public void Stop()
         {
@@ -91,7 +73,6 @@ namespace UnityEngine
         }
 
         public void Pause() { if (playing) paused = true; }
-        public void UnPause() { paused = false; }
 
         private void Update()
         {
@@ -111,11 +92,5 @@ namespace UnityEngine
             if (loop && len > 0f) position %= len;
             else Stop();
         }
-    }
-
-    public class AudioListener : Behaviour
-    {
-        public static float volume = 1f;
-        public static bool pause;
     }
 }

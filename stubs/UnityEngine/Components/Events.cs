@@ -7,13 +7,10 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     [Serializable]
     public abstract class UnityEventBase
     {
-        public abstract void RemoveAllListeners();
-        public abstract int GetListenerCount();
         internal abstract UnityEventBase CopyListeners();
 
         // Instantiate copies components field by field, so a clone first shares its original's event object.
@@ -42,9 +39,6 @@ namespace UnityEngine.Events
         private List<UnityAction> listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-        public override void RemoveAllListeners() { listeners.Clear(); }
-        public override int GetListenerCount() { return listeners.Count; }
         internal override UnityEventBase CopyListeners() { UnityEvent c = (UnityEvent)MemberwiseClone(); c.listeners = new List<UnityAction>(listeners); return c; }
 
         public void Invoke()
@@ -59,9 +53,6 @@ namespace UnityEngine.Events
         private List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
-        public override void RemoveAllListeners() { listeners.Clear(); }
-        public override int GetListenerCount() { return listeners.Count; }
         internal override UnityEventBase CopyListeners() { UnityEvent<T0> c = (UnityEvent<T0>)MemberwiseClone(); c.listeners = new List<UnityAction<T0>>(listeners); return c; }
 
         public void Invoke(T0 arg0)

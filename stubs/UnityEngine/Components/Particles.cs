@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine (UnityEngine.ParticleSystem): counts particles and their lifetimes, no drawing; not Unity's code.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -14,13 +13,6 @@ namespace UnityEngine
             public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
         }
 
-        public struct MinMaxGradient
-        {
-            public Color color;
-            public MinMaxGradient(Color color) { this.color = color; }
-            public static implicit operator MinMaxGradient(Color color) { return new MinMaxGradient(color); }
-        }
-
         // Modules are views on the system, as in Unity: `var main = ps.main; main.simulationSpeed = 0;` changes the system.
         public struct MainModule
         {
@@ -31,10 +23,6 @@ namespace UnityEngine
             public bool playOnAwake { get { return ps.m_PlayOnAwake; } set { ps.m_PlayOnAwake = value; } }
             public float simulationSpeed { get { return ps.m_SimulationSpeed; } set { ps.m_SimulationSpeed = value; } }
             public MinMaxCurve startLifetime { get { return ps.m_StartLifetime; } set { ps.m_StartLifetime = value.constant; } }
-            public MinMaxGradient startColor { get { return ps.m_StartColor; } set { ps.m_StartColor = value.color; } }
-            public MinMaxCurve startSize { get { return ps.m_StartSize; } set { ps.m_StartSize = value.constant; } }
-            public MinMaxCurve startSpeed { get { return ps.m_StartSpeed; } set { ps.m_StartSpeed = value.constant; } }
-            public int maxParticles { get { return ps.m_MaxParticles; } set { ps.m_MaxParticles = value; } }
         }
 
         public struct EmissionModule
@@ -42,7 +30,6 @@ namespace UnityEngine
             private ParticleSystem ps;
             internal EmissionModule(ParticleSystem ps) { this.ps = ps; }
             public bool enabled { get { return ps.m_EmissionEnabled; } set { ps.m_EmissionEnabled = value; } }
-            public MinMaxCurve rateOverTime { get { return ps.m_RateOverTime; } set { ps.m_RateOverTime = value.constant; } }
         }
 
         [SerializeField] private float m_Duration = 5f;
@@ -50,9 +37,6 @@ namespace UnityEngine
         [SerializeField] private bool m_PlayOnAwake = true;
         [SerializeField] private float m_SimulationSpeed = 1f;
         [SerializeField] private float m_StartLifetime = 1f;
-        [SerializeField] private Color m_StartColor = Color.white;
-        [SerializeField] private float m_StartSize = 1f;
-        [SerializeField] private float m_StartSpeed = 5f;
         [SerializeField] private int m_MaxParticles = 1000;
         [SerializeField] private bool m_EmissionEnabled = true;
         [SerializeField] private float m_RateOverTime = 10f;
@@ -68,11 +52,9 @@ namespace UnityEngine
 
         // As in Unity, a stopped system counts as playing until its last particle dies.
         public bool isPlaying { get { return (playing || lifetimes.Count > 0) && !paused; } }
-        public bool isPaused { get { return paused; } }
         public bool isStopped { get { return !playing && !paused && lifetimes.Count == 0; } }
         public bool isEmitting { get { return playing && !paused; } }
         public int particleCount { get { return lifetimes.Count; } }
-        public float time { get { return elapsed; } set { elapsed = value; } }
 
         // Unity restarts a play-on-awake system each time its object becomes active.
         private void OnEnable()
@@ -113,14 +95,6 @@ namespace UnityEngine
         {
             paused = true;
             if (withChildren) foreach (ParticleSystem c in Children()) c.Pause(false);
-        }
-
-        public void Clear() { Clear(true); }
-
-        public void Clear(bool withChildren)
-        {
-            lifetimes = new List<float>();
-            if (withChildren) foreach (ParticleSystem c in Children()) c.Clear(false);
         }
 
         public void Emit(int count)

@@ -15,43 +15,20 @@ namespace UnityEngine
         }
     }
 
-    public class Texture : Object
-    {
-        public int width;
-        public int height;
-        public TextureWrapMode wrapMode;
-        public FilterMode filterMode;
-    }
-
-    public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public class Texture : Object { }
 
     public class Texture2D : Texture
     {
-        public Texture2D(int width, int height)
-        {
-            this.width = width;
-            this.height = height;
-        }
-
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
-
-        public void Apply() { }
+        public Texture2D(int width, int height) { }
     }
 
     public class Sprite : Object
     {
-        private Texture2D m_Texture;
         private Rect m_Rect;
         private Vector2 m_Pivot;            // in pixels, as Unity reports it
         private float m_PixelsPerUnit = 100f;
 
-        public Texture2D texture { get { return m_Texture; } }
         public Rect rect { get { return m_Rect; } }
-        public Rect textureRect { get { return m_Rect; } }
-        public Vector2 pivot { get { return m_Pivot; } }
-        public float pixelsPerUnit { get { return m_PixelsPerUnit; } }
 
         public Bounds bounds
         {
@@ -67,7 +44,6 @@ namespace UnityEngine
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
         {
             Sprite s = new Sprite();
-            s.m_Texture = texture;
             s.m_Rect = rect;
             s.m_Pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height);
             s.m_PixelsPerUnit = pixelsPerUnit;
@@ -110,32 +86,12 @@ namespace UnityEngine
 
         public Color color { get { return m_Color; } set { m_Color = value; } }
 
-        public bool HasProperty(string name) { return floats.ContainsKey(name) || colors.ContainsKey(name) || name == "_Color"; }
         public void SetFloat(string name, float value) { floats[name] = value; }
         public float GetFloat(string name) { float v; return floats.TryGetValue(name, out v) ? v : 0f; }
-        public void SetInt(string name, int value) { floats[name] = value; }
-        public int GetInt(string name) { return (int)GetFloat(name); }
 
         public void SetColor(string name, Color value)
         {
             if (name == "_Color") m_Color = value; else colors[name] = value;
-        }
-
-        public Color GetColor(string name)
-        {
-            if (name == "_Color") return m_Color;
-            Color c; return colors.TryGetValue(name, out c) ? c : new Color(0f, 0f, 0f, 0f);
-        }
-
-        public void SetTextureOffset(string name, Vector2 value)
-        {
-            if (name == "_MainTex") mainTextureOffset = value; else offsets[name] = value;
-        }
-
-        public Vector2 GetTextureOffset(string name)
-        {
-            if (name == "_MainTex") return mainTextureOffset;
-            Vector2 v; return offsets.TryGetValue(name, out v) ? v : Vector2.zero;
         }
     }
 
@@ -148,11 +104,8 @@ namespace UnityEngine
         [SerializeField] private bool m_Enabled = true;
         [SerializeField] private Material[] m_Materials = new Material[1];
         public int sortingOrder;
-        public string sortingLayerName = "Default";
-        public int sortingLayerID;
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-        public bool isVisible { get { return m_Enabled && gameObject.activeInHierarchy; } }
 
         protected virtual Material DefaultMaterial() { return null; }
 
@@ -204,8 +157,6 @@ namespace UnityEngine
             }
             set { sharedMaterials = value; }
         }
-
-        public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
     }
 
     public class SpriteRenderer : Renderer
@@ -214,65 +165,27 @@ namespace UnityEngine
 
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX;
-        public bool flipY;
-        public Vector2 size = new Vector2(1f, 1f);
 
         protected override Material DefaultMaterial()
         {
             if (spritesDefault == null) spritesDefault = new Material(Shader.Find("Sprites/Default"));
             return spritesDefault;
         }
-
-        public override Bounds bounds
-        {
-            get
-            {
-                if (sprite == null) return new Bounds(transform.position, Vector3.zero);
-                Bounds b = sprite.bounds;
-                Vector3 s = transform.lossyScale;
-                return new Bounds(transform.position + Vector3.Scale(b.center, s), Vector3.Scale(b.size, new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z))));
-            }
-        }
     }
 
     public class Mesh : Object
     {
         public Vector3[] vertices = new Vector3[0];
-        public int[] triangles = new int[0];
-        public Vector2[] uv = new Vector2[0];
-        public Color[] colors = new Color[0];
-        public Vector3[] normals = new Vector3[0];
-        public Bounds bounds;
 
         public int vertexCount { get { return vertices.Length; } }
 
         public void Clear()
         {
             vertices = new Vector3[0];
-            triangles = new int[0];
-            uv = new Vector2[0];
-            colors = new Color[0];
-            normals = new Vector3[0];
         }
 
         public void SetVertices(List<Vector3> inVertices) { vertices = inVertices.ToArray(); }
-        public void SetTriangles(List<int> inTriangles, int submesh) { triangles = inTriangles.ToArray(); }
-        public void SetTriangles(int[] inTriangles, int submesh) { triangles = (int[])inTriangles.Clone(); }
-
-        public void RecalculateBounds()
-        {
-            if (vertices.Length == 0) { bounds = new Bounds(Vector3.zero, Vector3.zero); return; }
-            Vector3 min = vertices[0], max = vertices[0];
-            foreach (Vector3 v in vertices) { min = Vector3.Min(min, v); max = Vector3.Max(max, v); }
-            bounds = new Bounds((min + max) * 0.5f, max - min);
-        }
-
-        public void RecalculateNormals()
-        {
-            normals = new Vector3[vertices.Length];
-            for (int i = 0; i < normals.Length; i++) normals[i] = new Vector3(0f, 0f, -1f);
-        }
+        public void SetTriangles(List<int> inTriangles, int submesh) { }
     }
 
     public class MeshFilter : Component
@@ -290,12 +203,10 @@ namespace UnityEngine
     {
         private Vector3[] m_Positions = new Vector3[0];
         public bool useWorldSpace = true;
-        public bool loop;
         public Color startColor = Color.white;
         public Color endColor = Color.white;
         public float startWidth = 1f;
         public float endWidth = 1f;
-        public float widthMultiplier = 1f;
 
         public int positionCount
         {
@@ -308,15 +219,6 @@ namespace UnityEngine
             }
         }
 
-        // The array is replaced, never changed in place: a clone made by Instantiate shares it at first.
-        public void SetPosition(int index, Vector3 position)
-        {
-            Vector3[] p = (Vector3[])m_Positions.Clone();
-            p[index] = position;
-            m_Positions = p;
-        }
-        public Vector3 GetPosition(int index) { return m_Positions[index]; }
-
         // As Unity: copies min(positions.Length, positionCount) points; positionCount is unchanged.
         public void SetPositions(Vector3[] positions)
         {
@@ -324,25 +226,11 @@ namespace UnityEngine
             Array.Copy(positions, p, Math.Min(positions.Length, p.Length));
             m_Positions = p;
         }
-
-        public int GetPositions(Vector3[] positions)
-        {
-            int n = Math.Min(positions.Length, m_Positions.Length);
-            Array.Copy(m_Positions, positions, n);
-            return n;
-        }
     }
 
     public class TrailRenderer : Renderer
     {
         public float time = 5f;
-        public bool emitting = true;
-        public float startWidth = 1f;
-        public float endWidth = 1f;
-        public Color startColor = Color.white;
-        public Color endColor = Color.white;
-        public int positionCount;
-
-        public void Clear() { positionCount = 0; }
+        public void Clear() { }
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.UI: Graphic, Image, RawImage, Text, Button, Toggle, Slider, ScrollRect): state holders, no drawing; not Unity's code.
 using System;
-using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -14,8 +13,6 @@ namespace UnityEngine.UI
 
     public static class LayoutUtility
     {
-        // The largest preferred size among the object's layout elements (texts), 0 when it has none.
-        public static float GetPreferredWidth(RectTransform rect) { return Largest(rect, true); }
         public static float GetPreferredHeight(RectTransform rect) { return Largest(rect, false); }
 
         private static float Largest(RectTransform rect, bool width)
@@ -31,44 +28,21 @@ namespace UnityEngine.UI
     public class Graphic : UIBehaviour
     {
         [SerializeField] protected Color m_Color = Color.white;
-        [SerializeField] protected Material m_Material;
         public bool raycastTarget = true;
 
         public virtual Color color { get { return m_Color; } set { m_Color = value; } }
-        public virtual Material material { get { return m_Material; } set { m_Material = value; } }
-
-        public RectTransform rectTransform { get { return GetComponent<RectTransform>(); } }
-        public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
-
     }
 
-    public class MaskableGraphic : Graphic
-    {
-        public bool maskable = true;
-    }
+    public class MaskableGraphic : Graphic { }
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
-
         [SerializeField] private Sprite m_Sprite;
-        private Sprite m_OverrideSprite;
-        public Type type = Type.Simple;
-        public FillMethod fillMethod = FillMethod.Radial360;
-        public bool preserveAspect;
-        [SerializeField] private float m_FillAmount = 1f;
 
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
-        public Sprite overrideSprite { get { return m_OverrideSprite != null ? m_OverrideSprite : m_Sprite; } set { m_OverrideSprite = value; } }
-        public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
     }
 
-    public class RawImage : MaskableGraphic
-    {
-        public Texture texture;
-        public Rect uvRect = new Rect(0f, 0f, 1f, 1f);
-    }
+    public class RawImage : MaskableGraphic { }
 
     public class Text : MaskableGraphic, ILayoutElement
     {
@@ -83,26 +57,14 @@ namespace UnityEngine.UI
     [Serializable]
     public struct ColorBlock
     {
-        public Color normalColor;
-        public Color highlightedColor;
         public Color pressedColor;
-        public Color selectedColor;
-        public Color disabledColor;
-        public float colorMultiplier;
-        public float fadeDuration;
 
         public static ColorBlock defaultColorBlock
         {
             get
             {
                 ColorBlock b = new ColorBlock();
-                b.normalColor = new Color(1f, 1f, 1f, 1f);
-                b.highlightedColor = new Color(0.96f, 0.96f, 0.96f, 1f);
                 b.pressedColor = new Color(0.78f, 0.78f, 0.78f, 1f);
-                b.selectedColor = new Color(0.96f, 0.96f, 0.96f, 1f);
-                b.disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f);
-                b.colorMultiplier = 1f;
-                b.fadeDuration = 0.1f;
                 return b;
             }
         }
@@ -115,7 +77,6 @@ namespace UnityEngine.UI
         public ColorBlock colors = ColorBlock.defaultColorBlock;
 
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-        public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
 
         public virtual bool IsInteractable()
         {
@@ -149,7 +110,6 @@ namespace UnityEngine.UI
 
         [SerializeField] private bool m_IsOn;
         public ToggleEvent onValueChanged = new ToggleEvent();
-        public Graphic graphic;
 
         public bool isOn
         {
@@ -182,7 +142,6 @@ namespace UnityEngine.UI
 
         public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value, true); } }
         public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value, true); } }
-        public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value, true); } }
         public float value { get { return m_Value; } set { Set(value, true); } }
 
         private void Set(float input, bool sendCallback)
@@ -204,10 +163,8 @@ namespace UnityEngine.UI
         public RectTransform viewport;
         public bool horizontal = true;
         public bool vertical = true;
-        public Vector2 velocity;
         public ScrollRectEvent onValueChanged = new ScrollRectEvent();
         [SerializeField] private Vector2 m_NormalizedPosition;
-        private bool dragging;
 
         public Vector2 normalizedPosition
         {
@@ -225,11 +182,6 @@ namespace UnityEngine.UI
             get { return m_NormalizedPosition.x; }
             set { normalizedPosition = new Vector2(value, m_NormalizedPosition.y); }
         }
-        public float verticalNormalizedPosition
-        {
-            get { return m_NormalizedPosition.y; }
-            set { normalizedPosition = new Vector2(m_NormalizedPosition.x, value); }
-        }
 
         // Scrollable distance in pixels: the content's width/height (or the screen's when no content is set).
         private Vector2 ScrollSize()
@@ -238,7 +190,7 @@ namespace UnityEngine.UI
             return new Vector2(size.x > 1f ? size.x : Screen.width, size.y > 1f ? size.y : Screen.height);
         }
 
-        public virtual void OnBeginDrag(PointerEventData eventData) { dragging = true; velocity = Vector2.zero; }
+        public virtual void OnBeginDrag(PointerEventData eventData) { }
 
         public virtual void OnDrag(PointerEventData eventData)
         {
@@ -249,7 +201,7 @@ namespace UnityEngine.UI
             normalizedPosition = p;
         }
 
-        public virtual void OnEndDrag(PointerEventData eventData) { dragging = false; }
+        public virtual void OnEndDrag(PointerEventData eventData) { }
 
         public virtual void OnScroll(PointerEventData eventData)
         {
