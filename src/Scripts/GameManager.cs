@@ -111,7 +111,7 @@ namespace SwordTraining
             }
             else if (GetState() == state.defense)
             {
-                int i = (int) Mathf.Max(0, Mathf.Min(35, ((score - 45) / 50f * 35)));
+                int i = score == -1 ? 35 : (int) Mathf.Max(0, Mathf.Min(35, ((score - 45) / 50f * 35)));
 
                 success = i == 0 ? true : false;
                 enemyController.GetCurrentEnemy().Attack(playerController, !success, i, critical);
@@ -214,7 +214,7 @@ namespace SwordTraining
             (scoreKeeper as PlayerScore).AddTickets(20);
             (scoreKeeper as PlayerScore).AddTickets((int) (2 * scoreKeeper.GetScore() / 50.0f));
 
-            enemyDownPanel.GetComponent<ScoreTally>().SetScoreAndTickets(scoreKeeper.GetScore(), scoreKeeper.GetTickets(), true);
+            enemyDownPanel.GetComponent<ScoreTally>().SetScoreAndTickets(scoreKeeper.GetScore(), scoreKeeper.GetTickets(), false);
             yield return new CustomWaitForSeconds(2.5f, this);
 
             enemyDownPanel.SetActive(false);

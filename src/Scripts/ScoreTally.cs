@@ -17,6 +17,7 @@ public class ScoreTally : MonoBehaviour {
 
 	protected int score = 0;
 	protected int tickets = 0;
+	private int ticketsPaid = 0;
 
 	private float ticketTime;
 	private float scoreTime;
@@ -71,7 +72,10 @@ public class ScoreTally : MonoBehaviour {
 		ticketsDisplayed = 0;
 
 		if (addTicketsNow)
-			TicketKeeper.AddTickets(tickets);
+		{
+			TicketKeeper.AddTickets(tickets - ticketsPaid);
+			ticketsPaid = tickets;
+		}
 	}
 
 	public void TweenIn()

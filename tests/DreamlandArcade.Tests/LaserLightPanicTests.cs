@@ -240,7 +240,7 @@ public class LaserLightPanicTests : Play
         Steer(120, NextEnemyShot, () => Shows("Game Over"));
         Assert.True(Within(3, () => Shows("Watch an ad to continue?")));
         Tally("LaserLightPanic", Score, RunTickets);
-        Assert.Equal(paid + RunTickets, Tickets);  // (a continued run pays its first tickets twice)
+        Assert.Equal(RunTickets, Tickets);  // paid once: fails without the mend of ScoreTally.SetScoreAndTickets
     }
 
     // Trophies 0-3 bought in the cabinet (4 equipped), then 4 unequipped and 5 bought and equipped.

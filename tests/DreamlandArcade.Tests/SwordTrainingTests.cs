@@ -179,8 +179,9 @@ public class SwordTrainingTests : Play
         Assert.Equal(Color.yellow.r, MiddleColor.r);
     }
 
+    // Fails without the mend of GameManager.cs:114 (a timed-out block shape was blocked for free).
     [Fact]
-    public void APoorBlockLetsTheAttackThrough()
+    public void APoorOrTimedOutBlockLetsTheAttackThrough()
     {
         Start();
         PlayUntil(() => !Attack && Fresh && !Middle.GetCriticalShape());
@@ -193,6 +194,12 @@ public class SwordTrainingTests : Play
         Wait(1.5f);
         Assert.Equal("BLOCK", Text("PlayerDamageText"));
         Assert.Equal(0.65f, PlayerBar, 3);
+        PlayUntil(() => !Attack && Fresh && !Middle.GetCriticalShape() && Shapes.Any(s => Mathf.Abs(s.transform.position.x) > 1));
+        Wait(6.1f);   // left untraced
+        Assert.Equal("Time's up!", Text("FeedbackText"));
+        Wait(1.5f);
+        Assert.Equal("-35", Text("PlayerDamageText"));
+        Assert.Equal(0.3f, PlayerBar, 3);
     }
 
     // Fails without the mend of ShapeController.cs:181 (the critical flag was read from the drawn shape).
@@ -222,7 +229,7 @@ public class SwordTrainingTests : Play
         Wait(2);
         Assert.Equal("Score: " + score, Text("TallyScore"));
         Assert.StartsWith("x ", Text("TallyTickets"));   // counting up
-        Assert.Equal(20 + (int)(2 * score / 50f), Tickets);
+        Assert.Equal(0, Tickets);   // paid at the game over
         NextShape();
         Assert.Equal(1f, EnemyBar);
         Assert.Equal(2, Shapes.Count(s => Mathf.Abs(s.transform.position.x) > 1));   // 3 a wave
@@ -235,6 +242,10 @@ public class SwordTrainingTests : Play
         Trace();
         Wait(1.5f);
         Assert.Equal(1 - (critical ? 150f : 100f) / 1000, EnemyBar, 3);   // 800 + 200 health
+        Lose();
+        int tickets = 20 + (int)(2 * score / 50f);
+        Tally("SwordTraining", Object.FindObjectOfType<SwordTraining.PlayerScore>().GetScore(), tickets);
+        Assert.Equal(tickets, Tickets);   // Fails without the mend of GameManager.cs:217 (paid at the enemy-down tally too)
     }
 
     [Fact]
