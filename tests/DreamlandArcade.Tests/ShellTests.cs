@@ -115,9 +115,11 @@ public class ShellTests : Play
         WaitForScene("MainMenu");
         Assert.True(Find("OrientationPopupToggle").GetComponent<Toggle>().isOn);
 
-        ProgressTracker.SaveInt("BugHunt_tutorial", 1);   // BugHunt's tutorial was played before
+        ProgressTracker.SaveInt("BugHunt_tutorial", 1);   // BugHunt's and SwordTraining's tutorials were played before
+        ProgressTracker.SaveInt("SwordTraining_tutorial", 1);
         Click("ResetTutorialsButton");
         Assert.Equal(0, ProgressTracker.GetInt("BugHunt_tutorial"));
+        Assert.Equal(0, ProgressTracker.GetInt("SwordTraining_tutorial"));
 
         Click("PlayMoreGamesButton");
         Wait(0.3f);

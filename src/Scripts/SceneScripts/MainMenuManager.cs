@@ -38,6 +38,9 @@ public class MainMenuManager : MenuController
 		ProgressTracker.SaveInt("SkySwimmer_tutorial", 0);
 		ProgressTracker.SaveInt("MeepMorpMaster_tutorial", 0);
 		ProgressTracker.SaveInt("BugHunt_tutorial", 0);
+		ProgressTracker.SaveInt("ClusterBuster_tutorial", 0);
+		ProgressTracker.SaveInt("KindergartenClimber_tutorial", 0);
+		ProgressTracker.SaveInt("SwordTraining_tutorial", 0);
 	}
 
 	public void PlayMoreGames()
