@@ -3,7 +3,7 @@
 // Saved data (PlayerPrefs) lives in DIR, default ~/.dreamland-arcade. Commands, one per line (world units):
 //   wait S | tap X Y | down X Y | move X Y | up X Y | drag X1 Y1 X2 Y2 S | hold X Y S | key NAME
 //   click NAME (Button onClick / Toggle flip) | slide NAME VALUE (Slider) | rotate Portrait|LandscapeLeft|... (the device)
-//   internet on|off | show | seed N | restart (quit and start again on the same saved data) | quit
+//   internet on|off | show | where NAME (each active object's world position) | seed N | restart (quit and start again on the same saved data) | quit
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -234,6 +234,14 @@ public static class Host
         return sb.ToString();
     }
 
+    // Each active object named `name` with its world position, in the units that tap and drag take.
+    public static string Where(string name)
+    {
+        var found = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.name == name)
+            .Select(t => name + " (" + t.position.x.ToString("0", CultureInfo.InvariantCulture) + ", " + t.position.y.ToString("0", CultureInfo.InvariantCulture) + ")");
+        return found.Any() ? string.Join("\n", found) : "! none " + name;
+    }
+
     // Runs one command line; false on quit.
     public static bool Command(string line)
     {
@@ -254,6 +262,7 @@ public static class Host
                 break;
             case "slide": if (!Slide(w[1], F(2))) Console.WriteLine("! no active slider " + w[1]); break;
             case "show": Console.WriteLine(Show()); break;
+            case "where": Console.WriteLine(Where(line.Substring(line.IndexOf(' ') + 1).Trim())); break;
             case "rotate": EngineHost.SetDeviceOrientation((DeviceOrientation)Enum.Parse(typeof(DeviceOrientation), w[1], true)); EngineHost.Step(); break;
             case "internet": EngineHost.SetInternetReachable(w[1] == "on"); break;
             case "focus": EngineHost.SendApplicationFocus(w[1] == "on"); EngineHost.Step(); break;
