@@ -238,8 +238,8 @@ public static class Host
     public static string Where(string name)
     {
         var found = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.name == name)
-            .Select(t => name + " (" + t.position.x.ToString("0", CultureInfo.InvariantCulture) + ", " + t.position.y.ToString("0", CultureInfo.InvariantCulture) + ")");
-        return found.Any() ? string.Join("\n", found) : "! none " + name;
+            .Select(t => name + " (" + t.position.x.ToString("0", CultureInfo.InvariantCulture) + ", " + t.position.y.ToString("0", CultureInfo.InvariantCulture) + ")").ToList();
+        return found.Count > 0 ? string.Join("\n", found) : "! none " + name;
     }
 
     // Runs one command line; false on quit.
