@@ -241,6 +241,8 @@ public class LaserLightPanicTests : Play
         Assert.True(Within(3, () => Shows("Watch an ad to continue?")));
         Tally("LaserLightPanic", Score, RunTickets);
         Assert.Equal(RunTickets, Tickets);  // paid once: fails without the mend of ScoreTally.SetScoreAndTickets
+        Assert.True(Tickets > paid);  // tickets won after the continue ...
+        Assert.Equal("" + Tickets, Text("LaserLightPanicTickets"));  // ... and the cabinet shows the bank, not the first game over's
     }
 
     // Trophies 0-3 bought in the cabinet (4 equipped), then 4 unequipped and 5 bought and equipped.

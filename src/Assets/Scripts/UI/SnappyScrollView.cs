@@ -46,6 +46,7 @@ public class SnappyScrollView : MonoBehaviour {
     public void SetScrollPosition(string game) {
         Init();
         for(int i = 0; i < gameViews.Length; i++) {
+            gameViews[i].UpdateTickets();
             if(gameViews[i].name == game) {
                 currentIndex = i;
                 scrollRect.horizontalNormalizedPosition = PagePosition(i);
