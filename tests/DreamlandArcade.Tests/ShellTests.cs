@@ -272,4 +272,19 @@ public class ShellTests : Play
         Wait(3);
         Assert.Contains("Draw a loop around the bug!", Texts());
     }
+
+    [Fact]
+    public void PatternSpawner_WithNoPatternDueYet_WaitsForOne()
+    {
+        StartGame("SkySwimmer", 2.5f, setup: () =>
+        {
+            var spawner = UnityEngine.Object.FindObjectOfType<SkySwimmer.Spawner>();
+            while (spawner.spawnPatternDelay.Contains(0)) spawner.RemovePatterns(spawner.spawnPatternDelay.IndexOf(0));   // left: boots (15 s), mixed (30 s)
+        });
+        Assert.DoesNotContain("Spawning pattern", Log.ToString());
+        var lapis = SkySwimmer.GameManager.instance.player;
+        for (int i = 0; i < 450; i++)   // 15 s, Lapis kept in the middle by taps
+            if (Mathf.Sign(lapis.transform.position.y) == lapis.GetDirection()) Tap(0, 0); else EngineHost.Step();
+        Assert.Contains("Spawning pattern 0 (boots)", Log.ToString());
+    }
 }

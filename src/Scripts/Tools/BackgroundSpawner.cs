@@ -58,6 +58,7 @@ public class PatternSpawner : MonoBehaviour {
 
     // Spawns a random pattern whose delay is over
     protected void SpawnRandomPattern() {
+        if (spawnPatternDelay.All(d => d > timeSinceGameStart)) return;
         int patternNum = Random.Range(0, spawnPatterns.Count);
         while (spawnPatternDelay[patternNum] > timeSinceGameStart) {
             patternNum = Random.Range(0, spawnPatterns.Count);
