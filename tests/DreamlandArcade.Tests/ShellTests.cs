@@ -287,4 +287,20 @@ public class ShellTests : Play
             if (Mathf.Sign(lapis.transform.position.y) == lapis.GetDirection()) Tap(0, 0); else EngineHost.Step();
         Assert.Contains("Spawning pattern 0 (boots)", Log.ToString());
     }
+
+    // The menus keep no pool of their own: a popup pooled in one goes with it, and a positioned spawn passes it over.
+    [Fact]
+    public void ObjectPool_PositionedSpawn_PassesOverAnObjectGoneWithItsScene()
+    {
+        StartToMainMenu();
+        Wait(0.2f);
+        Key("Escape");
+        Click("CloseButton");   // the exit popup goes back to the pool
+        Click("SettingsButton");
+        WaitForScene("SettingsMenu");
+        Click("BackButton");
+        WaitForScene("MainMenu");
+        var popup = ObjectPool.SpawnGameObject(UnityEngine.Object.FindObjectOfType<MainMenuManager>().popupPrefab, Vector3.zero);
+        Assert.True(popup != null && popup.activeInHierarchy);
+    }
 }

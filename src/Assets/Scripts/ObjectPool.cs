@@ -76,11 +76,11 @@ public class ObjectPool : MonoBehaviour
     public static T SpawnGameObject<T>(GameObject gameObject, Vector3 positon)
     {
         GameObject temp = GetObject(gameObject.name, gameObject);
-        temp.transform.position = positon;
         if (temp == null)
         {
             return SpawnGameObject(gameObject, positon).GetComponent<T>();
         }
+        temp.transform.position = positon;
         temp.SetActive(true);
         return temp.GetComponent<T>();
     }
@@ -88,6 +88,10 @@ public class ObjectPool : MonoBehaviour
     public static GameObject SpawnGameObject(GameObject gameObject, Vector3 position)
     {
         GameObject temp = GetObject(gameObject.name, gameObject);
+        if (temp == null)
+        {
+            return SpawnGameObject(gameObject, position);
+        }
         temp.transform.position = position;
         temp.SetActive(true);
         return temp;
