@@ -174,6 +174,14 @@ public class CabinetTests : Play
     }
 
     [Fact]
+    public void TrophyShop_TwoCostumesEquipped_OnlyTheLastIsWorn()
+    {
+        BuyTrophies("GauntletSmash", new[] { 0, 1 }, 0, 1);
+        Assert.True(Active("guantlet_meatbeat"));
+        Assert.False(Active("guantlet_brassknuckles") || Active("gauntlet"));
+    }
+
+    [Fact]
     public void TrophyShop_RefusesWithTooFewTickets_OrForALockedGame()
     {
         ToCabinets();

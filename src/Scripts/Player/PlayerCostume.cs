@@ -50,7 +50,7 @@ public class PlayerCostume : MonoBehaviour {
         this.costume = costume;
         bool success = false;
 
-        defaultCostume.costumeObject.SetActive(false);
+        currentCostume.costumeObject.SetActive(false);
 
         foreach (CostumeData c in costumeData) {
             if (c.costumeObject.name == costume) {
@@ -72,7 +72,7 @@ public class PlayerCostume : MonoBehaviour {
                     }
                 }
                 PlayerHealth health = FindObjectOfType<PlayerHealth>();
-                if (health != null) {
+                if (health != null && c.material != null) {
                     health.SetMaterial(c.material);
                 }
                 success = true;
