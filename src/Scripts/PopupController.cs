@@ -23,6 +23,7 @@ public class PopupController : MonoBehaviour
 	private System.Action closeAction;
 
 	private Image blackBG;
+	private float blackBGAlpha;
 
 	private bool closeDisabled;
 
@@ -33,6 +34,7 @@ public class PopupController : MonoBehaviour
 	private void Awake()
 	{
 		blackBG = GetComponent<Image>();
+		blackBGAlpha = blackBG.color.a;
 	}
 
 	private void OnEnable()
@@ -147,7 +149,7 @@ public class PopupController : MonoBehaviour
 	public void EnableBlackBG()
 	{
 		Color blackAlpha = blackBG.color;
-		blackAlpha.a = 0;
+		blackAlpha.a = blackBGAlpha;
 		blackBG.color = blackAlpha;
 	}
 }

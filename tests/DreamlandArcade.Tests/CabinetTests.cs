@@ -140,6 +140,8 @@ public class CabinetTests : Play
         Click("SkySwimmer");
         PopupClick("Game is locked\nUnlock for", "OkButton");
         PopupClick("Are you sure?", "CloseButton");
+        Click("SkySwimmer");
+        Assert.True(Find("UnlockPopup").GetComponent<Image>().color.a > 0);   // its dark background back after the cancel
         Assert.Equal(10000, Tickets);
 
         ToCabinets();
