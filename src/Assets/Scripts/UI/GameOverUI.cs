@@ -242,11 +242,11 @@ public class GameOverUI : ScoreTally {
     protected override void Update() {
         base.Update();
         if(container.gameObject.activeInHierarchy) {
-            if(Input.GetKey(KeyCode.Escape)) { //Android back button
+            if(Input.GetKeyDown(KeyCode.Escape)) { //Android back button
                 ChangeScene("GameSelectionMenu");
             }
         } else if(watchAdPanel.gameObject.activeInHierarchy) {
-            if(Input.GetKey(KeyCode.Escape)) { //Android back button
+            if(Input.GetKeyDown(KeyCode.Escape)) { //Android back button
                 CloseWatchAdPanel();
             }
         }
