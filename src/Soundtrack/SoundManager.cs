@@ -90,7 +90,7 @@ public class SoundManager : MonoBehaviour
             if (sounds[i] == null)
             {
                 ClearAllSounds();
-                return;
+                break;
             }
             sounds[i].volume = volume;
         }
@@ -142,7 +142,7 @@ public class SoundManager : MonoBehaviour
 
         if (obj == null)
         {
-            source = sounds.FirstOrDefault(s => s.isPlaying == false);
+            source = sounds.FirstOrDefault(s => s.isPlaying == false && s.time == 0);
 
             if (source == null)
             {
@@ -154,7 +154,7 @@ public class SoundManager : MonoBehaviour
         }
         else
         {
-            source = obj.AddComponent<AudioSource>();
+            source = obj.GetComponents<AudioSource>().FirstOrDefault(s => s.isPlaying == false) ?? obj.AddComponent<AudioSource>();
         }
 
         source.volume = volumeSFX * volume;
@@ -173,7 +173,7 @@ public class SoundManager : MonoBehaviour
 
         if (obj == null)
         {
-            source = sounds.FirstOrDefault(s => s.isPlaying == false);
+            source = sounds.FirstOrDefault(s => s.isPlaying == false && s.time == 0);
 
             if (source == null)
             {
@@ -185,7 +185,7 @@ public class SoundManager : MonoBehaviour
         }
         else
         {
-            source = obj.AddComponent<AudioSource>();
+            source = obj.GetComponents<AudioSource>().FirstOrDefault(s => s.isPlaying == false) ?? obj.AddComponent<AudioSource>();
         }
 
         source.volume = volumeSFX * volume;
@@ -288,7 +288,7 @@ public class SoundManager : MonoBehaviour
     /// </summary>
     public static AudioSource LoadSFXSource()
     {
-        AudioSource source = sounds.FirstOrDefault(s => s.isPlaying == false);
+        AudioSource source = sounds.FirstOrDefault(s => s.isPlaying == false && s.time == 0);
 
         if (source == null)
         {

@@ -303,4 +303,18 @@ public class ShellTests : Play
         var popup = ObjectPool.SpawnGameObject(UnityEngine.Object.FindObjectOfType<MainMenuManager>().popupPrefab, Vector3.zero);
         Assert.True(popup != null && popup.activeInHierarchy);
     }
+
+    // Effects played on an object (as a bat plays its wings), one after another: the object keeps one source.
+    [Fact]
+    public void Sound_EffectsOnAnObject_ReuseItsIdleSource()
+    {
+        StartToMainMenu();
+        var bat = new GameObject("Bat");
+        var clip = Art.Sound("bat_fly", 0.5f);
+        SoundManager.PlaySFXSound(clip, 1, bat);
+        Wait(1);
+        SoundManager.PlaySFXSound(clip, true, 1, bat).Stop();
+        SoundManager.PlaySFXSound(clip, 1, bat);
+        Assert.Single(bat.GetComponents<AudioSource>());
+    }
 }
