@@ -317,4 +317,15 @@ public class ShellTests : Play
         SoundManager.PlaySFXSound(clip, 1, bat);
         Assert.Single(bat.GetComponents<AudioSource>());
     }
+
+    [Fact]
+    public void Slowmotion_SlowsTheAfterImagesToo()
+    {
+        StartGame("GauntletSmash", 2.6f);
+        Hold(500, 0, 1.5f);   // a long dash: Garnet leaves after-images, still frames of her clip
+        GAF.Core.GAFBakedMovieClip[] ghosts = null;
+        Assert.True(Within(1, () => (ghosts = All<GAF.Core.GAFBakedMovieClip>().Where(c => c.name == "gauntlet_ghost").ToArray()).Length > 0), Show());
+        GauntletSmash.GameManager.instance.SetTimeScale(0.5f);
+        Assert.All(ghosts, c => Assert.Equal(15u, c.settings.targetFPS));
+    }
 }

@@ -41,6 +41,7 @@ public class AnimationLayer : MonoBehaviour
         {
             movieClip = GetComponentInChildren<GAFMovieClip>();
             bakedMovieClip = GetComponentInChildren<GAFBakedMovieClip>();
+            originalFPS = bakedMovieClip ? bakedMovieClip.settings.targetFPS : movieClip ? movieClip.settings.targetFPS : 0;
         }
     }
 
@@ -60,6 +61,7 @@ public class AnimationLayer : MonoBehaviour
         {
             movieClip = GetComponentInChildren<GAFMovieClip>();
             bakedMovieClip = GetComponentInChildren<GAFBakedMovieClip>();
+            originalFPS = bakedMovieClip ? bakedMovieClip.settings.targetFPS : movieClip ? movieClip.settings.targetFPS : 0;
         }
 
         if (bakedMovieClip != null)
