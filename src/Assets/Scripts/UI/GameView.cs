@@ -255,7 +255,7 @@ public class GameView : MonoBehaviour {
                 if(watchAdDifference.Minutes == 0 && watchAdDifference.Seconds == 0) {
                     watchAdText.text = "1 : 00 : 00";
                 } else {
-                    watchAdText.text = "0 : " + (59 - watchAdDifference.Minutes) + " : " + ((60 - watchAdDifference.Seconds) < 10 ? "0" : string.Empty) + ((watchAdDifference.Seconds == 0) ? 0 : 60 - watchAdDifference.Seconds);
+                    watchAdText.text = "0 : " + (60 - watchAdDifference.Minutes - (watchAdDifference.Seconds == 0 ? 0 : 1)) + " : " + ((60 - watchAdDifference.Seconds) % 60 < 10 ? "0" : string.Empty) + (60 - watchAdDifference.Seconds) % 60;
                 }
                 textConEnabled.SetActive(false);
                 textConDisabled.SetActive(true);

@@ -34,6 +34,7 @@ public class EggTutorial : MonoBehaviour {
 	}
 
 	void ClickedTrophyButton() {
+		if (!popup1.activeSelf) return;
 		focusedTrophyButton.transform.SetParent(currentGameView.transform);
 		focusedTrophyButton.UseForTutorial(false);
 		focusedTrophyButton.transform.localScale = Vector3.one;
