@@ -305,4 +305,32 @@ public class LaserLightPanicTests : Play
         Assert.True(Within(1, () => Interval == 0.25f));
         Assert.True(Time.time - start < 6);
     }
+
+    // A tanky and a rusher sleep 10 ± 5 s at their formation points before they dive, each time the pool gives them out.
+    [Fact]
+    public void Rules_PooledTankyAndRusher_SleepTheirTimeOnEverySpawn()
+    {
+        Begin(5, true);  // a tanky to (-300, 450), a rusher to (300, 450)
+        Drag(0, 0, -1500, 0, 0.5f);  // the cannon far left, out of their way
+        var sleepers = new EnemyEntity[] { All<TankyEnemy>().Single(), All<RusherEnemy>().Single() };
+        void SleepTheirTime()
+        {
+            var arrived = new Dictionary<EnemyEntity, float>();
+            var slept = new Dictionary<EnemyEntity, float>();
+            Assert.True(Within(25, () =>
+            {
+                foreach (var e in sleepers)
+                    if (!arrived.ContainsKey(e)) { if ((Vector2)e.transform.position == (Vector2)e.endPosition) arrived[e] = Time.time; }
+                    else if (!slept.ContainsKey(e) && e.transform.position.y < e.endPosition.y) slept[e] = Time.time - arrived[e];
+                return slept.Count == 2;
+            }));
+            Assert.All(slept.Values, s => Assert.InRange(s, 5, 15.1f));
+        }
+        foreach (var e in sleepers) for (int i = 0; i < 40; i++) e.ResetObject();  // as 20 spawns and deaths from the pool do
+        SleepTheirTime();
+        Assert.True(Within(10, () => sleepers.All(e => !e.gameObject.activeSelf)));  // they dived into the cannon or its shots
+        LaserLightPanic.Spawner.instance.SpawnWave(5);  // the pool gives the same two out again
+        Assert.All(sleepers, e => Assert.True(e.gameObject.activeSelf));
+        SleepTheirTime();
+    }
 }

@@ -6,12 +6,14 @@ namespace LaserLightPanic {
         private float sleepTimer = 0f;
         private float sleepRandomness = 5f;
         public float totalSleepTime = 10f;
+        private float sleepTime;
         
         private Vector2 attackDirection = Vector2.zero;
 
         public override void ResetObject() {
             attackDirection = Vector2.zero;
-            totalSleepTime = totalSleepTime + UnityEngine.Random.Range(-sleepRandomness, sleepRandomness);
+            sleepTimer = 0f;
+            sleepTime = totalSleepTime + UnityEngine.Random.Range(-sleepRandomness, sleepRandomness);
         }
 
         public override void Init() {
@@ -28,7 +30,7 @@ namespace LaserLightPanic {
 
         public override void MoveEntity() {
             sleepTimer += GameManager.instance.deltaTime;
-            if (sleepTimer >= totalSleepTime) {
+            if (sleepTimer >= sleepTime) {
                 if (transform.position.y < GameManager.instance.GetMapSize().min.y - 100 ||
                     !GameManager.instance.GetMapSize().IsInsideMap(transform.position, 100)) {
                     sleepTimer = 0;

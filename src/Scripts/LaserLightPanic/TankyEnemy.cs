@@ -9,6 +9,7 @@ namespace LaserLightPanic {
         private int lives = 4;
         private float sleepRandomness = 5f;
         public float totalSleepTime = 10f;
+        private float sleepTime;
         private Vector2 attackDirection = Vector2.zero;
 
         [SerializeField]
@@ -18,12 +19,13 @@ namespace LaserLightPanic {
             lives = 4;
             transform.GetComponent<SpriteRenderer>().sprite = healthSprites[3];
             attackDirection = Vector2.zero;
-            totalSleepTime = totalSleepTime + UnityEngine.Random.Range(-sleepRandomness, sleepRandomness);
+            sleepTimer = 0f;
+            sleepTime = totalSleepTime + UnityEngine.Random.Range(-sleepRandomness, sleepRandomness);
         }
 
         public override void MoveEntity() {
             sleepTimer += GameManager.instance.deltaTime;
-            if (sleepTimer >= totalSleepTime) {
+            if (sleepTimer >= sleepTime) {
                 if (transform.position.y < GameManager.instance.GetMapSize().min.y - 100 ||
                     !GameManager.instance.GetMapSize().IsInsideMap(transform.position, 100)) {
                     sleepTimer = 0;
