@@ -346,4 +346,15 @@ public class MeepMorpMasterTests : Play
         ContinueAfterAd(() => Assert.Equal(3, Lives));
         Catch(() => Basket.GetCapacity() == 1);
     }
+
+    // A power-up dropped while its trophy's 15 s are not yet over is put back in the pool; later ones still come.
+    [Fact]
+    public void Trophy1_PowerUpComesAgainAfterItsWithheldTime()
+    {
+        Buy(0);
+        P.GetComponent<PlayerHealth>().SetInvurnability(1000);  // (hearts aside)
+        CatchPowerUp("mm_powerup_peridot");
+        Catch(() => !Active("ShootingText"), 20);  // power-ups dropped in the next 15 s are withheld
+        CatchPowerUp("mm_powerup_peridot");
+    }
 }

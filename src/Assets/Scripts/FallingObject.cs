@@ -27,6 +27,7 @@ namespace MeepMorpMaster
             recursions++;
             if (recursions > 5)
             {
+                recursions = 0;
                 ObjectPool.RemoveObject(this.gameObject); // If it's not possible to show a trophy, this prevents an infinite loop
                 return;
             }
