@@ -140,6 +140,7 @@ namespace MeepMorpMaster
                 unbrokenClip.SetActive(false);
                 GetComponent<SpriteRenderer>().sprite = brokenSprite;
                 SoundManager.PlaySFXSound(breakClip);
+                timeSinceLastSquish = 0.33f;
             }
         }
 

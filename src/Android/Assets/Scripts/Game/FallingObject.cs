@@ -247,7 +247,7 @@ namespace MeepMorpMaster
                     yield return null;
                 }
             }
-            yield return new CustomWaitForSeconds(hangTime - Mathf.Floor(hangTime / 0.1f), GameManager.instance);
+            yield return new CustomWaitForSeconds(hangTime - Mathf.Floor(hangTime / 0.1f) * 0.1f, GameManager.instance);
             transform.GetComponent<SpriteRenderer>().material.SetFloat("_FlashAmount", 0);
 
 
