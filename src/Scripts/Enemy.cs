@@ -32,6 +32,8 @@ namespace SkySwimmer
             }
             playerLength = GameManager.instance.player.GetComponent<Collider2D>().bounds.extents.x;
             myLength = GetComponent<Collider2D>().bounds.extents.x;
+            playerHeight = GameManager.instance.player.GetComponent<Collider2D>().bounds.extents.y;
+            myHeight = GetComponent<Collider2D>().bounds.extents.y;
 
             colliderMagnitude = GetComponent<Collider2D>().bounds.extents.magnitude;
         }
