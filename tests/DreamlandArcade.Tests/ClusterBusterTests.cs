@@ -170,6 +170,19 @@ public class ClusterBusterTests : Play
         Assert.True(kills >= 1); Assert.Equal(tickets + 10 * kills, Tickets);
     }
 
+    // Fails without the mends of Enemy.cs:106,131 (an enemy without an animation layer threw while the drill boosted,
+    // and stayed on when rammed).
+    [Fact]
+    public void Boost_RamsAnEnemyWithoutAnimationLayer()
+    {
+        Start(Gems); Assert.True(Within(10, () => Drill.boosting)); Force(PowerUps);
+        var prefab = Object.FindObjectOfType<Spawner>().spawnPatternGameObjects.First(p => p.name == "Enemy");
+        var plain = Object.Instantiate(prefab, new Vector3(X, -900, 0), Quaternion.identity);
+        Object.DestroyImmediate(plain.GetComponent<AnimationLayer>());
+        Assert.True(Within(3, () => Text("EnemiesText") == "Enemies: 1"));   // rammed
+        Assert.True(Within(1.2f, () => plain == null)); Assert.DoesNotContain("NullReferenceException", Log.ToString());
+    }
+
     [Fact]
     public void Forcefield_HoldRelease_KillsInside_4sCooldown()
     {

@@ -97,7 +97,8 @@ namespace ClusterBuster
                     yield return null;
                 }
             }
-            animationLayer.GetBakedMovieClip().settings.targetFPS = startFPS;
+            if (animationLayer != null)
+                animationLayer.GetBakedMovieClip().settings.targetFPS = startFPS;
             ObjectPool.RemoveObject(gameObject);
             deathAnimation = false;
         }
@@ -121,7 +122,8 @@ namespace ClusterBuster
 
                 Color flashColor = Color.white + new Color((blueColor.r - 1.0f) * flashAmount, (blueColor.g - 1.0f) * flashAmount, (blueColor.b - 1.0f) * flashAmount, 1.0f);
 
-                animationLayer.GetBakedMovieClip().setColorAndOffset(flashColor, Vector4.zero);
+                if (animationLayer != null)
+                    animationLayer.GetBakedMovieClip().setColorAndOffset(flashColor, Vector4.zero);
             }
             else
             {
