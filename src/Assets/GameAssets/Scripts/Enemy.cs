@@ -67,6 +67,11 @@ namespace ClusterBuster
 
         public virtual void HitByForcefield(bool muteSound = false)
         {
+            if (deathAnimation)
+            {
+                return;
+            }
+
             if (!muteSound)
             {
                 SoundManager.PlaySFXSound(onNormalDeathClip);
