@@ -162,10 +162,10 @@ namespace SwordTraining
                 // Loop over all the lines formed by the vertices
                 for (int j = 0; j < vertices.Count - 1; j++)
                 {
-                    float m = (vertices[j + 1].y - vertices[j].y) / (vertices[j + 1].x - vertices[j].x);
-                    float c = vertices[j].y - m * vertices[j].x;
+                    float dx = vertices[j + 1].x - vertices[j].x;
+                    float dy = vertices[j + 1].y - vertices[j].y;
 
-                    distance = Mathf.Abs(m * ourVertices[i].x - ourVertices[i].y + c) / Mathf.Sqrt(Mathf.Pow(m, 2) + 1);
+                    distance = Mathf.Abs(dy * (ourVertices[i].x - vertices[j].x) - dx * (ourVertices[i].y - vertices[j].y)) / Mathf.Sqrt(dx * dx + dy * dy);
 
                     if (distance < minDistance)
                     {

@@ -165,6 +165,25 @@ public class SwordTrainingTests : Play
         Assert.Equal("-100", Text("EnemyDamageText"));
     }
 
+    // Fails without the mend of Shape.cs:165-168 (an outline with an upright side failed every trace).
+    [Fact]
+    public void ASquareTracedWellIsGreen()
+    {
+        EngineHost.SetScreen(2048, 1536);
+        StartGame("SwordTraining", 3, setup: () =>
+        {
+            foreach (var prefab in Object.FindObjectOfType<SwordTraining.ShapeController>().shapePrefabs)
+            {
+                var square = new[] { new Vector2(-100, 100), new Vector2(100, 100), new Vector2(100, -100), new Vector2(-100, -100) };
+                prefab.GetComponent<EdgeCollider2D>().points = square.Append(square[0]).ToArray();
+                prefab.GetComponent<PolygonCollider2D>().points = square.Select(p => p * 1.2f).ToArray();
+            }
+        });
+        NextShape();
+        Trace();
+        Assert.Equal(Color.green, MiddleColor);
+    }
+
     [Fact]
     public void AShapeTimesOutButNotTheLastOfItsWave()
     {

@@ -9,7 +9,7 @@ namespace SwordTraining
     // shape is shown large at world (0,0) and traced there. HUD: the two health bars, the phase and feedback banners.
     public static class SwordTrainingScene
     {
-        // The shapes' outlines (EdgeCollider2D, graded) in sprite units; no edge is vertical (Shape.Compare uses slopes).
+        // The shapes' outlines (EdgeCollider2D, graded) in sprite units.
         static readonly (string name, float[] edge)[] Shapes =
         {
             ("ShapeTriangle", new float[] { 0, 100, 87, -50, -87, -50, 0, 100 }),
