@@ -104,6 +104,12 @@ public class KindergartenClimberTests : Play
         int d = Distance;
         Up(0, 0);
         Assert.True(Find("WhipMeter").transform.Find("kinder_amethyst").gameObject.activeSelf);   // the whip shoots out
+        var wall = Object.FindObjectsOfType<Entity>().First(e => e.name == "Wall").transform;
+        float Height() => Player.transform.position.y - wall.position.y;
+        Assert.True(Within(1, () => Anim == "kinder_amethyst_whipup"));
+        float h = Height();
+        EngineHost.Step();
+        Assert.Equal(3000 / 30f, Height() - h, 0);   // pulled up at the whip's speed (fails without the mend of WhipMeter.cs:80)
         Wait(1);
         Assert.Equal(-550, Player.transform.position.x, 0);   // still on her wall
         Assert.True(Distance >= d + 6, Show());

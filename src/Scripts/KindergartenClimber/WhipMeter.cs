@@ -77,7 +77,7 @@ namespace KindergartenClimber {
             }
             uiMeter.sizeDelta = new Vector2(200, 0) * 1f / canvasScale;
             targetPositionY = size;
-            whipDuration = Mathf.Abs(targetPositionY - transform.position.y) / whipSpeed;
+            whipDuration = Mathf.Abs(targetPositionY) / whipSpeed;
             whipShotOut = false;
             ResetWhip();
             whipArm.gameObject.SetActive(true);
