@@ -90,6 +90,9 @@ public class KindergartenClimberTests : Play
         int d = Distance;
         Wait(1);
         Assert.True(Distance < d);   // sliding down loses distance
+        float h = Player.transform.position.y - firstWall.position.y;
+        Wait(0.5f);
+        Assert.Equal(-300, Player.transform.position.y - firstWall.position.y - h, 0);   // at 600 a second, the cap (fails without the mend of PlayerController.cs:350)
     }
 
     [Fact]
@@ -130,7 +133,7 @@ public class KindergartenClimberTests : Play
         Begin();
         Jump();
         var e = Meet(enemy);
-        if (enemy == "ShockEnemy") { e.GetComponent<ShockEnemy>().timeToShock = 0.2f; Wait(0.5f); }
+        if (enemy == "ShockEnemy") { e.GetComponent<ShockEnemy>().timeToShock = 0.1f; Wait(0.5f); }
         Wait(0.2f);
         Assert.True(Knocked, enemy + ": " + Anim);
         Lose();

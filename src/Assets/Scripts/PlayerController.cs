@@ -347,7 +347,7 @@ namespace KindergartenClimber
                     //Cap max speed
                     if (currentSpeed.sqrMagnitude > maxSpeedSqrMagnitud)
                     {
-                        float newFactor = 1f / (currentSpeed.sqrMagnitude / maxSpeedSqrMagnitud);
+                        float newFactor = 1f / Mathf.Sqrt(currentSpeed.sqrMagnitude / maxSpeedSqrMagnitud);
                         currentSpeed *= newFactor;
                     }
 
