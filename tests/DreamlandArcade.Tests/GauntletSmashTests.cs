@@ -211,6 +211,22 @@ public class GauntletSmashTests : Play
         Assert.Equal(10 + 4 + 2 + 0, Score.GetWaveTickets());
     }
 
+    // Fails without the mend of Enemy.cs:129 (the first hit used the knockback up).
+    [Fact]
+    public void EachPunchKnocksAToughEnemyBack()
+    {
+        Start();
+        HoldWave();
+        var e = Place(Prefabs.tougherPrefab, -400);
+        for (int i = 0; i < 2; i++)
+        {
+            float x = e.transform.position.x;
+            PunchAt(e);
+            Wait(2);
+            Assert.Equal(175, Mathf.Abs(e.transform.position.x - x), 0);
+        }
+    }
+
     [Fact]
     public void TwoKillsInOnePunch_SlowMotionCombo()
     {

@@ -126,6 +126,7 @@ namespace GauntletSmash
                 health -= damage;
                 SoundManager.PlaySFXSound(damageClips[UnityEngine.Random.Range(0, damageClips.Length)]);
                 invincible = true;
+                knockbackSpeed = 500;
                 deathDelay = delay;
                 if (health <= 0)
                 {
