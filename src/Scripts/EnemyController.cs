@@ -21,6 +21,9 @@ namespace SwordTraining
 
         private ParticleSystem smokeParticles;
 
+        private int shakes;
+        private Vector2 shakeStartPos;
+
         void Awake()
         {
             currentHealth = startHealth;
@@ -106,7 +109,9 @@ namespace SwordTraining
         {
             float time = 1.0f;
 
-            Vector2 startPos = healthBar.transform.position;
+            if (shakes++ == 0)
+                shakeStartPos = healthBar.transform.position;
+            Vector2 startPos = shakeStartPos;
             while (time > 0.0f)
             {
                 if (!GameManager.instance.IsPaused())
@@ -119,6 +124,7 @@ namespace SwordTraining
             }
 
             healthBar.transform.position = startPos;
+            shakes--;
         }
 
         void OnDestroy()

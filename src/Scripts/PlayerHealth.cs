@@ -11,6 +11,8 @@ namespace SwordTraining
         private int health;
         public RectTransform healthBar;
         private int block;
+        private int shakes;
+        private Vector2 shakeStartPos;
         [SerializeField]
         private AudioClip[] takeDamageLines;
         void Awake()
@@ -53,7 +55,9 @@ namespace SwordTraining
 
         IEnumerator ShakeBar(GameObject healthBar) {
             float time = 1;
-            Vector2 startPos = healthBar.transform.position;
+            if (shakes++ == 0)
+                shakeStartPos = healthBar.transform.position;
+            Vector2 startPos = shakeStartPos;
 	        while (time > 0) {
                 if (!GameManager.instance.IsPaused())
                 {
@@ -63,6 +67,7 @@ namespace SwordTraining
 		        yield return null;
 	        }
 	        healthBar.transform.position = startPos;
+	        shakes--;
         }
     }
 }

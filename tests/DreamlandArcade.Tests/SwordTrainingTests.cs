@@ -184,6 +184,22 @@ public class SwordTrainingTests : Play
         Assert.Equal(Color.green, MiddleColor);
     }
 
+    // Fails without the mends of EnemyController.cs:112 and PlayerHealth.cs:58 (a hit during a bar's shake left the bar
+    // where it had shaken to).
+    [Fact]
+    public void HitsInQuickSuccessionLeaveTheBarsInPlace()
+    {
+        Start();
+        NextShape();
+        var bars = new[] { Find("EnemyHealthBar").transform, Find("PlayerHealthBar").transform };
+        var at = bars.Select(b => (Vector2)b.position).ToArray();
+        var enemy = Object.FindObjectOfType<SwordTraining.EnemyController>().GetCurrentEnemy();
+        var connie = Object.FindObjectOfType<SwordTraining.PlayerHealth>();
+        for (int i = 0; i < 2; i++) { enemy.TakeDamage(50); connie.TakeDamage(10); Wait(0.3f); }
+        Wait(1.5f);
+        Assert.Equal(at, bars.Select(b => (Vector2)b.position).ToArray());
+    }
+
     [Fact]
     public void AShapeTimesOutButNotTheLastOfItsWave()
     {
