@@ -273,4 +273,16 @@ public class KindergartenClimberTests : Play
         var arm = Find("WhipMeter").transform.Find(costume).GetComponent<GAFBakedMovieClip>();
         Assert.Equal(whipAnim, arm.currentSequence.name);
     }
+
+    // Fails without the mend of PlayerAnimation.cs:32 (a leg set once the climb had begun got no slide or cling sequence).
+    [Fact]
+    public void ALegSetDuringTheClimbSlidesAndClings()
+    {
+        Begin();
+        var leg = Player.transform.Find("kinder_puma_leg").gameObject;
+        Player.GetComponent<PlayerAnimation>().SetLeg(leg);
+        Jump();
+        Assert.True(leg.activeSelf);
+        Assert.EndsWith("_underlay", leg.GetComponent<GAFBakedMovieClip>().currentSequence.name);
+    }
 }

@@ -29,6 +29,7 @@ namespace KindergartenClimber
         public void SetLeg(GameObject obj) {
             kinderLeg.SetActive(false);
             kinderLeg = obj;
+            legClip = obj.GetComponent<GAFBakedMovieClip>();
         }
 
         void Update()
