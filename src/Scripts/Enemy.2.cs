@@ -158,7 +158,7 @@ namespace SwordTraining
             this.player = player;
 
             if (critical)
-                animationLayer.Play("paerl_crit", false, true);
+                animationLayer.Play("pearl_crit", false, true);
             else
                 animationLayer.Play("pearl_attack", false, true);
 

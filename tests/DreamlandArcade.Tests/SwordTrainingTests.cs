@@ -13,6 +13,7 @@ public class SwordTrainingTests : Play
     static bool Fresh => Middle != null && Middle.transform.localScale.x >= 2f && MiddleColor != Color.green && MiddleColor != Color.red;
     static bool Attack => GM.instance.GetState() == GM.state.attack;
     static float EnemyBar => GameObject.Find("EnemyHealthBarFill").transform.localScale.x;
+    static AnimationLayer Pearl => Object.FindObjectOfType<SwordTraining.EnemyController>().GetCurrentEnemy().GetComponent<AnimationLayer>();
     static float PlayerBar => GameObject.Find("PlayerHealthBarFill").transform.localScale.x;
 
     // Opens the game in landscape (its tutorial already seen) and taps through the countdown.
@@ -248,7 +249,9 @@ public class SwordTrainingTests : Play
             bool critical = NextShape(), attack = Attack;
             Trace(critical && !attack ? 0.2f : 1.5f);
             if (critical) Assert.EndsWith("Critical Strike!", Text("FeedbackText"));
-            Wait(1.5f);
+            Wait(0.6f);
+            if (critical && !attack) Assert.Equal("pearl_crit", Pearl.GetCurrentSequenceName());   // Fails without the mend of Enemy.2.cs:161
+            Wait(0.9f);
             if (critical && attack) { Assert.Equal("-150", Text("EnemyDamageText")); attackSeen = true; }
             if (critical && !attack) { Assert.Equal("-70", Text("PlayerDamageText")); blockSeen = true; }
             Wait(1.2f);
