@@ -112,7 +112,7 @@ namespace GauntletSmash
                     }
                 }
             }
-            avgX /= (float)enemies.Length;
+            avgX /= (float)deadEnemies;
             if (deadEnemies > 1)
             {
                 LeanTween.delayedCall(0.5f, () =>
