@@ -125,6 +125,11 @@ namespace KindergartenClimber
             
             time = 0;
 
+            if (zapSource != null) {
+                zapSource.Stop();
+                zapSource = null;
+            }
+
             particles.Stop();
         }
     }
