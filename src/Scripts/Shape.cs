@@ -79,6 +79,7 @@ namespace SwordTraining
         public void SetCriticalShape(bool crit)
         {
             critical = crit;
+            LeanTween.cancel(gameObject);
             if (critical)
             {
                 StartBlinkTween();
