@@ -269,7 +269,10 @@ namespace ClusterBuster
 
             StartCoroutine(FlashBlue());
             shake.SetShake(Random.insideUnitCircle * 0.25f * GameManager.instance.deltaTime, true);
-            currentLoopingSound.Stop();
+            if (currentLoopingSound != null)
+            {
+                currentLoopingSound.Stop();
+            }
 
             StartCoroutine(StartBoostingSound());
         }
