@@ -44,6 +44,10 @@ namespace ClusterBuster
 
         public void Resume()
         {
+            if (holding && forcefieldLoopSource != null)
+            {
+                forcefieldLoopSource.Play();
+            }
         }
 
         System.Collections.IEnumerator StartForcefield()
@@ -80,6 +84,7 @@ namespace ClusterBuster
 
             SoundManager.PlaySFXSound(forcefieldEndClip);
             if (forcefieldLoopSource) forcefieldLoopSource.Stop();
+            forcefieldLoopSource = null;
             KillStuff();
 
             holding = false;
