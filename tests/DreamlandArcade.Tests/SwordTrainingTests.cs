@@ -166,7 +166,7 @@ public class SwordTrainingTests : Play
         Assert.Equal("-100", Text("EnemyDamageText"));
     }
 
-    // Fails without the mend of Shape.cs:165-168 (an outline with an upright side failed every trace).
+    // Fails without the mend of Shape.cs:166-169 (an outline with an upright side failed every trace).
     [Fact]
     public void ASquareTracedWellIsGreen()
     {
