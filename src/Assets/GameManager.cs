@@ -233,7 +233,7 @@ namespace LaserLightPanic
         IEnumerator AddImmunityAfterFrame()
         {
             yield return null; //Have to wait a single frame so the health can update before we add immunity
-            player.GetComponent<PlayerHealth>().SetInvurnability(1);
+            player.GetComponent<PlayerHealth>().SetInvulnerability(1);
         }
 
         public override void DoAchievementCalls()

@@ -30,7 +30,7 @@ public class LaserLightPanicTests : Play
     void Begin(int wave = 0, bool invulnerable = false)
     {
         StartGame("LaserLightPanic", 2.2f, setup: () => { if (wave > 0) LaserLightPanic.Spawner.instance.forcePattern = new List<int> { wave }; });
-        if (invulnerable) Cannon.GetComponent<PlayerHealth>().SetInvurnability(1000);
+        if (invulnerable) Cannon.GetComponent<PlayerHealth>().SetInvulnerability(1000);
     }
 
     // Holds a finger for up to `seconds`, sliding it so the cannon goes under the x that `aim` gives.

@@ -178,7 +178,7 @@ public class MeepMorpMasterTests : Play
         Assert.All(stack, f => Assert.True(f.transform.position.magnitude < 160));   // the meep shows in the middle
         Wait(2.5f);
         Assert.Equal(1, P.GetComponent<MeepMorpMaster.PlayerScore>().GetMeepsCreated());
-        P.GetComponent<PlayerHealth>().SetInvurnability(1000);   // (hearts aside)
+        P.GetComponent<PlayerHealth>().SetInvulnerability(1000);   // (hearts aside)
         string voices = "";
         for (int i = 0; i < 5 && !voices.Contains("peridot_neutral"); i++)   // a voice line, a third of the time
         {
@@ -353,7 +353,7 @@ public class MeepMorpMasterTests : Play
     public void Trophy1_PowerUpComesAgainAfterItsWithheldTime()
     {
         Buy(0);
-        P.GetComponent<PlayerHealth>().SetInvurnability(1000);  // (hearts aside)
+        P.GetComponent<PlayerHealth>().SetInvulnerability(1000);  // (hearts aside)
         CatchPowerUp("mm_powerup_peridot");
         Catch(() => !Active("ShootingText"), 20);  // power-ups dropped in the next 15 s are withheld
         CatchPowerUp("mm_powerup_peridot");

@@ -63,7 +63,7 @@ namespace SkySwimmer {
 
         public override void ContinueAfterAd() {
             player.GetComponent<PlayerHealth>().AddHealth(100);
-            player.GetComponent<PlayerHealth>().SetInvurnability(1);
+            player.GetComponent<PlayerHealth>().SetInvulnerability(1);
             countdownText.StartCountdown();
             countdownText.countDownOver += AfterAdCountdown;
         }

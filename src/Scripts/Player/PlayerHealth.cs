@@ -73,17 +73,17 @@ public class PlayerHealth : MonoBehaviour
         }
     }
 
-    public void SetInvurnability(float time) {
+    public void SetInvulnerability(float time) {
         if (time > invincibilityTime) {
             invincibilityTime = time;
         }
     }
 
-    public void DisableInvurnability() {
+    public void DisableInvulnerability() {
         invincibilityTime = 0;
     }
 
-    public void StartBlinknig() {
+    public void StartBlinking() {
         blinkTimer = maxInvincibilityTime;
     }
 

@@ -103,7 +103,7 @@ namespace ClusterBuster
         public override void ContinueAfterAd()
         {
             playerInput.GetComponent<PlayerHealth>().AddHealth(100);
-            playerInput.GetComponent<PlayerHealth>().SetInvurnability(0.25f);
+            playerInput.GetComponent<PlayerHealth>().SetInvulnerability(0.25f);
             playerInput.GetComponent<PlayerForcefield>().ResetCooldown();
 
             countdownText.ReadyCountdown();

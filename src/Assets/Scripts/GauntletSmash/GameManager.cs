@@ -103,7 +103,7 @@ namespace GauntletSmash
         public override void ContinueAfterAd()
         {
             player.GetComponent<PlayerHealth>().AddHealth(100);
-            player.GetComponent<PlayerHealth>().SetInvurnability(1.0f);
+            player.GetComponent<PlayerHealth>().SetInvulnerability(1.0f);
 			countdownText.countDownOver += AdCountdownOver;
 			countdownText.StartCountdown();
 			Pause(false);

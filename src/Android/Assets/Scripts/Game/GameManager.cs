@@ -52,7 +52,7 @@ namespace MeepMorpMaster
         public override void ContinueAfterAd()
         {
             player.GetComponent<PlayerHealth>().AddHealth(100);
-            player.GetComponent<PlayerHealth>().SetInvurnability(3f);
+            player.GetComponent<PlayerHealth>().SetInvulnerability(3f);
             countdownText.countDownOver += AdCountdownOver;
             countdownText.StartCountdown();
         }

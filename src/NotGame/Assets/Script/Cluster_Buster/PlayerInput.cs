@@ -208,7 +208,7 @@ namespace ClusterBuster
             if (boostTime > 0)
             {
                 boostTime -= GameManager.instance.deltaTime;
-                GetComponent<PlayerHealth>().SetInvurnability(1.0f);
+                GetComponent<PlayerHealth>().SetInvulnerability(1.0f);
 
                 shake.SetShake(Random.insideUnitCircle * 0.15f * GameManager.instance.deltaTime, false);
                 if (boostTime <= 0)
