@@ -5,7 +5,7 @@ using UnityEngine;
 
 public static class TrophyController
 {
-    public static Dictionary<string, Trophy[]> LoadDefualtTrophies()
+    public static Dictionary<string, Trophy[]> LoadDefaultTrophies()
     {
         TrophyStorage storage = JsonUtility.FromJson<TrophyStorage>(JSONString);
         gameTrophies = storage.ToDictionary();
@@ -53,12 +53,12 @@ public static class TrophyController
             }
             else
             {
-                gameTrophies = LoadDefualtTrophies();
+                gameTrophies = LoadDefaultTrophies();
             }
         }
         else
         {
-            gameTrophies = LoadDefualtTrophies();
+            gameTrophies = LoadDefaultTrophies();
         }
       
     }
@@ -140,7 +140,7 @@ public static class TrophyController
 
     public static void ResetTrophies()
     {
-        LoadDefualtTrophies();
+        LoadDefaultTrophies();
         SaveTrophies();
     }
 

@@ -90,7 +90,7 @@ public class SettingsUI : MenuController {
 		{
 			ProgressTracker.RemoveAllData();
 			TicketKeeper.ResetTickets();
-			TrophyController.LoadDefualtTrophies();
+			TrophyController.LoadDefaultTrophies();
 			if (GameLocker.instance != null)
 			{
 				GameLocker.instance.ResetUnlocks();
