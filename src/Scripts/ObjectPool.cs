@@ -73,14 +73,14 @@ public class ObjectPool : MonoBehaviour
         return temp.GetComponent<T>();
     }
 
-    public static T SpawnGameObject<T>(GameObject gameObject, Vector3 positon)
+    public static T SpawnGameObject<T>(GameObject gameObject, Vector3 position)
     {
         GameObject temp = GetObject(gameObject.name, gameObject);
         if (temp == null)
         {
-            return SpawnGameObject(gameObject, positon).GetComponent<T>();
+            return SpawnGameObject(gameObject, position).GetComponent<T>();
         }
-        temp.transform.position = positon;
+        temp.transform.position = position;
         temp.SetActive(true);
         return temp.GetComponent<T>();
     }
@@ -132,9 +132,9 @@ public class ObjectPool : MonoBehaviour
         }
         else
         {
-            Queue<GameObject> QM = new Queue<GameObject>();
-            QM.Enqueue(temp);
-            pools.Add(temp.name, QM);
+            Queue<GameObject> queue = new Queue<GameObject>();
+            queue.Enqueue(temp);
+            pools.Add(temp.name, queue);
         }
     }
 

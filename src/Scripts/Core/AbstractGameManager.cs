@@ -143,7 +143,7 @@ public abstract class AbstractGameManager : MonoBehaviour
             tutorial.StartTutorial();
     }
 
-    public void Pause(bool showPauseMenenu = true) {
+    public void Pause(bool showPauseMenu = true) {
         if(!this.paused) {
             this.paused = true;
             LeanTween.pauseAll();
@@ -155,17 +155,17 @@ public abstract class AbstractGameManager : MonoBehaviour
             }
             PauseAnimations();
 
-            if(showPauseMenenu) {
+            if(showPauseMenu) {
                 if (pausePanel != null)
                     pausePanel.SetActive(true);
                 else
                     Debug.LogError("No pause panel set to current GameManager");
             }
         }
-        else if(countdownText != null && showPauseMenenu && countdownText.gameObject.activeInHierarchy) {
+        else if(countdownText != null && showPauseMenu && countdownText.gameObject.activeInHierarchy) {
             countdownText.SetPaused(true);
             this.paused = false;
-            Pause(showPauseMenenu);
+            Pause(showPauseMenu);
         }
     }
 

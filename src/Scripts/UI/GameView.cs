@@ -230,10 +230,10 @@ public class GameView : MonoBehaviour {
             return;
         }
         trophyPanel.SetActive(true);
-        TrophyPanel tf = trophyPanel.GetComponent<TrophyPanel>();
-        tf.SetTrophySprite(button.GetTrophySprite());
-        tf.SetCurrentTrophyButton(button);
-        tf.SetCurrentTrophy(button.GetGame(), button.GetIndex());
+        TrophyPanel panel = trophyPanel.GetComponent<TrophyPanel>();
+        panel.SetTrophySprite(button.GetTrophySprite());
+        panel.SetCurrentTrophyButton(button);
+        panel.SetCurrentTrophy(button.GetGame(), button.GetIndex());
     }
 
     public void UpdateTicketFields() {

@@ -7,14 +7,14 @@ public class GameButton : MonoBehaviour {
 	public int ticketPrice;
 	private GameLocker locker;
 
-	private string name;
+	private string title;
 
 	// Use this for initialization
 	void Start () {
-		name = GetComponentInChildren<Text>().text;
+		title = GetComponentInChildren<Text>().text;
 		locker = GameObject.FindObjectOfType<GameLocker>();
 		if (!locker[game]) {
-			GetComponentInChildren<Text>().text = name + ": " + ticketPrice + "t";
+			GetComponentInChildren<Text>().text = title + ": " + ticketPrice + "t";
 		}
 	}
 
@@ -27,9 +27,9 @@ public class GameButton : MonoBehaviour {
 				Debug.Log("Bought " + game);
 			}
 			if (!locker[game])
-				GetComponentInChildren<Text>().text = name + ": " + ticketPrice + "t";
+				GetComponentInChildren<Text>().text = title + ": " + ticketPrice + "t";
 			else
-				GetComponentInChildren<Text>().text = name;
+				GetComponentInChildren<Text>().text = title;
 		}
 	}
 }
