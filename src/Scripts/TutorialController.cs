@@ -19,7 +19,7 @@ public class TutorialController : InputController
 
     private void Awake()
     {
-        gameManager = (AbstractGameManager)FindObjectOfType(typeof(AbstractGameManager));
+        gameManager = FindObjectOfType<AbstractGameManager>();
     }
 
     public bool Check()

@@ -238,7 +238,7 @@ public abstract class AbstractGameManager : MonoBehaviour
         Pause(false);
         gameOverPanel.SetActive(true);
 
-        IPlayerScore player = playerObject.GetComponent(typeof(IPlayerScore)) as IPlayerScore;
+        IPlayerScore player = playerObject.GetComponent<IPlayerScore>();
         gameOverPanel.GetComponent<GameOverUI>().SetScoreAndTickets(player.GetScore(), player.GetTickets());
     }
 

@@ -62,13 +62,13 @@ public class GafAfterImage : MonoBehaviour {
                 }
                 timer = 0;
                 var image = ObjectPool.SpawnGameObject(afterImagePrefab, animation.GetBakedMovieClip().transform.parent.position);
-                afterImages.Add(image as GameObject);
-                var layer = (image as GameObject).GetComponent<AnimationLayer>();
+                afterImages.Add(image);
+                var layer = image.GetComponent<AnimationLayer>();
                 if(layer != null)
                 {
                     layer.UseStill(animation.GetCurrentFrame() - 1);
                 }
-                StartCoroutine(HandleAfterImage(image as GameObject));   
+                StartCoroutine(HandleAfterImage(image));   
             }
         }
 

@@ -61,14 +61,14 @@ public class CombinedClickEffect : MonoBehaviour, IPointerDownHandler, IPointerE
 		if (down) {
 			colorSet = false;
 			for (int j = 0; j < images.Count; j++) {
-				images[j].GetComponent<Image>().color = btn.colors.pressedColor;
+				images[j].color = btn.colors.pressedColor;
 			}
 			videoImage.color = btn.colors.pressedColor;
 		}
 		else if (!colorSet) {
 			colorSet = true;
 			for (int j = 0; j < images.Count; j++) {
-				images[j].GetComponent<Image>().color = Color.white;
+				images[j].color = Color.white;
 			}
 			videoImage.color = Color.white;
 		}
