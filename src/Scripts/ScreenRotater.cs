@@ -26,7 +26,7 @@ public class ScreenRotater : Singleton<ScreenRotater>
 				{
 					Screen.orientation = lastLandscape;
 				}
-				else if (Screen.orientation != ScreenOrientation.LandscapeLeft && Screen.orientation != ScreenOrientation.LandscapeRight && Screen.orientation != ScreenOrientation.LandscapeLeft)
+				else if (Screen.orientation != ScreenOrientation.LandscapeLeft && Screen.orientation != ScreenOrientation.LandscapeRight)
 				{
 					Screen.orientation = Input.deviceOrientation == DeviceOrientation.LandscapeLeft ? ScreenOrientation.LandscapeLeft : ScreenOrientation.LandscapeRight;
 				}
