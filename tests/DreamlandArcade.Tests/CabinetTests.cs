@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using TMPro;
 using Xunit;
 
-// Issue 6: the cabinets (game selection, unlocking games, the trophy shop, the game-over tally), played.
+// The cabinets (game selection, unlocking games, the trophy shop, the game-over tally), played.
 public class CabinetTests : Play
 {
     void ToCabinets(bool restart = true)

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 5: the start-up and the menu shell, played as a player would.
+// The start-up and the menu shell, played as a player would.
 public class ShellTests : Play
 {
     // Starts the app (privacy already accepted) and lets the intro comic run out to the main menu.
