@@ -7,7 +7,7 @@ using GAF.Core;
 using Object = UnityEngine.Object;
 using Xunit;
 
-// Issue 7: BugHunt, played by touches from its scene (seeded, so each run repeats).
+// BugHunt, played by touches from its scene (seeded, so each run repeats).
 public class BugHuntTests : Play
 {
     static BugHunt.GameManager Gm => BugHunt.GameManager.instance;

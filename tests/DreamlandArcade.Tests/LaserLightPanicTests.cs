@@ -240,7 +240,7 @@ public class LaserLightPanicTests : Play
         Steer(120, NextEnemyShot, () => Shows("Game Over"));
         Assert.True(Within(3, () => Shows("Watch an ad to continue?")));
         Tally("LaserLightPanic", Score, RunTickets);
-        Assert.Equal(RunTickets, Tickets);  // paid once: fails without the mend of ScoreTally.SetScoreAndTickets
+        Assert.Equal(RunTickets, Tickets);  // paid once
         Assert.True(Tickets > paid);  // tickets won after the continue ...
         Assert.Equal("" + Tickets, Text("LaserLightPanicTickets"));  // ... and the cabinet shows the bank, not the first game over's
     }

@@ -14,7 +14,7 @@ static class MmmPos
     public static string Sprite(this Component c) => c.GetComponent<UnityEngine.SpriteRenderer>().sprite.name;
 }
 
-// Issue 12: MeepMorpMaster, played by touches from its scene (seeded by Play, so each run repeats).
+// MeepMorpMaster, played by touches from its scene (seeded by Play, so each run repeats).
 public class MeepMorpMasterTests : Play
 {
     const float Frame = EngineHost.FrameTime;

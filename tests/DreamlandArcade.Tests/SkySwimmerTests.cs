@@ -8,7 +8,7 @@ using Xunit;
 using GM = SkySwimmer.GameManager;
 using Object = UnityEngine.Object;
 
-// Issue 13: SkySwimmer, played by taps from its scene (seeded by Play, so each run repeats).
+// SkySwimmer, played by taps from its scene (seeded by Play, so each run repeats).
 public class SkySwimmerTests : Play
 {
     static SkySwimmer.PlayerInput P => GM.instance.player;
