@@ -146,14 +146,14 @@ namespace BugHunt
             drawParticles.transform.position = info.position;
             if (Vector2.Distance(positions.Last(), info.position) > minLength)
             {
-                Vector2 normalVector = new Vector2(info.position.x - positions.Last().x, info.position.y - positions.Last().y);
+                Vector2 segment = new Vector2(info.position.x - positions.Last().x, info.position.y - positions.Last().y);
 
                 List<Vector2> linePositions = new List<Vector2>();
 
-                float dist = Mathf.Atan2(normalVector.y, normalVector.x);
+                float angle = Mathf.Atan2(segment.y, segment.x);
 
-                Vector2 leftPoint = new Vector2(positions.Last().x + Mathf.Sin(dist) * 10, positions.Last().y - Mathf.Cos(dist) * 10);
-                Vector2 rightPoint = new Vector2(positions.Last().x - Mathf.Sin(dist) * 10, positions.Last().y + Mathf.Cos(dist) * 10);
+                Vector2 leftPoint = new Vector2(positions.Last().x + Mathf.Sin(angle) * 10, positions.Last().y - Mathf.Cos(angle) * 10);
+                Vector2 rightPoint = new Vector2(positions.Last().x - Mathf.Sin(angle) * 10, positions.Last().y + Mathf.Cos(angle) * 10);
 
                 leftPoints.AddLast(leftPoint);
                 rightPoints.AddFirst(rightPoint);
@@ -168,7 +168,7 @@ namespace BugHunt
                 line.positionCount = positions.Count;
                 line.SetPositions(positions.Select(p => (Vector3)p).ToArray());
 
-                RaycastHit2D hit = Physics2D.Raycast(positions[positions.Count-2] + normalVector.normalized, normalVector, 2 * normalVector.magnitude);
+                RaycastHit2D hit = Physics2D.Raycast(positions[positions.Count-2] + segment.normalized, segment, 2 * segment.magnitude);
                 if (hit.collider == lineCollider)
                 {
                     CatchBugs();
