@@ -185,8 +185,7 @@ namespace LaserLightPanic
             }
             float move2 = transform.position.x + (Mathf.Sign(speed) * maxSpeed) * GameManager.instance.deltaTime;
             //Block from moving off-screen
-            MapSize mapSize2 = GameManager.instance.GetMapSize();
-            if (move2 > mapSize2.max.x)
+            if (move2 > mapSize.max.x)
             {
                 speed = 0;
             }
@@ -277,7 +276,7 @@ namespace LaserLightPanic
 
         public void FireSuper(GameObject shooter)
         {
-            Bullet bullet = ObjectPool.SpawnGameObject(superBulletPrefab, (Vector2)new Vector2(transform.position.x, -375)).GetComponent<Bullet>();
+            Bullet bullet = ObjectPool.SpawnGameObject(superBulletPrefab, new Vector2(transform.position.x, -375)).GetComponent<Bullet>();
             bullet.direction = Vector3.up;
             BackToNormalShooting();
         }
