@@ -7,7 +7,7 @@ namespace LaserLightPanic {
         public float axesPerSecond;
         private float timer;
         private float shootTimer;
-        private bool direction = false;
+        private bool throwRight = false;
 
         [SerializeField]
         private AudioClip axeClip;
@@ -28,9 +28,9 @@ namespace LaserLightPanic {
 
             if (shootTimer <= 0) {
                 Bullet axe = ObjectPool.SpawnGameObject(this.axe, transform.position).GetComponent<Bullet>();
-                axe.direction = new Vector3(direction ? 0.6f : -.6f, 1);
+                axe.direction = new Vector3(throwRight ? 0.6f : -.6f, 1);
                 shootTimer += 1f / axesPerSecond;
-                direction = !direction;
+                throwRight = !throwRight;
 
                 SoundManager.PlaySFXSound(axeClip, 1);
             }
