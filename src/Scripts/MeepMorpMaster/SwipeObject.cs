@@ -22,7 +22,7 @@ namespace MeepMorpMaster
         [SerializeField]
         AudioClip squishClip;
 
-        float timeSinceLastSquish;
+        float timeToNextSquish;
 
         void Start()
         {
@@ -140,7 +140,7 @@ namespace MeepMorpMaster
                 unbrokenClip.SetActive(false);
                 GetComponent<SpriteRenderer>().sprite = brokenSprite;
                 SoundManager.PlaySFXSound(breakClip);
-                timeSinceLastSquish = 0.33f;
+                timeToNextSquish = 0.33f;
             }
         }
 
@@ -154,15 +154,15 @@ namespace MeepMorpMaster
             // Make a squishing sound only if we are being touched
             else if (other.tag == "Player")
             {
-                timeSinceLastSquish -= GameManager.instance.deltaTime;
+                timeToNextSquish -= GameManager.instance.deltaTime;
             }
         }
 
         private void FixedUpdate()
         {
-            if (timeSinceLastSquish <= 0 && GetComponent<SpriteRenderer>().sprite == brokenSprite)
+            if (timeToNextSquish <= 0 && GetComponent<SpriteRenderer>().sprite == brokenSprite)
             {
-                timeSinceLastSquish = 0.33f;
+                timeToNextSquish = 0.33f;
                 SoundManager.PlaySFXSound(squishClip, Random.Range(0.8f, 1f));
             }
         }

@@ -19,7 +19,7 @@ namespace MeepMorpMaster
         [SerializeField]
         AudioClip lapisStartClip;
 
-        float time2, time3;
+        float attractTime, lapisTime;
 
         protected override void Awake()
         {
@@ -63,14 +63,14 @@ namespace MeepMorpMaster
         public override void UseTrophy2()
         {
             base.UseTrophy2();
-            time2 = 0;
+            attractTime = 0;
             StartCoroutine(AttractObjects());
         }
 
         public override void UseTrophy3()
         {
             base.UseTrophy3();
-            time3 = 0;
+            lapisTime = 0;
             StartCoroutine(StopBadObjects());
         }
 
@@ -78,9 +78,9 @@ namespace MeepMorpMaster
         {
             SoundManager.PlaySFXSound(pumpkinStartClip);
             AudioSource loopSource = null;
-            while (time2 < 5f)
+            while (attractTime < 5f)
             {
-                if (time2 > 0.9f && loopSource == null)
+                if (attractTime > 0.9f && loopSource == null)
                 {
                     loopSource = SoundManager.PlaySFXSound(pumpkinLoopClip);
                 }
@@ -92,7 +92,7 @@ namespace MeepMorpMaster
                         obj.MoveToPlayer();
                     }
                 }
-                time2 += GameManager.instance.deltaTime;
+                attractTime += GameManager.instance.deltaTime;
                 yield return null;
             }
             if(loopSource != null)
@@ -115,9 +115,9 @@ namespace MeepMorpMaster
             lapiHands.SetActive(true);
             SoundManager.PlaySFXSound(lapisStartClip);
 
-            while (time3 < 6f)
+            while (lapisTime < 6f)
             {
-                time3 += GameManager.instance.deltaTime;
+                lapisTime += GameManager.instance.deltaTime;
                 yield return null;
             }
             lapiHands.GetComponent<LapiHands>().PlayOutro();
