@@ -100,13 +100,11 @@ namespace MeepMorpMaster
         // Spawn the restart swipe object
         public GameObject SpawnSwipeObject()
         {
-            GameObject swipeObject = null;
             Vector3 position;
 
             position = new Vector3(Random.Range(GameManager.instance.GetMapSize().min.x, GameManager.instance.GetMapSize().max.x), GameManager.instance.GetMapSize().max.y, -1);
             position.y += 250;
-            swipeObject = ObjectPool.SpawnGameObject(this.swipeObject, position);
-            return swipeObject;
+            return ObjectPool.SpawnGameObject(this.swipeObject, position);
         }
 
         private GameObject SpawnObject(GameObject obj)
