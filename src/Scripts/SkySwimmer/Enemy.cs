@@ -13,8 +13,8 @@ namespace SkySwimmer
 
         protected AnimationLayer animationLayer;
 
-        private float avgDistance = 0;
-        private int avgIndex = 0;
+        private float distanceSum = 0;
+        private int distanceCount = 0;
 
         private float playerLength;
         private float myLength;
@@ -39,8 +39,8 @@ namespace SkySwimmer
         }
 
         protected virtual void OnEnable() {
-            avgIndex = 0;
-            avgDistance = 0;
+            distanceCount = 0;
+            distanceSum = 0;
             if (animationLayer != null) {
                 animationLayer.Play(animationLayer.GetBakedMovieClip().gameObject.name + "_idle", true, true);
             }
@@ -52,7 +52,7 @@ namespace SkySwimmer
             if (!closeCalled) {
                 // If player has gone past the enemy, check distances y for close call
                 if (GameManager.instance.player.transform.position.x - playerLength > transform.position.x + myLength) {
-                    if (avgDistance / avgIndex - playerHeight - myHeight <= 600) {
+                    if (distanceSum / distanceCount - playerHeight - myHeight <= 600) {
                         // Add close call score
                         GameManager.instance.player.GetComponent<PlayerScore>().AddScore(50);
                         GameManager.instance.player.GetComponent<PlayerScore>().AddCloseCall();
@@ -69,8 +69,8 @@ namespace SkySwimmer
             if (GameManager.instance.player.transform.position.x - playerLength < transform.position.x + myLength) {
                 if (GameManager.instance.player.transform.position.x + playerLength > transform.position.x - myLength) {
                     float distance = Vector2.Distance(transform.position, GameManager.instance.player.transform.position);
-                    avgDistance += distance;
-                    avgIndex++;
+                    distanceSum += distance;
+                    distanceCount++;
                     closeCalled = false;
                 }
             }
