@@ -100,8 +100,7 @@ namespace MeepMorpMaster
                 loopSource.Stop();
             }
             SoundManager.PlaySFXSound(pumpkinEndClip);
-            FallingObject[] objs2 = FindObjectsOfType<FallingObject>();
-            foreach (FallingObject obj in objs2)
+            foreach (FallingObject obj in FindObjectsOfType<FallingObject>())
             {
                 if (obj.tag == "Good")
                 {
