@@ -201,7 +201,7 @@ namespace ClusterBuster
 
             if (digHoleTimer <= 0 || Vector2.Distance(lastDigHole.transform.position, transform.position) > 50.0f)
             {
-                lastDigHole = ObjectPool.SpawnGameObject(digHoleObject, transform.position + new Vector3(0.0f, 0.0f, 1.0f)) as GameObject;
+                lastDigHole = ObjectPool.SpawnGameObject(digHoleObject, transform.position + new Vector3(0.0f, 0.0f, 1.0f));
                 lastDigHole.transform.rotation = transform.rotation;
                 digHoleTimer += digHoleDelay;
             }

@@ -21,7 +21,7 @@ namespace ClusterBuster
         {
             mat = GetComponent<SpriteRenderer>().material;
 
-            mat.SetColor("_FlashColor", new Color(81 / 255.0f, 81 / 255.0f, 1.0f));
+            mat.SetColor("_FlashColor", blueColor);
             mat.SetFloat("_FlashAmount", 0.0f);
         }
 

@@ -13,11 +13,10 @@ namespace ClusterBuster
         {
             
             base.Start();
-            float x = 0.0f;
             
             MapSize size = GameManager.instance.GetMapSize();
 
-            SetPositionOffset(new Vector2(x, size.min.y));
+            SetPositionOffset(new Vector2(0.0f, size.min.y));
             distanceTimer = 0;
 
             if (GameManager.instance.TutorialActive())
