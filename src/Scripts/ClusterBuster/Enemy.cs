@@ -114,7 +114,7 @@ namespace ClusterBuster
 
             if (flashBlue)
             {
-                blueTime = GameManager.instance.playerInput.GetBoostTime();
+                blueTime = GameManager.instance.playerInput.GetBlueTime();
 
                 float flashAmount = 0.4f * Mathf.Abs(Mathf.Sin(blueTime / 4.0f));
 

@@ -282,7 +282,7 @@ namespace ClusterBuster
             return boosting;
         }
 
-        public int GetBoostTime()
+        public int GetBlueTime()
         {
             return blueTime;
         }

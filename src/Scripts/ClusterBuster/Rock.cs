@@ -71,7 +71,7 @@ namespace ClusterBuster
 
             if (flashBlue)
             {
-                blueTime = GameManager.instance.playerInput.GetBoostTime();
+                blueTime = GameManager.instance.playerInput.GetBlueTime();
 
                 float flashAmount = 0.15f * Mathf.Abs(Mathf.Sin(blueTime / 4.0f));
 
