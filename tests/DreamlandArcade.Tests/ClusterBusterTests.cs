@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// Issue 8: ClusterBuster played from its start. The scene's patterns: 0 gems, 1 enemies, 2 rocks, 3 power-ups,
+// ClusterBuster played from its start. The scene's patterns: 0 gems, 1 enemies, 2 rocks, 3 power-ups,
 // 4 patrol, 5 thrower, 6 chaser.
 public class ClusterBusterTests : Play
 {
@@ -170,8 +170,8 @@ public class ClusterBusterTests : Play
         Assert.True(kills >= 1); Assert.Equal(tickets + 10 * kills, Tickets);
     }
 
-    // Fails without the mends of Enemy.cs:106,131 (an enemy without an animation layer threw while the drill boosted,
-    // and stayed on when rammed).
+    // An enemy without an animation layer threw while the drill boosted,
+    // and stayed on when rammed.
     [Fact]
     public void Boost_RamsAnEnemyWithoutAnimationLayer()
     {
