@@ -75,8 +75,7 @@ namespace KindergartenClimber
                 Collider2D collider = Physics2D.OverlapBox(transform.position, new Vector2(spriteWidth * 1.5f, spriteWidth * 1.5f), 0, 1 << LayerMask.NameToLayer("KinderWalls"));
 
                 if (collider) {
-                    GameObject collide = collider.gameObject;
-                    direction = (int)Mathf.Sign(collide.transform.position.x - transform.position.x);
+                    direction = (int)Mathf.Sign(collider.transform.position.x - transform.position.x);
 
                     DoSideRays();
                 }
@@ -193,9 +192,7 @@ namespace KindergartenClimber
                 speed = speed + new Vector2(normal.x * Mathf.Abs(speed.x), 0);
                 speed = new Vector2(0, speed.magnitude * Mathf.Sign(speed.y));
 
-                int oldDirection = direction;
-                
-                if (Mathf.Sign(transform.localScale.x) != Mathf.Sign(oldDirection)) {
+                if (Mathf.Sign(transform.localScale.x) != Mathf.Sign(direction)) {
                     transform.localScale = new Vector2(transform.localScale.x * -1, transform.localScale.y);
                 }
 

@@ -71,11 +71,9 @@ namespace KindergartenClimber
 
             flyerLoopSound.volume = (1 - (Mathf.Min(distance, 2000) / 2000)) * SoundManager.GetSFXVolume();
 
-            float playerHeight = transform.position.y;
-
             MapSize mapSize = GameManager.instance.GetMapSize();
 
-            if (playerHeight < mapSize.max.y * 1.2f) {
+            if (transform.position.y < mapSize.max.y * 1.2f) {
                 startMoving = true;
             }
 
