@@ -6,7 +6,7 @@ namespace KindergartenClimber
     {
         bool doneFacing;
 
-        float timeSinceSound;
+        float soundCooldown;
 
         void OnEnable()
         {
@@ -34,12 +34,12 @@ namespace KindergartenClimber
         public override void Destroy() {
             // Play SFX
 
-            if (timeSinceSound <= 0) {
+            if (soundCooldown <= 0) {
                 if (onDamageClip != null) {
                     SoundManager.PlaySFXSound(onDamageClip);
                 }
 
-                timeSinceSound = 1;
+                soundCooldown = 1;
             }
         }
 
@@ -52,8 +52,8 @@ namespace KindergartenClimber
                 FaceCorrectWay();
             }
 
-            if (timeSinceSound > 0) {
-                timeSinceSound -= GameManager.instance.deltaTime;
+            if (soundCooldown > 0) {
+                soundCooldown -= GameManager.instance.deltaTime;
             }
         }
     }
