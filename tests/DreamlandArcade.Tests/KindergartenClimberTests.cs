@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using KindergartenClimber;
 
-// Issue 10: KindergartenClimber, played by taps and holds. Amethyst starts on a ledge by the right wall (550, -600).
+// KindergartenClimber, played by taps and holds. Amethyst starts on a ledge by the right wall (550, -600).
 public class KindergartenClimberTests : Play
 {
     PlayerController Player => Object.FindObjectOfType<PlayerController>();
@@ -92,7 +92,7 @@ public class KindergartenClimberTests : Play
         Assert.True(Distance < d);   // sliding down loses distance
         float h = Player.transform.position.y - firstWall.position.y;
         Wait(0.5f);
-        Assert.Equal(-300, Player.transform.position.y - firstWall.position.y - h, 0);   // at 600 a second, the cap (fails without the mend of PlayerController.cs:350)
+        Assert.Equal(-300, Player.transform.position.y - firstWall.position.y - h, 0);   // at 600 a second, the cap
     }
 
     [Fact]
@@ -112,7 +112,7 @@ public class KindergartenClimberTests : Play
         Assert.True(Within(1, () => Anim == "kinder_amethyst_whipup"));
         float h = Height();
         EngineHost.Step();
-        Assert.Equal(3000 / 30f, Height() - h, 0);   // pulled up at the whip's speed (fails without the mend of WhipMeter.cs:80)
+        Assert.Equal(3000 / 30f, Height() - h, 0);   // pulled up at the whip's speed
         Wait(1);
         Assert.Equal(-550, Player.transform.position.x, 0);   // still on her wall
         Assert.True(Distance >= d + 6, Show());
@@ -274,7 +274,7 @@ public class KindergartenClimberTests : Play
         Assert.Equal(whipAnim, arm.currentSequence.name);
     }
 
-    // Fails without the mend of PlayerAnimation.cs:32 (a leg set once the climb had begun got no slide or cling sequence).
+    // A leg set once the climb had begun got no slide or cling sequence.
     [Fact]
     public void ALegSetDuringTheClimbSlidesAndClings()
     {
