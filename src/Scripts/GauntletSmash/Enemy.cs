@@ -167,8 +167,7 @@ namespace GauntletSmash
                     invincible = false;
                     invincibleTime = 0;
                 }
-                Vector3 targetPosition = new Vector3(transform.position.x - Mathf.Sign(speed.x) * knockbackSpeed * GameManager.instance.deltaTime, transform.position.y, transform.position.z);
-                transform.position = targetPosition;
+                transform.position = new Vector3(transform.position.x - Mathf.Sign(speed.x) * knockbackSpeed * GameManager.instance.deltaTime, transform.position.y, transform.position.z);
                 knockbackSpeed = Mathf.Max(0, knockbackSpeed -= 25);
             }
             else if (!dying)

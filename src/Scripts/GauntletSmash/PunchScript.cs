@@ -112,7 +112,7 @@ namespace GauntletSmash
                     }
                 }
             }
-            avgX /= (float)deadEnemies;
+            avgX /= deadEnemies;
             if (deadEnemies > 1)
             {
                 LeanTween.delayedCall(0.5f, () =>
@@ -146,8 +146,7 @@ namespace GauntletSmash
         private int CalculateScore(GameObject enemy)
         {
             float enemyPosition = enemy.transform.position.x+(enemy.GetComponent<Collider2D>().offset.x*enemy.transform.localScale.x);
-            int total = (int)Mathf.Max(10.0f, 200.0f - (200.0f * Mathf.Abs(targetPosition - enemyPosition) / (0.5f * enemy.GetComponent<BoxCollider2D>().size.x))) + bonus;
-            return total;
+            return (int)Mathf.Max(10.0f, 200.0f - (200.0f * Mathf.Abs(targetPosition - enemyPosition) / (0.5f * enemy.GetComponent<BoxCollider2D>().size.x))) + bonus;
         }
     }
 }
