@@ -34,9 +34,9 @@ namespace GauntletSmash
             this.bonus = bonus;
         }
 
-        public void IncreasePunchRadius(float num)
+        public void IncreasePunchRadius(float scale)
         {
-            transform.localScale = new Vector2(num, 1.0f);
+            transform.localScale = new Vector2(scale, 1.0f);
         }
 
         public void SetDoubleDamage()

@@ -88,9 +88,9 @@ namespace GauntletSmash
             {
                 bool restart = false;
                 pos = GetRandomPos();
-                foreach (float num in enemyPositions)
+                foreach (float enemyPosition in enemyPositions)
                 {
-                    if (pos > num - checkLimit && pos < num + checkLimit)
+                    if (pos > enemyPosition - checkLimit && pos < enemyPosition + checkLimit)
                     {
                         restart = true;
                         break;
