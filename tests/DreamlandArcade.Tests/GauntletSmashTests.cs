@@ -211,7 +211,7 @@ public class GauntletSmashTests : Play
         Assert.Equal(10 + 4 + 2 + 0, Score.GetWaveTickets());
     }
 
-    // Fails without the mend of Enemy.cs:129 (the first hit used the knockback up).
+    // The first hit used the knockback up.
     [Fact]
     public void EachPunchKnocksAToughEnemyBack()
     {
