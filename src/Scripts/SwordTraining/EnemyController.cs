@@ -36,9 +36,7 @@ namespace SwordTraining
         /// </summary>
         public void SpawnEnemy()
         {
-            GameObject randomEnemy = ObjectPool.SpawnGameObject(enemyArray[currentEnemyIndex]);
-
-            currentEnemy = randomEnemy.GetComponent<Enemy>();
+            currentEnemy = ObjectPool.SpawnGameObject(enemyArray[currentEnemyIndex]).GetComponent<Enemy>();
             currentEnemy.transform.SetParent(transform);
             currentEnemy.SetHP(currentHealth);
             currentEnemy.SetDamageText(damageText);

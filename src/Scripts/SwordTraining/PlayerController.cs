@@ -61,7 +61,7 @@ namespace SwordTraining
       line.endColor = line.startColor;
       line.positionCount = positions.Count;
       // Set array of positions to pass.
-      line.SetPositions(new Vector3[]{(Vector3) info.position});
+      line.SetPositions(new Vector3[]{info.position});
             drawingSoundSource = SoundManager.PlaySFXSound(drawSound, 1f, null, 1f);
             drawParticles.Play();
   }

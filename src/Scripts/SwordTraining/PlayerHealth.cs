@@ -38,13 +38,13 @@ namespace SwordTraining
         public void FullHealth()
         {
             health = totalHealth;
-            healthBar.localScale = new Vector3((float)Mathf.Max(0, (float)health / (float)totalHealth), healthBar.localScale.y);
+            healthBar.localScale = new Vector3(Mathf.Max(0, (float)health / (float)totalHealth), healthBar.localScale.y);
         }
         public void TakeDamage(int damage)
         {
             SoundManager.PlaySFXSound(takeDamageLines.SelectRandom(), 1,null,1);
             health -= Mathf.Max(0, damage - block);
-            healthBar.localScale = new Vector3((float)Mathf.Max(0, (float)health / (float)totalHealth), healthBar.localScale.y);
+            healthBar.localScale = new Vector3(Mathf.Max(0, (float)health / (float)totalHealth), healthBar.localScale.y);
             StartCoroutine(ShakeBar(healthBar.parent.gameObject));
             if (health <= 0)
             {
