@@ -50,9 +50,9 @@ namespace SwordTraining
         {
             cam.orthographicSize = 900 - 396 * ((float)Screen.width / (float)Screen.height / 1.33333333f - 1);
 
-            var temp = ((float)Screen.width / (float)Screen.height / 1.33333333f - 1) * 300;
-            enemyHealth.anchoredPosition = new Vector2(-650 - temp, enemyHealth.anchoredPosition.y);
-            playerHealth.anchoredPosition = new Vector2(150 + temp, playerHealth.anchoredPosition.y);
+            var barOffset = ((float)Screen.width / (float)Screen.height / 1.33333333f - 1) * 300;
+            enemyHealth.anchoredPosition = new Vector2(-650 - barOffset, enemyHealth.anchoredPosition.y);
+            playerHealth.anchoredPosition = new Vector2(150 + barOffset, playerHealth.anchoredPosition.y);
             enemyController.SpawnEnemy();
             ActivateTrophies();
             CheckTutorial();
@@ -111,10 +111,10 @@ namespace SwordTraining
             }
             else if (GetState() == state.defense)
             {
-                int i = score == -1 ? 35 : (int) Mathf.Max(0, Mathf.Min(35, ((score - 45) / 50f * 35)));
+                int damage = score == -1 ? 35 : (int) Mathf.Max(0, Mathf.Min(35, ((score - 45) / 50f * 35)));
 
-                success = i == 0 ? true : false;
-                enemyController.GetCurrentEnemy().Attack(playerController, !success, i, critical);
+                success = damage == 0 ? true : false;
+                enemyController.GetCurrentEnemy().Attack(playerController, !success, damage, critical);
                 playerController.Block(success, enemyController.GetEnemyIndex());
             }
 
