@@ -149,12 +149,12 @@ namespace SwordTraining
                 // Player didn't draw anything, return the highest value
                 return 999f;
             }
-            List<Vector2> ourVertices = s.GetVertices();
+            List<Vector2> drawnVertices = s.GetVertices();
             // For each line segment, create a distance variable with the highest value
             List<float> minDistances = Enumerable.Repeat<float>(float.MaxValue, vertices.Count - 1).ToList<float>();
             // Sum of the squared distances from each drawn point to its nearest line
             float totalDistance = 0;
-            for (int i = 0; i < ourVertices.Count; i++)
+            for (int i = 0; i < drawnVertices.Count; i++)
             {
                 // This value will store the distance from the point to each line
                 float distance = 0;
@@ -166,7 +166,7 @@ namespace SwordTraining
                     float dx = vertices[j + 1].x - vertices[j].x;
                     float dy = vertices[j + 1].y - vertices[j].y;
 
-                    distance = Mathf.Abs(dy * (ourVertices[i].x - vertices[j].x) - dx * (ourVertices[i].y - vertices[j].y)) / Mathf.Sqrt(dx * dx + dy * dy);
+                    distance = Mathf.Abs(dy * (drawnVertices[i].x - vertices[j].x) - dx * (drawnVertices[i].y - vertices[j].y)) / Mathf.Sqrt(dx * dx + dy * dy);
 
                     if (distance < minDistance)
                     {
@@ -187,7 +187,7 @@ namespace SwordTraining
             {
                 totalMinDistance += distance;
             }
-            return Mathf.Sqrt(totalDistance / ourVertices.Count) + totalMinDistance;
+            return Mathf.Sqrt(totalDistance / drawnVertices.Count) + totalMinDistance;
         }
     }
 }
