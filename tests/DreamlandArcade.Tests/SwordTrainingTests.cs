@@ -166,7 +166,7 @@ public class SwordTrainingTests : Play
         Assert.Equal("-100", Text("EnemyDamageText"));
     }
 
-    // Fails without the mend of Shape.cs:166-169 (an outline with an upright side failed every trace).
+    // An outline with an upright side failed every trace.
     [Fact]
     public void ASquareTracedWellIsGreen()
     {
@@ -185,8 +185,7 @@ public class SwordTrainingTests : Play
         Assert.Equal(Color.green, MiddleColor);
     }
 
-    // Fails without the mends of EnemyController.cs:112 and PlayerHealth.cs:58 (a hit during a bar's shake left the bar
-    // where it had shaken to).
+    // A hit during a bar's shake left the bar where it had shaken to.
     [Fact]
     public void HitsInQuickSuccessionLeaveTheBarsInPlace()
     {
@@ -215,7 +214,7 @@ public class SwordTrainingTests : Play
         Assert.Equal(Color.yellow.r, MiddleColor.r);
     }
 
-    // Fails without the mend of GameManager.cs:114 (a timed-out block shape was blocked for free).
+    // A timed-out block shape was blocked for free.
     [Fact]
     public void APoorOrTimedOutBlockLetsTheAttackThrough()
     {
@@ -238,7 +237,7 @@ public class SwordTrainingTests : Play
         Assert.Equal(0.3f, PlayerBar, 3);
     }
 
-    // Fails without the mend of ShapeController.cs:181 (the critical flag was read from the drawn shape).
+    // The critical flag was read from the drawn shape.
     [Fact]
     public void CriticalShapesDoubleTheStakes()
     {
@@ -250,7 +249,7 @@ public class SwordTrainingTests : Play
             Trace(critical && !attack ? 0.2f : 1.5f);
             if (critical) Assert.EndsWith("Critical Strike!", Text("FeedbackText"));
             Wait(0.6f);
-            if (critical && !attack) Assert.Equal("pearl_crit", Pearl.GetCurrentSequenceName());   // Fails without the mend of Enemy.2.cs:161
+            if (critical && !attack) Assert.Equal("pearl_crit", Pearl.GetCurrentSequenceName());
             Wait(0.9f);
             if (critical && attack) { Assert.Equal("-150", Text("EnemyDamageText")); attackSeen = true; }
             if (critical && !attack) { Assert.Equal("-70", Text("PlayerDamageText")); blockSeen = true; }
@@ -283,7 +282,7 @@ public class SwordTrainingTests : Play
         Lose();
         int tickets = 20 + (int)(2 * score / 50f);
         Tally("SwordTraining", Object.FindObjectOfType<SwordTraining.PlayerScore>().GetScore(), tickets);
-        Assert.Equal(tickets, Tickets);   // Fails without the mend of GameManager.cs:217 (paid at the enemy-down tally too)
+        Assert.Equal(tickets, Tickets);
     }
 
     [Fact]
