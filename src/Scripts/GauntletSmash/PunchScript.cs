@@ -71,7 +71,7 @@ namespace GauntletSmash
 			GameManager.instance.SetTimeScale(1.0f);
 			Canvas.ForceUpdateCanvases();
 			cam.transform.position = new Vector3(0,0,-10);
-			cam.orthographicSize = 768;
+			cam.orthographicSize = startCamSize;
 			yield return new WaitForEndOfFrame();
 			canvas.renderMode = RenderMode.ScreenSpaceCamera;
 			Canvas.ForceUpdateCanvases();
