@@ -24,22 +24,22 @@ namespace ClusterBuster
         {
             for (int i = 0; i < backgrounds.Count; i++)
             {
-                GameObject g = backgrounds[i];
-                g.transform.Translate(0, -player.GetMovement().y, 0, Space.World);
-                if (g.transform.position.y > Mathf.Abs(g.transform.localScale.y))
+                GameObject background = backgrounds[i];
+                background.transform.Translate(0, -player.GetMovement().y, 0, Space.World);
+                if (background.transform.position.y > Mathf.Abs(background.transform.localScale.y))
                 {
                     GameObject otherBackground = i == 1 ? backgrounds[0] : backgrounds[1];
-                    g.transform.position = new Vector3(g.transform.position.x, otherBackground.transform.position.y - Mathf.Abs(g.transform.localScale.y) + 50, g.transform.position.z);
+                    background.transform.position = new Vector3(background.transform.position.x, otherBackground.transform.position.y - Mathf.Abs(background.transform.localScale.y) + 50, background.transform.position.z);
                 }
-                else if (g.transform.position.y < -Mathf.Abs(g.transform.localScale.y))
+                else if (background.transform.position.y < -Mathf.Abs(background.transform.localScale.y))
                 {
                     GameObject otherBackground = i == 1 ? backgrounds[0] : backgrounds[1];
-                    g.transform.position = new Vector3(g.transform.position.x, otherBackground.transform.position.y + Mathf.Abs(g.transform.localScale.y) - 50, g.transform.position.z);
+                    background.transform.position = new Vector3(background.transform.position.x, otherBackground.transform.position.y + Mathf.Abs(background.transform.localScale.y) - 50, background.transform.position.z);
                 }
 
                 if (mat)
                 {
-                    mat.mainTextureOffset += new Vector2(0.5f * player.GetMovement().x / g.transform.localScale.x / transform.localScale.x, 0);
+                    mat.mainTextureOffset += new Vector2(0.5f * player.GetMovement().x / background.transform.localScale.x / transform.localScale.x, 0);
                 }
             }
         }

@@ -53,15 +53,15 @@ namespace ClusterBuster
 
             SetOrientation(ScreenOrientation.Portrait);
 
-            MapSize m = GetMapSize();
-            m.max.x = mapSizeX * 0.5f;
-            m.min.x = -mapSizeX * 0.5f;
+            MapSize mapSize = GetMapSize();
+            mapSize.max.x = mapSizeX * 0.5f;
+            mapSize.min.x = -mapSizeX * 0.5f;
 
-            m.max.y = m.max.y * 1.35f;
-            m.min.y = m.min.y * 1.35f;
-            m.isSet = true;
+            mapSize.max.y = mapSize.max.y * 1.35f;
+            mapSize.min.y = mapSize.min.y * 1.35f;
+            mapSize.isSet = true;
 
-            SetMapSize(m);
+            SetMapSize(mapSize);
             GizmosPos = Camera.main.transform.position;
         }
 
